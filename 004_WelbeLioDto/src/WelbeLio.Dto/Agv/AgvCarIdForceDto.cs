@@ -1,0 +1,7 @@
+namespace WelbeLio.Dto.Agv
+{
+    public class AgvCarIdForceDto:AgvCarIdDto
+    {
+        public bool IsForce { get; set; } = false;
+    }
+}

@@ -1,0 +1,7 @@
+namespace WelbeLio.Dto.Agv
+{
+    public class AutoChargeDto
+    {
+        public bool AutoChargeEnable { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace WelbeLio.Dto.Agv
+{
+    public class AutoStandbyDto
+    {
+        public bool AutoStandbyEnable { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace WelbeLio.Dto.AgvTask
+{
+    public class TaskSwitchDto
+    {
+        public bool IsSwitchOn { get; set; }
+    }
+}
