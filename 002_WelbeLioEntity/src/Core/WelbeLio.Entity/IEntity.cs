@@ -1,0 +1,9 @@
+namespace WelbeLio.Entity.Base
+{
+    /// <summary>
+    /// 实体标记
+    /// </summary>
+    public interface IEntity
+    {
+    }
+}

@@ -1,0 +1,6 @@
+using Microsoft.AspNetCore.Builder;
+
+var builder = WebApplication.CreateBuilder(args);
+var app = builder.Build();
+app.MapGet("/", () => "WelbeLio AGV dispatcher");
+app.Run();
