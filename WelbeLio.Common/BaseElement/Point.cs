@@ -41,8 +41,14 @@ namespace WelbeLio.Common.BaseElement
             return true;
         }
 
-        public bool EqualTo(Point other) => X == other.X && Y == other.Y;
-
         public override string ToString() => string.Concat(X.ToString(CultureInfo.InvariantCulture), ",", Y.ToString(CultureInfo.InvariantCulture));
+    }
+
+    public static class PointExtension
+    {
+        /// <summary>
+        /// 坐标相同
+        /// </summary>
+        public static bool EqualTo(this Point point, Point other) => point.X == other.X && point.Y == other.Y;
     }
 }

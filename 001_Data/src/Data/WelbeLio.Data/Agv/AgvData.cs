@@ -2,8 +2,6 @@ using AutoMapper;
 using Cowboy.Sockets;
 using WelbeLio.Common.Attributes;
 using WelbeLio.Common.Helpers;
-using WelbeLio.Common.Resources;
-using WelbeLio.Core.Extensions;
 using WelbeLio.Core.Helpers;
 using WelbeLio.Core.Models;
 using WelbeLio.Core.Models.Agv;
