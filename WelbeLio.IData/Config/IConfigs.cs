@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using WelbeLio.Dto.Config;
 
 namespace WelbeLio.IData.Config
@@ -12,7 +13,10 @@ namespace WelbeLio.IData.Config
 
     public interface ITrafficConfig : IConfigBase<TrafficConfigDto> { }
 
-    public interface ICarBaseConfig : IConfigsBase<CarBaseConfigDto, int> { }
+    public interface ICarBaseConfig : IConfigsBase<CarBaseConfigDto, int>
+    {
+        List<CarBaseConfigDto> Configs { get; set; }
+    }
 
     public interface ICarBodyConfig : IConfigsBase<CarBodyConfigDto, int>
     {
