@@ -2,8 +2,10 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using SqlSugar;
 using WelbeLio.Common.Auth;
 using WelbeLio.IData.Agv;
 using WelbeLio.IData.AgvTask;
@@ -32,6 +34,7 @@ namespace WelbeLio.WebApi
             services.AddHttpContextAccessor();
             services.AddSingleton<IUser, AspNetUser>();
             services.AddAutoMapper(cfg => cfg.AddProfile<MappingProfile>());
+            services.AddSingleton(new SqlSugarClient(builder.Configuration.GetConnectionString("Default")));
             RegisterByConvention(services);
 
             var app = builder.Build();
@@ -64,10 +67,11 @@ namespace WelbeLio.WebApi
         }
 
         /// <summary>
-        /// Loads the configurations, lines, storages and AGVs into the live data classes.
+        /// Creates the tables, loads the configurations, lines, storages and AGVs into the live data classes.
         /// </summary>
         private static async Task InitAsync(IServiceProvider provider)
         {
+            provider.GetRequiredService<SqlSugarClient>().InitTables(typeof(Program).Assembly);
             await provider.GetRequiredService<ISysBaseConfig>().ConfigInitAsync();
             await provider.GetRequiredService<ITaskBaseConfig>().ConfigInitAsync();
             await provider.GetRequiredService<ITaskPlanConfig>().ConfigInitAsync();

@@ -1,4 +1,5 @@
 using System;
+using Cowboy.Sockets;
 using WelbeLio.Core.SaeaClient;
 
 namespace WelbeLio.IData.SaeaClient
@@ -6,7 +7,7 @@ namespace WelbeLio.IData.SaeaClient
     /// <summary>
     /// 小车TCP连接的连接/数据/断开事件
     /// </summary>
-    public interface ISaeaClientMessage
+    public interface ISaeaClientMessage : ITcpSocketSaeaClientMessageDispatcher
     {
         event EventHandler<SaeaMessageArgs> OnConnected;
 

@@ -1,7 +1,6 @@
 using AutoMapper;
 using WelbeLio.Common.Attributes;
 using WelbeLio.Common.Helpers;
-using WelbeLio.Core.Infrastructures;
 using WelbeLio.Dto.Config;
 using WelbeLio.Entity.Config;
 using WelbeLio.IData.Config;

@@ -1,0 +1,9 @@
+using WelbeLio.Entity.Config;
+using WelbeLio.IRepository.Base;
+
+namespace WelbeLio.IRepository.Config
+{
+    public interface ISysBaseConfigRepository : IConfigRepository<SysBaseConfigEntity>
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using WelbeLio.Entity.ControlNode;
+using WelbeLio.IRepository.Base;
+
+namespace WelbeLio.IRepository.ControlNode
+{
+    public interface IControlNodeRepository : IBaseRepository<ControlNodeEntity>
+    {
+    }
+}

@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using SqlSugar;
+using WelbeLio.Entity.Config;
+using WelbeLio.IRepository.Config;
+using WelbeLio.Repository.Base;
+
+namespace WelbeLio.Repository.Config
+{
+    public class CarBaseConfigRepository : BaseRepository<CarBaseConfigEntity>, ICarBaseConfigRepository
+    {
+        public CarBaseConfigRepository(SqlSugarClient db) : base(db)
+        {
+        }
+
+        public Task<List<CarBaseConfigEntity>> GetConfigsAsync() => QueryAsync();
+
+        public Task<CarBaseConfigEntity> GetConfigAsync(int carId) => QuerySingleAsync(x => x.CarId == carId);
+
+        public Task<bool> InsertConfigAsync(CarBaseConfigEntity entity) => InsertAsync(entity);
+
+        public Task<bool> UpdateConfigAsync(CarBaseConfigEntity entity) => UpdateByAsync(entity, x => x.CarId == entity.CarId);
+    }
+}

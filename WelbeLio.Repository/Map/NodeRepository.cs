@@ -1,0 +1,35 @@
+using System.Threading.Tasks;
+using SqlSugar;
+using WelbeLio.Common.BaseElement;
+using WelbeLio.Entity.Map;
+using WelbeLio.IRepository.Map;
+using WelbeLio.Repository.Base;
+
+namespace WelbeLio.Repository.Map
+{
+    public class NodeRepository : BaseRepository<NodeEntity>, INodeRepository
+    {
+        public NodeRepository(SqlSugarClient db) : base(db)
+        {
+        }
+
+        public int GetFloor(string nodeName) => GetNode(nodeName)?.Floor ?? 1;
+
+        public string GetNodePoint(string nodeName)
+        {
+            var node = GetNode(nodeName);
+            return node == null ? null : new Point(node.X, node.Y).ToString();
+        }
+
+        public async Task<string> GetNodeNameAsync(double x, double y) => (await QuerySingleAsync(n => n.X == x && n.Y == y))?.NodeName;
+
+        public Task<bool> UpdateNodeAsync(string mapName, string nodeName, NodeEntity entity)
+            => UpdateByAsync(entity, x => x.MapName == mapName && x.NodeName == nodeName);
+
+        private NodeEntity GetNode(string nodeName)
+        {
+            var mapName = CurrentMapName;
+            return QuerySingle(x => x.NodeName == nodeName && (mapName == null || x.MapName == mapName));
+        }
+    }
+}
