@@ -12,6 +12,10 @@ using WelbeLio.IData.AgvTask;
 using WelbeLio.IData.Config;
 using WelbeLio.IData.Map;
 using WelbeLio.IData.Storage;
+using WelbeLio.IModule.AgvManager;
+using WelbeLio.IModule.SaeaClient;
+using WelbeLio.IModule.TaskManager;
+using WelbeLio.IModule.TrafficManager;
 
 namespace WelbeLio.WebApi
 {
@@ -67,7 +71,8 @@ namespace WelbeLio.WebApi
         }
 
         /// <summary>
-        /// Creates the tables, loads the configurations, lines, storages and AGVs into the live data classes.
+        /// Creates the tables, loads the configurations, lines, storages and AGVs into the live data classes, then starts
+        /// the background modules.
         /// </summary>
         private static async Task InitAsync(IServiceProvider provider)
         {
@@ -88,6 +93,14 @@ namespace WelbeLio.WebApi
                 agvData.AddNetClientObject(config);
             }
             provider.GetRequiredService<IAgvTaskData>().PushBufferToDBThreadInit();
+
+            provider.GetRequiredService<ISaeaClientMessageModule>().Init();
+            var taskManagerModule = provider.GetRequiredService<ITaskManagerModule>();
+            taskManagerModule.CreateTaskThreadInit();
+            taskManagerModule.UnDoneTasksRefreshThreadInit();
+            provider.GetRequiredService<IAgvManagerModule>().CacheAgvHeartbeatDataThreadInit();
+            provider.GetRequiredService<IChargeStandbyModule>().AutoChargeAndStandByInit();
+            provider.GetRequiredService<ITrafficManagerModule>().Start();
         }
     }
 }

@@ -1,18 +1,18 @@
 namespace WelbeLio.Common.Enums
 {
     /// <summary>
-    /// 任务类型 (中文名与英文名为同一值)
+    /// 任务类型 (中文名与英文名为同一值; 下发给小车的 TaskModel.TaskType: 1搬运 3充电 5离开; 待命 6 见 CarModel.RealTaskType)
     /// </summary>
     public enum TaskType
     {
         Dispersed = 0,
         Move = 1,
-        Charge = 2,
+        Charge = 3,
         充电 = Charge,
-        StandBy = 3,
+        Back = 5,
+        StandBy = 6,
         待命 = StandBy,
-        Back = 4,
-        MoveToCharge = 5,
+        MoveToCharge = 7,
     }
 
     /// <summary>

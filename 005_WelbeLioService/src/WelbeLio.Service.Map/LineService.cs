@@ -69,7 +69,7 @@ namespace WelbeLio.Service.Map
             }
             //主体对象
             var lineEntity = _mapper.Map<LineEntity>(line);
-            lineEntity.CreationTime = System.DateTime.Now;
+            lineEntity.CreationTime = global::System.DateTime.Now;
             lineEntity.CreatorUserName = _user.Name;
             lineEntity.StartNodeName = startNodeName;
             lineEntity.EndNodeName = endNodeName;
@@ -171,7 +171,7 @@ namespace WelbeLio.Service.Map
             //主体对象
             var lineEntity = _mapper.Map<LineEntity>(line);
             lineEntity.ModifiedUserName = _user.Name;
-            lineEntity.LastModificationTime = System.DateTime.Now;
+            lineEntity.LastModificationTime = global::System.DateTime.Now;
             lineEntity.StartNodeName = startNodeName;
             lineEntity.EndNodeName = endNodeName;
             //执行

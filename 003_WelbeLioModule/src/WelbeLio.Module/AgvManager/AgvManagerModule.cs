@@ -10,8 +10,6 @@ using WelbeLio.IData.Agv;
 using WelbeLio.IData.AgvTask;
 using WelbeLio.IModule.AgvManager;
 using WelbeLio.IModule.Communication;
-using WelbeLio.IModule.Map;
-using WelbeLio.IModule.System;
 using WelbeLio.IModule.TrafficManager;
 using WelbeLio.IRepository.Agv;
 using WelbeLio.IRepository.AgvTask;
@@ -314,7 +312,7 @@ namespace WelbeLio.Module.AgvManager
             netClientObject.CarModel.PlanPath = string.Empty;
             if (netClientObject.AgvCollionModel != null)
             {
-                netClientObject.AgvCollionModel.CollionList.Clear();
+                netClientObject.AgvCollionModel.CollionList?.Clear();
             }
 
             return true;

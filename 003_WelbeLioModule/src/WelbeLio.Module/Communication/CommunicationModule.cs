@@ -392,6 +392,31 @@ namespace WelbeLio.Module.Communication
         }
 
         /// <summary>
+        /// 任务暂停 (NeedStop 1 暂停, RestoreTaskPause 发 2 取消暂停)
+        /// </summary>
+        /// <param name="carId">车辆id</param>
+        /// <returns>true暂停成功,false暂停失败</returns>
+        public async Task<bool> PauseTask(int carId)
+        {
+            var netClientObject = _agvData.GetNetClientObjectByCarId(carId);
+            var taskId = netClientObject?.CarModel?.TaskId;
+            try
+            {
+                if (netClientObject == null || netClientObject.Client == null || !netClientObject.IsConn)
+                {
+                    throw new Exception("车辆未连接!");
+                }
+                var jsonData = JsonConvert.SerializeObject(new TaskModel() { NeedStop = 1 });
+                await netClientObject.Client.SendAsync(Encoding.UTF8.GetBytes(jsonData));
+                return true;
+            }
+            catch (Exception ex)
+            {
+                throw new Exception($"任务暂停异常! 任务编号:{taskId},车辆编号:{carId} \r\n 异常描述:{ex.Message}");
+            }
+        }
+
+        /// <summary>
         /// 恢复任务暂停
         /// </summary>
         /// <param name="carId">车辆id</param>

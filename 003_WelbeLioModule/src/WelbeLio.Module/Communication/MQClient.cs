@@ -2,7 +2,9 @@ using System;
 using System.Text;
 using System.Threading.Tasks;
 using EasyNetQ;
+using EasyNetQ.Persistent;
 using EasyNetQ.Topology;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace WelbeLio.Module.Communication
 {
@@ -37,6 +39,11 @@ namespace WelbeLio.Module.Communication
         /// </summary>
         public IBus Bus { get; set; }
 
+        /// <summary>
+        /// bus 所属的服务容器 (EasyNetQ 8 的 bus 由它创建, 释放它即断开连接)
+        /// </summary>
+        private ServiceProvider busProvider;
+
         public String ConnString { get; set; } = "host=127.0.0.1;virtualHost=/;username=mquser;password=YOUR_PASSWORD";
 
         /// <summary>
@@ -51,9 +58,9 @@ namespace WelbeLio.Module.Communication
                 {
                     return false;
                 }
-                IBus idus = RabbitHutch.CreateBus(connStr);
+                IBus idus = CreateBus(connStr, out _);
 
-                if (idus != null && idus.IsConnected) return true;
+                if (idus != null && IsConnected(idus)) return true;
                 else return false;
             }
             catch (Exception)
@@ -79,13 +86,13 @@ namespace WelbeLio.Module.Communication
                 if (Bus == null)
                 {
                     ConnString = connString;
-                    Bus = RabbitHutch.CreateBus(connString);
-                    if (Bus != null && Bus.IsConnected) return true;
+                    Bus = CreateBus(connString, out busProvider);
+                    if (Bus != null && IsConnected(Bus)) return true;
                     else return false;
                 }
                 else
                 {
-                    return Bus.IsConnected;
+                    return IsConnected(Bus);
                 }
             }
             catch (Exception e)
@@ -100,7 +107,7 @@ namespace WelbeLio.Module.Communication
         public void Disconnect()
         {
 
-            Bus?.Dispose();
+            busProvider?.DisposeAsync().AsTask().GetAwaiter().GetResult();
         }
 
         /// <summary>
@@ -121,7 +128,7 @@ namespace WelbeLio.Module.Communication
                         return false;
                     }
                 }
-                IExchange exchange = Bus.Advanced.ExchangeDeclare(exchangeName, "topic", false, true);
+                Exchange exchange = await Bus.Advanced.ExchangeDeclareAsync(exchangeName, "topic", durable: true);
 
                 await Bus.Advanced.PublishAsync(exchange, topic, true, new MessageProperties(), Encoding.Default.GetBytes(msg));
                 return true;
@@ -151,10 +158,10 @@ namespace WelbeLio.Module.Communication
                     }
                 }
 
-                IExchange exchange = Bus.Advanced.ExchangeDeclare(exchangeName, "topic", false, true);
-                IQueue queue = Bus.Advanced.QueueDeclare(topic, false, true);
-                Bus.Advanced.Bind(exchange, queue, topic);
-                Bus.Advanced.Consume(queue, ((body, properties, info) => action(Encoding.Default.GetString(body))));
+                Exchange exchange = Bus.Advanced.ExchangeDeclareAsync(exchangeName, "topic", durable: true).GetAwaiter().GetResult();
+                Queue queue = Bus.Advanced.QueueDeclareAsync(topic, durable: true).GetAwaiter().GetResult();
+                Bus.Advanced.BindAsync(exchange, queue, topic).GetAwaiter().GetResult();
+                Bus.Advanced.ConsumeAsync(queue, ((body, properties, info) => action(Encoding.Default.GetString(body.Span)))).GetAwaiter().GetResult();
                 return true;
             }
             catch (Exception e)
@@ -185,8 +192,8 @@ namespace WelbeLio.Module.Communication
                     }
                 }
 
-                Bus.RespondAsync<TRequest, TResponse>(func,
-                            cfg => cfg.WithQueueName(queueName));
+                Bus.Rpc.RespondAsync<TRequest, TResponse>((request, token) => func(request),
+                            cfg => cfg.WithQueueName(queueName)).GetAwaiter().GetResult();
 
                 return true;
             }
@@ -218,13 +225,26 @@ namespace WelbeLio.Module.Communication
                     }
                 }
 
-                return await Bus.RequestAsync<TRequest, TResponse>(request, cfg => cfg.WithQueueName(queueName));
+                return await Bus.Rpc.RequestAsync<TRequest, TResponse>(request, cfg => cfg.WithQueueName(queueName));
             }
             catch (Exception ex)
             {
                 throw ex;
             }
         }
+
+        /// <summary>
+        /// 创建 bus (EasyNetQ 8: 由 ServiceCollection 创建, 连接延迟到首次使用, 此处先尝试连接)
+        /// </summary>
+        private static IBus CreateBus(string connStr, out ServiceProvider provider)
+        {
+            provider = new ServiceCollection().AddEasyNetQ(connStr).Services.BuildServiceProvider();
+            IBus bus = provider.GetRequiredService<IBus>();
+            try { bus.Advanced.EnsureConnectedAsync(PersistentConnectionType.Producer).GetAwaiter().GetResult(); } catch (Exception) { }
+            return bus;
+        }
+
+        private static bool IsConnected(IBus bus) => bus.Advanced.GetConnectionStatus(PersistentConnectionType.Producer).State == PersistentConnectionState.Connected;
 
     }
 

@@ -588,8 +588,8 @@ namespace WelbeLio.Module.TaskManager
         public static List<List<string>> GetLanguage()
         {
             List<List<string>> lstLanguage = new List<List<string>>();
-            string filePath = Environment.CurrentDirectory + "\\Files";
-            string fileName = filePath + "\\Standby.xls";
+            string filePath = Path.Combine(Environment.CurrentDirectory, "Files");
+            string fileName = Path.Combine(filePath, "Standby.xls");
             if (!Directory.Exists(filePath)) Directory.CreateDirectory(filePath);
             if (File.Exists(fileName))
             {
@@ -600,7 +600,7 @@ namespace WelbeLio.Module.TaskManager
                 if (trows > 0)
                 {
                     short tCells = sheetExcel.GetRow(0).LastCellNum; //总列数,这以第一行第一列，必须有一列总列数没数
-                    for (int i = 0; i < trows; i++)
+                    for (int i = 0; i <= trows; i++)
                     {
                         IRow tRowValue = sheetExcel.GetRow(i);
                         if (tRowValue != null)

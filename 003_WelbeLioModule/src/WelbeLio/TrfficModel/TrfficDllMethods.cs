@@ -1,4 +1,4 @@
-using WelbeLio.Core.Models.TrfficModel;
+using static WelbeLio.Core.Models.TrfficModel;
 using WelbeLio.IRepository.Map;
 using System;
 using System.Collections.Generic;

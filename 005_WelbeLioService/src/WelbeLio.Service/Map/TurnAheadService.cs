@@ -48,7 +48,7 @@ namespace WelbeLio.Service.Map
                 turnAhead.Floor = 1; //楼层默认为1
             }
             TurnAheadEntity tme = _mapper.Map<TurnAheadEntity>(turnAhead);
-            tme.CreationTime = System.DateTime.Now;
+            tme.CreationTime = global::System.DateTime.Now;
             tme.CreatorUserName = _user.Name;
             if (!await _turnAheadRepository.InsertAsync(tme))
             {
@@ -139,7 +139,7 @@ namespace WelbeLio.Service.Map
                 turnAhead.Floor = 1; //楼层默认为1
             }
             TurnAheadEntity tme = _mapper.Map<TurnAheadEntity>(turnAhead);
-            tme.LastModificationTime = System.DateTime.Now;
+            tme.LastModificationTime = global::System.DateTime.Now;
             tme.ModifiedUserName = _user.Name;
             if (!await _turnAheadRepository.UpdateTurnAheadAsync(mapName, turnAheadName, tme))
             {

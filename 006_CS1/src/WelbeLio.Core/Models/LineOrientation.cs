@@ -26,6 +26,11 @@ namespace WelbeLio.Core.Models
 
 		public int TrafficType { get; set; }
 
+		/// <summary>
+		/// 起点名称
+		/// </summary>
+		public string StartNodeName { get; set; }
+
 		public LineOrientation(LineSeg theLine, bool isReversible, string lineName, int liclass, int type, string cars, int floor, int trafficType)
 		{
 			Line = theLine;

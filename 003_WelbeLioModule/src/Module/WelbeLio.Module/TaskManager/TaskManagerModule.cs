@@ -4,8 +4,6 @@ using WelbeLio.Common;
 using WelbeLio.Common.BaseElement;
 using WelbeLio.Common.Enums;
 using WelbeLio.Common.Extension;
-using WelbeLio.Common.Helper;
-using WelbeLio.Core.Helper;
 using WelbeLio.Core.Models;
 using WelbeLio.Core.Models.Task;
 using WelbeLio.Dto.AgvTask;
@@ -18,7 +16,6 @@ using WelbeLio.Entity.Map;
 using WelbeLio.Entity.Storage;
 using WelbeLio.IData.Agv;
 using WelbeLio.IData.AgvTask;
-using WelbeLio.IData.Base;
 using WelbeLio.IData.Config;
 using WelbeLio.IData.Map;
 using WelbeLio.IData.SaeaClient;
@@ -738,9 +735,41 @@ namespace WelbeLio.Module.TaskManager
             netClientObject.CarModel.PlanPath = string.Empty;
             if (netClientObject.AgvCollionModel != null)
             {
-                netClientObject.AgvCollionModel.CollionList.Clear();
+                netClientObject.AgvCollionModel.CollionList?.Clear();
             }
             return true;
+        }
+
+        /// <summary>
+        /// 任务重置: 执行中的任务先从车上删除并回到未执行, 再清除任务的异常显示状态
+        /// </summary>
+        /// <param name="taskId">任务编号</param>
+        public async Task<bool> ResetTaskAsync(string taskId)
+        {
+            var taskInfo = await _taskRepository.GetTask(taskId);
+            if (taskInfo == null)
+            {
+                return false;
+            }
+            if (taskInfo.TaskStatus == AgvTaskStatus.执行中 && !await ReAssignTaskAsync(taskId, false))
+            {
+                return false;
+            }
+            return _taskRepository.Update(x => new TaskEntity { StatusUI = (int)Core.Models.Agv.AgvStatusUIEnum.normal }, x => x.TaskId == taskId);
+        }
+
+        /// <summary>
+        /// 暂停执行中的任务 (由 RestoreTaskAsync 恢复)
+        /// </summary>
+        /// <param name="taskId">任务编号</param>
+        public async Task<bool> PauseTaskAsync(string taskId)
+        {
+            var taskInfo = await _taskRepository.GetTask(taskId);
+            if (taskInfo == null || taskInfo.TaskStatus != AgvTaskStatus.执行中)
+            {
+                return false;
+            }
+            return await _communicationModule.PauseTask(taskInfo.CarId);
         }
 
         public async Task<bool> RestoreTaskAsync(string taskId)

@@ -4,8 +4,6 @@ using System.Linq;
 using WelbeLio.Common.BaseElement;
 using WelbeLio.Common.Enums;
 using WelbeLio.Common.Helpers;
-using WelbeLio.Core.Custom;
-using WelbeLio.Core.Extend;
 using WelbeLio.Core.Models;
 using WelbeLio.Core.Models.ControlNode;
 using WelbeLio.Core.Models.Task;
@@ -16,7 +14,6 @@ using WelbeLio.Entity.Map;
 using WelbeLio.IData.Config;
 using WelbeLio.IData.Map;
 using WelbeLio.IData.Storage;
-using WelbeLio.IData.Task;
 using WelbeLio.IModule.RoutePlan;
 using WelbeLio.IModule.TaskManager;
 using WelbeLio.IModule.TaskPlan;
@@ -1212,7 +1209,7 @@ namespace WelbeLio.Module.TaskPlan
                 }
                 int carId = netObject.CarModel.CarId;
                 int carType = netObject.CarObject.CarType;
-                int taskId = netObject.TaskModel.TaskID;
+                string taskId = netObject.TaskModel.TaskID;
                 #region [Pick插值任务行判断]
 
                 if (xpath.PathNodeList.Count != 2)
@@ -1463,7 +1460,7 @@ namespace WelbeLio.Module.TaskPlan
                 }
                 int sourceCarID = netObject.CarModel.CarId;
                 int carType = netObject.CarObject.CarType;
-                int taskId = netObject.TaskModel.TaskID;
+                string taskId = netObject.TaskModel.TaskID;
 
                 #region [Drop插值任务行判断]
 

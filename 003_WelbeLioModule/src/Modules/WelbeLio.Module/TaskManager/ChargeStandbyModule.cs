@@ -1,4 +1,5 @@
 using WelbeLio.Common.BaseElement;
+using WelbeLio.Common.Enums;
 using WelbeLio.Common.Helpers;
 using WelbeLio.Core.Models;
 using WelbeLio.Core.Models.Agv;
@@ -113,7 +114,7 @@ namespace WelbeLio.Module.TaskManager
                     var doingChargeTasks = _taskRepository.GetDoingChargeTasks(carModel.CarId);
                     if (doingChargeTasks != null && doingChargeTasks.Count > 0)
                     {
-                        _taskRepository.Delete(x => x.CarId == carModel.CarId && x.TaskType == TaskType.Charge && x.TaskStatus == TaskStatus.Doing);
+                        _taskRepository.Delete(x => x.CarId == carModel.CarId && x.TaskType == TaskType.Charge && x.TaskStatus == AgvTaskStatus.Going);
                     }
                     if (carObject.IsCharging == 1)
                     {

@@ -10,7 +10,6 @@ using System.Linq;
 using WelbeLio.Core.Models;
 using WelbeLio.Core.Models.Task;
 using WelbeLio.IModule.RoutePlan;
-using WelbeLio.Core.Common;
 using WelbeLio.IData.Map;
 
 namespace WelbeLio.Module.TaskPlan

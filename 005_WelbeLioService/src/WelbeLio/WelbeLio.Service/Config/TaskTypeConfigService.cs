@@ -43,7 +43,7 @@ namespace WelbeLio.Service.Config
 
             var taskTypeConfigEntity = _mapper.Map<TaskTypeConfigEntity>(taskTypeConfig);
             taskTypeConfigEntity.CreatorUserName = _user.Name;
-            taskTypeConfigEntity.CreationTime = System.DateTime.Now;
+            taskTypeConfigEntity.CreationTime = global::System.DateTime.Now;
             if (!await _taskTypeConfigRepository.InsertAsync(taskTypeConfigEntity))
             {
                 return ResponseDto.DbInsertFailed();
@@ -88,7 +88,7 @@ namespace WelbeLio.Service.Config
                 CustomerTaskType = taskTypeConfig.CustomerTaskType,
                 DispatcherTaskType = taskTypeConfig.DispatcherTaskType,
                 TaskPriority = taskTypeConfig.TaskPriority,
-                LastModificationTime = System.DateTime.Now,
+                LastModificationTime = global::System.DateTime.Now,
                 ModifiedUserName = _user.Name
             },x=>x.DispatcherTaskType == taskTypeConfig.DispatcherTaskType && x.CustomerTaskType == taskTypeConfig.CustomerTaskType))
             {

@@ -47,7 +47,7 @@ namespace WelbeLio.Service.Config
             }
             var entity = _mapper.Map<TrafficConfigEntity>(traffiConfig);
             entity.ModifiedUserName = _user.Name;
-            entity.LastModificationTime = System.DateTime.Now;
+            entity.LastModificationTime = global::System.DateTime.Now;
 
             if (!await _trafficConfigRepository.UpdateConfigAsync(entity))
             {

@@ -60,7 +60,7 @@ namespace WelbeLio.Core.Utility
                         bool NormalRepeat = false;
                         for (int i = 0; i < listIP.Count; i++)
                         {
-                            if (listIP[i].ID.Contains(data.ID))
+                            if (listIP[i].ID == data.ID)
                             {
                                 if (listIP[i].IPAdress != data.IPAdress)
                                 {

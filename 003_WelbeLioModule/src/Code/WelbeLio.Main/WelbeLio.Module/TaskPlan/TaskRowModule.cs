@@ -1596,7 +1596,7 @@ namespace WelbeLio.Module.TaskPlan
                 }
                 int carId = netObject.CarModel.CarId;
                 int carType = netObject.CarObject.CarType;
-                int taskId = netObject.TaskModel.TaskID;
+                string taskId = netObject.TaskModel.TaskID;
                 if (xpath.PathNodeList.Count != 2) {
                     throw new Exception("Pick路线规划异常,点集数量不为2! 储位名:" + pickTask.EndNode);
                 }
@@ -1781,7 +1781,7 @@ namespace WelbeLio.Module.TaskPlan
                 }
                 int carId = netObject.CarModel.CarId;
                 int carType = netObject.CarObject.CarType;
-                int taskId = netObject.TaskModel.TaskID;
+                string taskId = netObject.TaskModel.TaskID;
                 if (xpath.PathNodeList.Count != 2) {
                     throw new Exception("Drop路线规划异常,点集数量不为2! 储位名:" + dropTask.EndNode);
                 }
