@@ -27,9 +27,10 @@ namespace WelbeLio.Service.Map
         private readonly INodeService _nodeService;
         private readonly ITurnAheadService _turnAheadService;
         private readonly IStorageService _storageService;
+        private readonly ILineData _lineData;
 
         public MapService(IUser user, IMapper mapper, IMapRepository mapRepository, ICurrentMapRepository currentMapRepository,
-            ICapacityService capacityService, ILineService lineService, INodeService nodeService, ITurnAheadService turnAheadService, IStorageService storageService)
+            ICapacityService capacityService, ILineService lineService, INodeService nodeService, ITurnAheadService turnAheadService, IStorageService storageService, ILineData lineData)
         {
             _user = user;
             _mapper = mapper;
@@ -40,6 +41,7 @@ namespace WelbeLio.Service.Map
             _nodeService = nodeService;
             _turnAheadService = turnAheadService;
             _storageService = storageService;
+            _lineData = lineData;
         }
 
         /// <summary>
@@ -157,6 +159,7 @@ namespace WelbeLio.Service.Map
             {
                 return ResponseDto.DbUpdateFailed();
             }
+            await _lineData.LineDataInit(); //当前地图的线路载入实时数据
             return ResponseDto.Success();
         }
 

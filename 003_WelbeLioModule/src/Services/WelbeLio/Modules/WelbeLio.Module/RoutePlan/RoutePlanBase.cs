@@ -28,8 +28,8 @@ namespace WelbeLio.Module.RoutePlan
         }
 
         /// <summary>
-        /// 修改起始点: 车辆在起始点死区内的线路端点上时返回该节点(1个点);
-        /// 车辆在线路中间时返回车辆位置和其在线路上的垂足(2个点, 寻径从垂足开始); 不在任何线路上时返回空集合
+        /// 修改起始点: 返回车辆位置和寻径起始点(2个点, 寻径从第二个点开始): 车辆在起始点死区内的线路端点上时为该节点,
+        /// 车辆在线路中间时为其在线路上的垂足; 不在任何线路上时返回空集合
         /// </summary>
         protected List<Point> GetStartPoint(double x, double y, out string startLineName, int floor = 1)
         {
@@ -48,6 +48,7 @@ namespace WelbeLio.Module.RoutePlan
             if (node.Line != null)
             {
                 startLineName = node.Line.Name;
+                result.Add(carPoint);
                 result.Add(node.Pt);
                 return result;
             }

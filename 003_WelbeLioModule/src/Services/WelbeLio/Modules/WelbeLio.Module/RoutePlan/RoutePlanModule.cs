@@ -94,6 +94,10 @@ namespace WelbeLio.Module.RoutePlan
                 {
                     return null;
                 }
+                if (!path.PathNodeList.Last().Equals(string.Concat(endPoint.X.ToString(), ",", endPoint.Y.ToString())))
+                {
+                    path.PathNodeList.Add(string.Concat(endPoint.X.ToString(), ",", endPoint.Y.ToString()));
+                }
                 bool flag = false;//设置车辆当前是否在线路上为false
                 if (lstStartPoint.Count == 2) //如果车辆正巧在路线上,就重新规划路线的前两个点
                 {
