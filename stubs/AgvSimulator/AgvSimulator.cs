@@ -5,7 +5,8 @@
 // the TaskID until the dispatcher answers ReceiveTaskDone = 1. It obeys pause / restore (ToPause 1/2 by the dispatcher,
 // 3/4 by hand), slow down (SlowDown 3/4), task stop / go on (NeedStop 1/2; a row with NeedStop = 1 stops at its end),
 // delete (TaskDo 4), force complete (TaskDo 2) and new rows for the running task (TaskDo 3). The battery drains as it
-// drives and charges while it sits at the end of a charge task (rows with ChargeLine = 1).
+// drives and charges while it sits at the end of a charge task (rows with ChargeLine = 1). A row that carries a control node
+// (ControlNodeName, StrategyNo, CurrentStepNo) is reported in the status once the AGV has done it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -195,6 +196,13 @@ namespace WelbeLio.Simulator
                 if (row.TineUpDown != 0)
                     Car.HaveGoods = row.TineUpDown == 2 ? 1 : 0; // 2 pick, 1 drop
                 Car.TaskDoneIndex = row.Index;
+                if (!string.IsNullOrEmpty(row.ControlNodeName))
+                {
+                    // reports the control node step reached; the dispatcher runs its actions, then answers NeedStop = 2
+                    Car.ControlNodeName = row.ControlNodeName;
+                    Car.StrategyNo = row.StrategyNo;
+                    Car.CurrentStepNo = row.CurrentStepNo;
+                }
                 if (row.NeedStop == 1)
                     Car.NeedStop = 1; // waits for NeedStop = 2
                 _row++;

@@ -5,6 +5,7 @@ using WelbeLio.Common.BaseElement;
 using WelbeLio.Common.Enums;
 using WelbeLio.Common.Extension;
 using WelbeLio.Core.Models;
+using WelbeLio.Core.Models.ControlNode;
 using WelbeLio.Core.Models.Task;
 using WelbeLio.Dto.AgvTask;
 using WelbeLio.Dto.Config;
@@ -48,7 +49,7 @@ namespace WelbeLio.Module.TaskManager
             ITaskRepository taskRepository, ITaskHistoryRepository taskHistoryRepository, ILineData lineData,
             ITaskTypeConfigRepository taskTypeConfigRepository, INodeRepository nodeRepository,
              IErrorRepository errorRepository, ISaeaClientMessage saeaClientMessage,
-             ITurnAheadRepository turnAheadRepository)
+             ITurnAheadRepository turnAheadRepository, IControlNodeModule controlNodeModule)
         {
             _mapper = mapper;
             _agvData = agvData;
@@ -68,6 +69,7 @@ namespace WelbeLio.Module.TaskManager
             _saeaClientMessage = saeaClientMessage;
             _lineData = lineData;
             _turnAheadRepository = turnAheadRepository;
+            _controlNodeModule = controlNodeModule;
         }
         private readonly IMapper _mapper;
         private readonly IAgvData _agvData; private readonly IAgvTaskData _agvTaskData;
@@ -87,6 +89,7 @@ namespace WelbeLio.Module.TaskManager
         private readonly IErrorRepository _errorRepository;
         private readonly ISaeaClientMessage _saeaClientMessage;
         private readonly ITurnAheadRepository _turnAheadRepository;
+        private readonly IControlNodeModule _controlNodeModule;
         private ILineData _lineData;
         public bool DispatcherStatus { get; set; } = true;
 
@@ -480,6 +483,18 @@ namespace WelbeLio.Module.TaskManager
                 netClientObject.CarModel.TaskBeginTime = DateTime.Now;
                 netClientObject.CarModel.BeginDate = DateTime.Now;
                 netClientObject.CarModel.RealTaskType = (int)task.TaskType;
+                //流程检测任务: 小车到达控制点时执行其配置的动作, 任务结束时取消
+                netClientObject.TrackTaskCts = new CancellationTokenSource();
+                var trackToken = netClientObject.TrackTaskCts.Token;
+                _ = Task.Run(async () =>
+                {
+                    var preStepNoModel = new PreStepNoModel();
+                    while (!trackToken.IsCancellationRequested)
+                    {
+                        _controlNodeModule.TrackControlNodeInfo(netClientObject, ref preStepNoModel);
+                        await Task.Delay(200);
+                    }
+                });
                 var pickIndex = netClientObject.TaskModel.TaskRows.FirstOrDefault(x => x.TineUpDown == 2);
                 netClientObject.PickIndex = pickIndex == null ? 0 : pickIndex.Index;
                 var dropIndex = netClientObject.TaskModel.TaskRows.FirstOrDefault(x => x.TineUpDown == 1);
