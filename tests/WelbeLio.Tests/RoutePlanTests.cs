@@ -14,6 +14,7 @@ using WelbeLio.Data.Map;
 using WelbeLio.Data.Storage;
 using WelbeLio.Entity.AgvTask;
 using WelbeLio.Entity.Map;
+using WelbeLio.IModule.RoutePlan;
 using WelbeLio.Module.RoutePlan;
 using WelbeLio.Module.TaskPlan;
 using WelbeLio.Repository.Config;
@@ -125,6 +126,37 @@ namespace WelbeLio.Tests
             }
         }
 
-        private static TaskInfoMes Step(string type, object mes) => new TaskInfoMes { GeneralType = type, TaskMes = JsonConvert.SerializeObject(mes) };
+        [Fact]
+        public async Task RouteFromANodeWhereSeveralLinesMeetRunsAlongTheLines()
+        {
+            // W(2000,6000) - X(8000,6000) - E(14000,6000), S(8000,2000) - X - N(8000,10000), W - CH(2000,10000), W - SB(2000,2000)
+            var program = new TestProgram();
+            var db = program.Database();
+            db.Insert(new MapEntity { MapName = "CX" });
+            db.Insert(new CurrentMapEntity { MapName = "CX" });
+            string[][] lines =
+            {
+                new[] { "WX", "2000,6000", "8000,6000", null }, new[] { "XE", "8000,6000", "14000,6000", "E" },
+                new[] { "SX", "8000,2000", "8000,6000", null }, new[] { "XN", "8000,6000", "8000,10000", "N" },
+                new[] { "WCH", "2000,6000", "2000,10000", "CH" }, new[] { "WSB", "2000,6000", "2000,2000", "SB" },
+            };
+            foreach (var l in lines)
+            {
+                db.Insert(new LineEntity { LineName = l[0], MapName = "CX", StartPoint = l[1], EndPoint = l[2], EndNodeName = l[3], SD = 2 });
+            }
+
+            await using (await program.StartAsync())
+            {
+                var routePlanModule = program.Get<IRoutePlanModule>();
+                var car = new NetClientObject { CarId = 1, CarModel = new CarModel { CarId = 1 }, CarObject = new CarObject { CarID = 1, CarX = 2000, CarY = 6000 } };
+                Assert.Equal(new[] { "2000,6000", "2000,10000" }, routePlanModule.GetFirstMovePath(new Point(2000, 6000), new Point(2000, 10000), "CH", car).PathNodeList);
+                Assert.Equal(new[] { "2000,6000", "8000,6000", "14000,6000" }, routePlanModule.GetFirstMovePath(new Point(2000, 6000), new Point(14000, 6000), "E", car).PathNodeList);
+            }
+        }
+
+        private static TaskInfoMes Step(string type, object mes)
+        {
+            return new TaskInfoMes { GeneralType = type, TaskMes = JsonConvert.SerializeObject(mes) };
+        }
     }
 }

@@ -331,7 +331,7 @@ namespace WelbeLio.Module.RoutePlan
                     var fun = (from a in startPathLsts.SelectMany(a => a, (a, b) => new { a, b })
                                from c in ePathLsts
                                select new { a, c }).SelectMany(eg => eg.c, (eg, d) => new { eg, d }).Where(fg => IsLineIntersect(fg.eg.a.b, fg.d))
-                               .Select(fg => fg.eg.a.a.Union(fg.eg.c)).ToList();
+                               .Select(fg => fg.eg.a.a.Take(fg.eg.a.a.IndexOf(fg.eg.a.b) + 1).Union(fg.eg.c.Skip(fg.eg.c.IndexOf(fg.d)))).ToList();
 
                     if (fun.Count() > 0)
                     {
