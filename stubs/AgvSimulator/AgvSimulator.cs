@@ -27,11 +27,12 @@ namespace WelbeLio.Simulator
         public CarObject Car { get; } = new CarObject();
         /// <summary>Driving speed in mm/s (half of it while slowed down)</summary>
         public double Speed { get; set; } = 1000;
-        public int StatusIntervalMs { get; set; } = 200;
+        /// <summary>Status message interval in ms</summary>
+        private const int StatusIntervalMs = 200;
         /// <summary>Battery % used per metre driven</summary>
-        public double DrainPerMetre { get; set; } = 0.05;
+        private const double DrainPerMetre = 0.05;
         /// <summary>Battery % charged per second on the charger</summary>
-        public double ChargePerSecond { get; set; } = 1;
+        private const double ChargePerSecond = 1;
 
         private readonly object _lock = new object();
         private TcpListener _listener;
@@ -90,17 +91,60 @@ namespace WelbeLio.Simulator
             }
         }
 
-        /// <summary>The dispatcher's messages may arrive split or joined: read them as a stream of JSON objects</summary>
+        /// <summary>The dispatcher's messages may arrive split or joined: each complete JSON object is acted on as soon as
+        /// its last byte has arrived (the braces are counted outside strings)</summary>
         private void ReadLoop(TcpClient client)
         {
             try
             {
-                var reader = new JsonTextReader(new StreamReader(client.GetStream(), Encoding.UTF8)) { SupportMultipleContent = true };
-                var serializer = new JsonSerializer();
-                while (reader.Read())
+                var stream = client.GetStream();
+                var decoder = Encoding.UTF8.GetDecoder();
+                var bytes = new byte[4096];
+                var chars = new char[Encoding.UTF8.GetMaxCharCount(bytes.Length)];
+                var text = new StringBuilder();
+                int depth = 0, count;
+                bool inString = false, escaped = false;
+                while ((count = stream.Read(bytes, 0, bytes.Length)) > 0)
                 {
-                    var message = serializer.Deserialize<TaskModel>(reader);
-                    lock (_lock) Handle(message);
+                    int charCount = decoder.GetChars(bytes, 0, count, chars, 0);
+                    for (int i = 0; i < charCount; i++)
+                    {
+                        char c = chars[i];
+                        if (depth == 0 && c != '{')
+                        {
+                            continue;
+                        }
+                        text.Append(c);
+                        if (inString)
+                        {
+                            if (escaped)
+                            {
+                                escaped = false;
+                            }
+                            else
+                            {
+                                escaped = c == '\\';
+                                inString = c != '"';
+                            }
+                        }
+                        else if (c == '"')
+                        {
+                            inString = true;
+                        }
+                        else if (c == '{')
+                        {
+                            depth++;
+                        }
+                        else if (c == '}' && --depth == 0)
+                        {
+                            var message = JsonConvert.DeserializeObject<TaskModel>(text.ToString());
+                            text.Clear();
+                            lock (_lock)
+                            {
+                                Handle(message);
+                            }
+                        }
+                    }
                 }
             }
             catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is JsonException)

@@ -14,7 +14,10 @@ namespace WelbeLio.Simulator
             var options = new Dictionary<string, string>();
             for (int i = 0; i + 1 < args.Length; i += 2)
                 options[args[i].TrimStart('-')] = args[i + 1];
-            double Option(string name, double value) => options.TryGetValue(name, out var text) ? double.Parse(text, CultureInfo.InvariantCulture) : value;
+            double Option(string name, double value)
+            {
+                return options.TryGetValue(name, out var text) ? double.Parse(text, CultureInfo.InvariantCulture) : value;
+            }
             if (!options.ContainsKey("port"))
             {
                 Console.WriteLine("usage: AgvSimulator --port PORT [--car-id 1] [--x 0 --y 0 (mm)] [--angle 0 (degrees)] [--battery 100 (%)] [--speed 1000 (mm/s)]");
