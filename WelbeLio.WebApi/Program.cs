@@ -2,11 +2,14 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Diagnostics;
+using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using SqlSugar;
 using WelbeLio.Common.Auth;
+using WelbeLio.Dto.ResponseDto;
 using WelbeLio.IData.Agv;
 using WelbeLio.IData.AgvTask;
 using WelbeLio.IData.Config;
@@ -28,7 +31,7 @@ namespace WelbeLio.WebApi
         }
 
         /// <summary>
-        /// Builds the program (DI of every part), loads the live data, starts the background modules and the web host.
+        /// 创建程序(各部分的依赖注入), 加载实时数据, 启动后台模块和 Web 主机
         /// </summary>
         public static async Task<WebApplication> StartAsync(string[] args)
         {
@@ -42,7 +45,15 @@ namespace WelbeLio.WebApi
             RegisterByConvention(services);
 
             var app = builder.Build();
-            app.MapGet("/", () => "WelbeLio AGV dispatcher");
+            //服务或模块抛出的异常: 以接口的 JSON 格式返回异常信息, 代码 500
+            app.UseExceptionHandler(errorApp =>
+            {
+                errorApp.Run(context =>
+                {
+                    var error = context.Features.Get<IExceptionHandlerFeature>().Error;
+                    return context.Response.WriteAsJsonAsync(ResponseDto.Fail(500, error.Message));
+                });
+            });
             app.MapControllers();
 
             await InitAsync(app.Services);
@@ -51,16 +62,17 @@ namespace WelbeLio.WebApi
         }
 
         /// <summary>
-        /// Every class that implements its I&lt;Name&gt; interface is registered against all its WelbeLio interfaces,
-        /// one instance for all of them: services per request, everything else (data, modules, repositories) single.
+        /// 实现了同名接口 I&lt;类名&gt; 的类按其全部接口注册, 各接口共用一个实例: 服务每个请求一个, 其余(数据、模块、仓储)单例
         /// </summary>
         private static void RegisterByConvention(IServiceCollection services)
         {
-            var types = typeof(Program).Assembly.GetTypes()
-                .Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition && t.Namespace != null && t.Namespace.StartsWith("WelbeLio."))
-                .Where(t => t.GetInterfaces().Any(i => i.Name == "I" + t.Name));
-            foreach (var type in types)
+            foreach (var type in typeof(Program).Assembly.GetTypes())
             {
+                if (!type.IsClass || type.IsAbstract || type.IsGenericTypeDefinition || type.Namespace == null || !type.Namespace.StartsWith("WelbeLio.")
+                    || !type.GetInterfaces().Any(i => i.Name == "I" + type.Name))
+                {
+                    continue;
+                }
                 var lifetime = type.Namespace.StartsWith("WelbeLio.Service.") ? ServiceLifetime.Scoped : ServiceLifetime.Singleton;
                 services.Add(new ServiceDescriptor(type, type, lifetime));
                 foreach (var contract in type.GetInterfaces())
@@ -71,8 +83,7 @@ namespace WelbeLio.WebApi
         }
 
         /// <summary>
-        /// Creates the tables, loads the configurations, lines, storages and AGVs into the live data classes, then starts
-        /// the background modules.
+        /// 建表, 把配置、线路、库位和车辆加载到实时数据类中, 再启动后台模块
         /// </summary>
         private static async Task InitAsync(IServiceProvider provider)
         {

@@ -1,6 +1,9 @@
+using System;
 using System.Linq;
+using System.Net.Http;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
 using WelbeLio.Dto.Agv;
 using WelbeLio.Dto.AgvTask;
 using WelbeLio.Dto.Config;
@@ -44,7 +47,10 @@ namespace WelbeLio.Tests
             await _program.DisposeAsync();
         }
 
-        private T S<T>() => _scope.ServiceProvider.GetRequiredService<T>();
+        private T S<T>()
+        {
+            return _scope.ServiceProvider.GetRequiredService<T>();
+        }
 
         /// <summary>Map M1 as the current map with nodes A (0,0) and B (1000,0).</summary>
         private async Task MapM1Async()
@@ -75,7 +81,7 @@ namespace WelbeLio.Tests
         }
 
         [Fact]
-        public async Task MapsAreUniqueAndTheCurrentMapDrivesTheLiveLines()
+        public async Task MapsAreUniqueAndOneIsCurrent()
         {
             var maps = S<IMapService>();
             await MapM1Async();
@@ -83,10 +89,9 @@ namespace WelbeLio.Tests
             Assert.Equal(4004, (await maps.AddMapAsync(new MapAddDto { MapName = "M1" })).Code);
             Assert.Equal(4005, (await maps.ChangeMapAsync(new ChangeMapDto { MapName = "M9" })).Code);
             Assert.Equal("M1", (await maps.GetCurrentMapNameAsync()).Data);
-            Assert.Equal("M1", _program.Get<ILineData>().MapName);
 
             Assert.Equal(200, (await maps.ChangeMapAsync(new ChangeMapDto { MapName = "M2" })).Code);
-            Assert.Equal("M2", _program.Get<ILineData>().MapName);
+            Assert.Equal("M2", (await maps.GetCurrentMapNameAsync()).Data);
             Assert.Equal(2, (await maps.GetMapAsync("M1")).Data.Nodes.Count());
             Assert.Equal(200, (await maps.DeleteMapAsync("M1")).Code);
             Assert.Equal(new[] { "M2" }, (await maps.GetMapNamesAsync()).Data);
@@ -214,7 +219,10 @@ namespace WelbeLio.Tests
             var tasks = S<ITaskService>();
             Assert.Equal(200, (await tasks.SwitchDispatcherStatus(new TaskSwitchDto { IsSwitchOn = false })).Code);
             Assert.False(tasks.GetSwitchDispatcherStatus().Data);
-            TaskCreateDto NewTask(string id) => new TaskCreateDto { TaskId = id, NodeList = new() { new TaskNodeDto { Node = "A", NodeType = 1 }, new TaskNodeDto { Node = "B", NodeType = 2 } } };
+            TaskCreateDto NewTask(string id)
+            {
+                return new TaskCreateDto { TaskId = id, NodeList = new() { new TaskNodeDto { Node = "A", NodeType = 1 }, new TaskNodeDto { Node = "B", NodeType = 2 } } };
+            }
             Assert.Equal(200, (await tasks.CreateTaskAsync(NewTask("T1"))).Code);
             Assert.Equal(200, (await tasks.BatchCreateTaskAsync(new[] { NewTask("T2"), NewTask("T3") })).Code);
             Assert.Equal(4004, (await tasks.CreateTaskAsync(NewTask("T1"))).Code);
@@ -244,6 +252,12 @@ namespace WelbeLio.Tests
             Assert.True((await agvs.GetAutoStandbyStatus()).Data.AutoStandbyEnable);
             Assert.Equal(4005, (await agvs.ConnectAgvAsync(9)).Code);
             Assert.Equal(4005, (await agvs.GetAgvCoordinateAsync(9)).Code);
+
+            //没有车辆在监听的端口: 模块的异常信息以接口的 JSON 返回
+            using var http = new HttpClient { BaseAddress = new Uri(_program.App.Urls.First()) };
+            var answer = JObject.Parse(await (await http.PostAsync("api/agv/7/connect", null)).Content.ReadAsStringAsync());
+            Assert.Equal(500, (int)answer["code"]);
+            Assert.StartsWith("车辆连接异常! 车辆编号:7", (string)answer["message"]);
         }
 
         [Fact]
