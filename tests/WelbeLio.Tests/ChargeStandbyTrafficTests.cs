@@ -7,7 +7,6 @@ using WelbeLio.Dto.AgvTask;
 using WelbeLio.IRepository.AgvTask;
 using WelbeLio.IService.Agv;
 using WelbeLio.IService.AgvTask;
-using WelbeLio.Module.TrafficManager;
 using Xunit;
 
 namespace WelbeLio.Tests
@@ -20,7 +19,7 @@ namespace WelbeLio.Tests
         [Fact]
         public async Task LowBatteryAgvIsSentToChargeOnlyWithAutoChargeOn()
         {
-            await using var program = await new TestProgram().StartAsync();
+            await using var program = new TestProgram();
             var agv = await TaskFlowTests.SetUpAsync(program, battery: 20);
             try
             {
@@ -42,7 +41,7 @@ namespace WelbeLio.Tests
         [Fact]
         public async Task IdleAgvAwayFromItsStandbyNodeIsSentThereWithAutoStandbyOn()
         {
-            await using var program = await new TestProgram().StartAsync();
+            await using var program = new TestProgram();
             var agv = await TaskFlowTests.SetUpAsync(program, x: 9000, y: 1000);
             try
             {
@@ -61,13 +60,12 @@ namespace WelbeLio.Tests
         [Fact]
         public async Task AgvStopsBeforeAnotherOnItsWayAndGoesOnWhenTheWayIsClear()
         {
-            await using var program = await new TestProgram().StartAsync();
+            await using var program = new TestProgram();
             var agv = await TaskFlowTests.SetUpAsync(program);
             var parked = await TaskFlowTests.AddAgvAsync(program, 2, 5000, 1000); // on J1, on car 1's way to P
             agv.Speed = 1000;
             try
             {
-                TrafficManagerModule.IntilMap(); // the traffic grid of the map's lines, as at the program's start
                 using var scope = program.App.Services.CreateScope();
                 await scope.ServiceProvider.GetRequiredService<ITaskService>().CreateTaskAsync(new TaskCreateDto
                 {

@@ -4,14 +4,20 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
+using WelbeLio.Common.Enums;
+using WelbeLio.Core.Models.Agv;
 using WelbeLio.Dto.AgvTask;
 using WelbeLio.Dto.Config;
 using WelbeLio.Dto.Map;
+using WelbeLio.Entity.ControlNode;
+using WelbeLio.Entity.Map;
+using WelbeLio.IRepository.Agv;
 using WelbeLio.IRepository.AgvTask;
+using WelbeLio.IRepository.ControlNode;
+using WelbeLio.IRepository.System;
 using WelbeLio.IService.Agv;
 using WelbeLio.IService.AgvTask;
 using WelbeLio.IService.Config;
-using WelbeLio.IService.Map;
 using WelbeLio.IService.Storage;
 using WelbeLio.Simulator;
 using Xunit;
@@ -21,34 +27,37 @@ namespace WelbeLio.Tests
     public class TaskFlowTests
     {
         /// <summary>
-        /// Map M1 (S-J1 with P above J1 and D right of J1), its storages and car 1 on a simulated AGV, all through the services.
+        /// 地图 M1 (S-J1, J1 上方 P, J1 右方 D, S 上方 CH) 在启动前写入数据库, 像用户已画好的地图; 启动程序后通过服务加入
+        /// P、D 的库位和模拟车辆 1
         /// </summary>
         public static async Task<AgvSimulator> SetUpAsync(TestProgram program, double battery = 100, double x = 1000, double y = 1000)
         {
-            using var scope = program.App.Services.CreateScope();
-            var services = scope.ServiceProvider;
-            await services.GetRequiredService<IMapService>().AddMapAsync(new MapAddDto { MapName = "M1" });
-            await services.GetRequiredService<IMapService>().ChangeMapAsync(new ChangeMapDto { MapName = "M1" });
-            var nodes = new List<NodeDto>();
-            foreach (var (name, nodeX, nodeY) in new[] { ("S", 1000, 1000), ("J1", 5000, 1000), ("P", 5000, 4000), ("D", 9000, 1000), ("CH", 1000, 4000) })
+            var db = program.Database();
+            db.Insert(new MapEntity { MapName = "M1" });
+            db.Insert(new CurrentMapEntity { MapName = "M1" });
+            var points = new Dictionary<string, string> { { "S", "1000,1000" }, { "J1", "5000,1000" }, { "P", "5000,4000" }, { "D", "9000,1000" }, { "CH", "1000,4000" } };
+            foreach (var node in points)
             {
-                nodes.Add(new NodeDto { NodeName = name, MapName = "M1", X = nodeX, Y = nodeY });
+                var point = Common.BaseElement.Point.Parse(node.Value);
+                db.Insert(new NodeEntity { NodeName = node.Key, MapName = "M1", X = point.X, Y = point.Y });
             }
-            await services.GetRequiredService<INodeService>().BatchAddNodeAsync("M1", nodes);
-            await services.GetRequiredService<ILineService>().BatchAddLineAsync("M1", new[]
+            string[][] lines = { new[] { "L1", "S", "J1" }, new[] { "L2", "J1", "P" }, new[] { "L3", "J1", "D" }, new[] { "L4", "S", "CH" } };
+            foreach (var line in lines)
             {
-                new LineDto { LineName = "L1", MapName = "M1", StartPoint = "1000,1000", EndPoint = "5000,1000" },
-                new LineDto { LineName = "L2", MapName = "M1", StartPoint = "5000,1000", EndPoint = "5000,4000" },
-                new LineDto { LineName = "L3", MapName = "M1", StartPoint = "5000,1000", EndPoint = "9000,1000" },
-                new LineDto { LineName = "L4", MapName = "M1", StartPoint = "1000,1000", EndPoint = "1000,4000" },
-            });
-            await services.GetRequiredService<IStorageService>().AddStorageAsync(nodes[2]);
-            await services.GetRequiredService<IStorageService>().AddStorageAsync(nodes[3]);
+                db.Insert(new LineEntity { LineName = line[0], MapName = "M1", StartNodeName = line[1], EndNodeName = line[2], StartPoint = points[line[1]], EndPoint = points[line[2]], SD = 2 });
+            }
+            await program.StartAsync();
 
+            using var scope = program.App.Services.CreateScope();
+            var storages = scope.ServiceProvider.GetRequiredService<IStorageService>();
+            await storages.AddStorageAsync(new NodeDto { NodeName = "P", MapName = "M1", X = 5000, Y = 4000 });
+            await storages.AddStorageAsync(new NodeDto { NodeName = "D", MapName = "M1", X = 9000, Y = 1000 });
             return await AddAgvAsync(program, 1, x, y, battery);
         }
 
-        /// <summary>A simulated AGV on a free loopback port, configured, connected and joined to the dispatcher.</summary>
+        /// <summary>
+        /// 空闲本机端口上的模拟车辆: 配置、连接并加入调度
+        /// </summary>
         public static async Task<AgvSimulator> AddAgvAsync(TestProgram program, int carId, double x, double y, double battery = 100)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -67,40 +76,130 @@ namespace WelbeLio.Tests
             return agv;
         }
 
-        /// <summary>Waits up to the given seconds for the condition.</summary>
+        /// <summary>
+        /// 最多等待给定的秒数, 直到条件成立
+        /// </summary>
         public static async Task<bool> WaitAsync(Func<Task<bool>> condition, int seconds)
         {
             var deadline = DateTime.Now.AddSeconds(seconds);
             while (!await condition())
             {
                 if (DateTime.Now > deadline)
+                {
                     return false;
+                }
                 await Task.Delay(300);
             }
             return true;
         }
 
+        /// <summary>
+        /// 在 P 取货、在 D 放货的任务
+        /// </summary>
+        private static async Task<int> CreateTaskAsync(TestProgram program, string taskId, string pickNode = "P")
+        {
+            using var scope = program.App.Services.CreateScope();
+            return (await scope.ServiceProvider.GetRequiredService<ITaskService>().CreateTaskAsync(new TaskCreateDto
+            {
+                TaskId = taskId,
+                NodeList = new List<TaskNodeDto> { new TaskNodeDto { Node = pickNode, NodeType = 1 }, new TaskNodeDto { Node = "D", NodeType = 2 } },
+            })).Code;
+        }
+
         [Fact]
         public async Task PickAndDropTaskReachesTheAgvAndEndsInHistory()
         {
-            await using var program = await new TestProgram().StartAsync();
+            await using var program = new TestProgram();
             var agv = await SetUpAsync(program);
             try
             {
-                using var scope = program.App.Services.CreateScope();
-                var created = await scope.ServiceProvider.GetRequiredService<ITaskService>().CreateTaskAsync(new TaskCreateDto
-                {
-                    TaskId = "T1",
-                    NodeList = new List<TaskNodeDto> { new TaskNodeDto { Node = "P", NodeType = 1 }, new TaskNodeDto { Node = "D", NodeType = 2 } },
-                });
-                Assert.Equal(200, created.Code);
+                Assert.Equal(200, await CreateTaskAsync(program, "T1"));
 
                 var history = program.Get<ITaskHistoryRepository>();
                 Assert.True(await WaitAsync(() => history.IsAnyAsync(x => x.TaskId == "T1"), 60));
                 var done = await history.QuerySingleAsync(x => x.TaskId == "T1");
-                Assert.Equal((1, Common.Enums.AgvTaskStatus.Completed), (done.CarId, done.TaskStatus));
+                Assert.Equal((1, AgvTaskStatus.Completed), (done.CarId, done.TaskStatus));
                 // the AGV drove the route: pick at P (5000,4000), then drop at D and back out to J1
                 Assert.Equal((5000d, 1000d), (agv.Car.CarX, agv.Car.CarY));
+            }
+            finally
+            {
+                agv.Stop();
+            }
+        }
+
+        [Fact]
+        public async Task RunningTaskPausesWhereItIsAndGoesOnWhenRestored()
+        {
+            await using var program = new TestProgram();
+            var agv = await SetUpAsync(program);
+            agv.Speed = 1000;
+            try
+            {
+                Assert.Equal(200, await CreateTaskAsync(program, "T1"));
+                Assert.True(await WaitAsync(() => Task.FromResult(agv.Car.TaskID == "T1" && agv.Car.CarX > 1500), 20));
+
+                using var scope = program.App.Services.CreateScope();
+                var tasks = scope.ServiceProvider.GetRequiredService<ITaskService>();
+                Assert.Equal(200, (await tasks.PauseTaskAsync("T1")).Code);
+                Assert.True(await WaitAsync(() => Task.FromResult(agv.Car.NeedStop == 1), 5));
+                double x = agv.Car.CarX;
+                await Task.Delay(1000);
+                Assert.Equal(x, agv.Car.CarX);
+
+                Assert.Equal(200, (await tasks.RestoreTaskAsync("T1")).Code);
+                Assert.True(await WaitAsync(() => program.Get<ITaskHistoryRepository>().IsAnyAsync(x => x.TaskId == "T1"), 60));
+            }
+            finally
+            {
+                agv.Stop();
+            }
+        }
+
+        [Fact]
+        public async Task ControlNodeStopsTheAgvUntilTheExternalSystemAnswers()
+        {
+            await using var program = new TestProgram();
+            var agv = await SetUpAsync(program);
+            try
+            {
+                // J1 往 P 方向 (45°-135°): 外部接口写, 到达后停车
+                await program.Get<IControlNodeRepository>().InsertAsync(new ControlNodeEntity
+                {
+                    Name = "J1", NodePoint = "5000,1000", StrategyNo = 1, Enable = 1, StartAngle = 45, EndAngle = 135,
+                    MajorStepNo = 1, StepNo = 1, NeedStop = 1, Action = (int)ActionType.外部接口写,
+                });
+                Assert.Equal(200, await CreateTaskAsync(program, "T1"));
+
+                var interfaces = program.Get<IControlNodeInterfaceRepository>();
+                Assert.True(await WaitAsync(() => Task.FromResult(interfaces.QueryWriteFlag("J1", "T1") == 1), 30));
+                await Task.Delay(1000);
+                Assert.Equal((5000d, 1000d, 1), (agv.Car.CarX, agv.Car.CarY, agv.Car.NeedStop));
+
+                interfaces.UpdateWriteFlag("J1", "T1", 2, null); // 外部系统完成
+                Assert.True(await WaitAsync(() => program.Get<ITaskHistoryRepository>().IsAnyAsync(x => x.TaskId == "T1"), 60));
+            }
+            finally
+            {
+                agv.Stop();
+            }
+        }
+
+        [Fact]
+        public async Task HeartbeatsAndTaskErrorsAreWrittenToTheDatabase()
+        {
+            await using var program = new TestProgram();
+            var agv = await SetUpAsync(program, battery: 80);
+            try
+            {
+                var heartbeats = program.Get<IAgvHeartbeatRepository>();
+                Assert.True(await WaitAsync(() => heartbeats.IsAnyAsync(x => x.CarId == 1 && x.X == 1000 && x.Electricity == 80), 10));
+
+                // 取货点 Z 不在地图上: 规划失败, 错误经缓冲区写入数据库, 任务标记为异常
+                Assert.Equal(200, await CreateTaskAsync(program, "T9", "Z"));
+                Assert.True(await WaitAsync(() => program.Get<IErrorRepository>().IsAnyAsync(x => x.TaskId == "T9"), 20));
+                var task = await program.Get<ITaskRepository>().GetTask("T9");
+                Assert.Equal((int)AgvStatusUIEnum.exception, task.StatusUI);
             }
             finally
             {

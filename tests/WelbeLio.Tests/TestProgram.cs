@@ -9,30 +9,42 @@ using WelbeLio.WebApi;
 namespace WelbeLio.Tests
 {
     /// <summary>
-    /// The program as Program.cs joins it, on a temporary SQLite file and a free loopback port.
+    /// 按 Program.cs 组装的程序, 使用临时 SQLite 文件和空闲的本机端口; 释放时删除该文件
     /// </summary>
     public sealed class TestProgram : IAsyncDisposable
     {
-        public readonly string ConnectionString = $"Data Source={Path.Combine(Path.GetTempPath(), $"welbelio-{Guid.NewGuid():N}.db")}";
+        private readonly string _file = Path.Combine(Path.GetTempPath(), $"welbelio-{Guid.NewGuid():N}.db");
 
         public WebApplication App { get; private set; }
 
-        /// <summary>The database before the program starts, to put rows in it as a user would have.</summary>
+        /// <summary>
+        /// 程序启动前的数据库, 像用户已经录入的那样写入数据
+        /// </summary>
         public SqlSugarClient Database()
         {
-            var db = new SqlSugarClient(ConnectionString);
+            var db = new SqlSugarClient($"Data Source={_file}");
             db.InitTables(typeof(Program).Assembly);
             return db;
         }
 
         public async Task<TestProgram> StartAsync()
         {
-            App = await Program.StartAsync(new[] { $"--ConnectionStrings:Default={ConnectionString}", "--Urls=http://127.0.0.1:0" });
+            App = await Program.StartAsync(new[] { $"--ConnectionStrings:Default=Data Source={_file}", "--Urls=http://127.0.0.1:0" });
             return this;
         }
 
-        public T Get<T>() => App.Services.GetRequiredService<T>();
+        public T Get<T>()
+        {
+            return App.Services.GetRequiredService<T>();
+        }
 
-        public async ValueTask DisposeAsync() => await App.DisposeAsync();
+        public async ValueTask DisposeAsync()
+        {
+            if (App != null)
+            {
+                await App.DisposeAsync();
+            }
+            File.Delete(_file);
+        }
     }
 }

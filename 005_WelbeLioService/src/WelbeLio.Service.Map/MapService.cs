@@ -27,10 +27,9 @@ namespace WelbeLio.Service.Map
         private readonly INodeService _nodeService;
         private readonly ITurnAheadService _turnAheadService;
         private readonly IStorageService _storageService;
-        private readonly ILineData _lineData;
 
         public MapService(IUser user, IMapper mapper, IMapRepository mapRepository, ICurrentMapRepository currentMapRepository,
-            ICapacityService capacityService, ILineService lineService, INodeService nodeService, ITurnAheadService turnAheadService, IStorageService storageService, ILineData lineData)
+            ICapacityService capacityService, ILineService lineService, INodeService nodeService, ITurnAheadService turnAheadService, IStorageService storageService)
         {
             _user = user;
             _mapper = mapper;
@@ -41,7 +40,6 @@ namespace WelbeLio.Service.Map
             _nodeService = nodeService;
             _turnAheadService = turnAheadService;
             _storageService = storageService;
-            _lineData = lineData;
         }
 
         /// <summary>
@@ -159,7 +157,6 @@ namespace WelbeLio.Service.Map
             {
                 return ResponseDto.DbUpdateFailed();
             }
-            await _lineData.LineDataInit(); //当前地图的线路载入实时数据
             return ResponseDto.Success();
         }
 
