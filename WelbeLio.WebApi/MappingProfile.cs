@@ -16,7 +16,7 @@ using WelbeLio.Entity.System;
 namespace WelbeLio.WebApi
 {
     /// <summary>
-    /// The Entity/Dto maps the services, data classes and modules use.
+    /// 服务、数据类和模块所用的实体/Dto映射
     /// </summary>
     public class MappingProfile : Profile
     {

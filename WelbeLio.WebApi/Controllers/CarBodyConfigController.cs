@@ -8,7 +8,7 @@ using WelbeLio.IService.Config;
 namespace WelbeLio.WebApi.Controllers
 {
     /// <summary>
-    /// Agv车体配置: api/config/carbody
+    /// Agv车体配置接口: api/config/carbody
     /// </summary>
     [ApiController]
     [Route("api/config/carbody")]
@@ -21,19 +21,49 @@ namespace WelbeLio.WebApi.Controllers
             _carBodyConfigService = carBodyConfigService;
         }
 
+        /// <summary>
+        /// 分页查询车体配置
+        /// </summary>
         [HttpGet]
-        public Task<PageResponseDto<CarBodyConfigDto>> GetPage([FromQuery] PageRequestDto pageRequest) => _carBodyConfigService.GetCarBodyConfigsAsync(pageRequest);
+        public Task<PageResponseDto<CarBodyConfigDto>> GetPage([FromQuery] PageRequestDto pageRequest)
+        {
+            return _carBodyConfigService.GetCarBodyConfigsAsync(pageRequest);
+        }
 
+        /// <summary>
+        /// 得到一个Agv的车体配置
+        /// </summary>
         [HttpGet("{carId:int}")]
-        public Task<IResponseDto<CarBodyConfigDto>> Get([FromRoute] int carId) => _carBodyConfigService.GetCarBodyConfigAsync(carId);
+        public Task<IResponseDto<CarBodyConfigDto>> Get([FromRoute] int carId)
+        {
+            return _carBodyConfigService.GetCarBodyConfigAsync(carId);
+        }
 
+        /// <summary>
+        /// 添加Agv车体配置
+        /// </summary>
         [HttpPost]
-        public Task<IResponseDto> Add([FromBody] CarBodyConfigDto carBodyConfig) => _carBodyConfigService.AddCarBodyConfigAsync(carBodyConfig);
+        public Task<IResponseDto> Add([FromBody] CarBodyConfigDto carBodyConfig)
+        {
+            return _carBodyConfigService.AddCarBodyConfigAsync(carBodyConfig);
+        }
 
+        /// <summary>
+        /// 修改Agv车体配置
+        /// </summary>
         [HttpPut]
-        public Task<IResponseDto> Update([FromBody] CarBodyConfigDto carBodyConfig) => _carBodyConfigService.UpdateCarBodyConfigAsync(carBodyConfig);
+        public Task<IResponseDto> Update([FromBody] CarBodyConfigDto carBodyConfig)
+        {
+            return _carBodyConfigService.UpdateCarBodyConfigAsync(carBodyConfig);
+        }
 
+        /// <summary>
+        /// 删除Agv车体配置
+        /// </summary>
         [HttpDelete("{carId:int}")]
-        public Task<IResponseDto> Delete([FromRoute] int carId) => _carBodyConfigService.DeleteCarBodyConfigAsync(carId);
+        public Task<IResponseDto> Delete([FromRoute] int carId)
+        {
+            return _carBodyConfigService.DeleteCarBodyConfigAsync(carId);
+        }
     }
 }

@@ -7,7 +7,7 @@ using WelbeLio.IService.Config;
 namespace WelbeLio.WebApi.Controllers
 {
     /// <summary>
-    /// 充电配置: api/config/charge
+    /// 充电配置接口: api/config/charge
     /// </summary>
     [ApiController]
     [Route("api/config/charge")]
@@ -20,10 +20,22 @@ namespace WelbeLio.WebApi.Controllers
             _chargeConfigService = chargeConfigService;
         }
 
+        /// <summary>
+        /// 获取充电配置
+        /// </summary>
         [HttpGet]
-        public Task<IResponseDto<ChargeConfigDto>> Get() => _chargeConfigService.GetChargeConfigAsync();
+        public Task<IResponseDto<ChargeConfigDto>> Get()
+        {
+            return _chargeConfigService.GetChargeConfigAsync();
+        }
 
+        /// <summary>
+        /// 修改充电配置
+        /// </summary>
         [HttpPut]
-        public Task<IResponseDto> Update([FromBody] ChargeConfigDto chargeConfig) => _chargeConfigService.UpdateChargeConfigAsync(chargeConfig);
+        public Task<IResponseDto> Update([FromBody] ChargeConfigDto chargeConfig)
+        {
+            return _chargeConfigService.UpdateChargeConfigAsync(chargeConfig);
+        }
     }
 }

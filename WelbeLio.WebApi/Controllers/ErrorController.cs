@@ -8,7 +8,7 @@ using WelbeLio.IService.System;
 namespace WelbeLio.WebApi.Controllers
 {
     /// <summary>
-    /// 系统错误: api/error
+    /// 系统错误接口: api/error
     /// </summary>
     [ApiController]
     [Route("api/error")]
@@ -21,13 +21,31 @@ namespace WelbeLio.WebApi.Controllers
             _errorService = errorService;
         }
 
+        /// <summary>
+        /// 获取错误列表
+        /// </summary>
         [HttpGet]
-        public Task<IResponseDto<IEnumerable<ErrorDto>>> GetAll() => _errorService.GetErrorsAsync();
+        public Task<IResponseDto<IEnumerable<ErrorDto>>> GetAll()
+        {
+            return _errorService.GetErrorsAsync();
+        }
 
+        /// <summary>
+        /// 删除错误
+        /// </summary>
         [HttpDelete("{id:int}")]
-        public Task<IResponseDto> Delete([FromRoute] int id) => _errorService.DeleteErrorAsync(id);
+        public Task<IResponseDto> Delete([FromRoute] int id)
+        {
+            return _errorService.DeleteErrorAsync(id);
+        }
 
+        /// <summary>
+        /// 关闭错误
+        /// </summary>
         [HttpPost("{id:int}/close")]
-        public Task<IResponseDto> Close([FromRoute] int id) => _errorService.CloseErrorAsync(id);
+        public Task<IResponseDto> Close([FromRoute] int id)
+        {
+            return _errorService.CloseErrorAsync(id);
+        }
     }
 }

@@ -8,7 +8,7 @@ using WelbeLio.IService.Map;
 namespace WelbeLio.WebApi.Controllers
 {
     /// <summary>
-    /// 地图: api/map
+    /// 地图接口: api/map
     /// </summary>
     [ApiController]
     [Route("api/map")]
@@ -21,22 +21,58 @@ namespace WelbeLio.WebApi.Controllers
             _mapService = mapService;
         }
 
+        /// <summary>
+        /// 获取地图名称列表
+        /// </summary>
         [HttpGet]
-        public Task<IResponseDto<IEnumerable<string>>> GetNames() => _mapService.GetMapNamesAsync();
+        public Task<IResponseDto<IEnumerable<string>>> GetNames()
+        {
+            return _mapService.GetMapNamesAsync();
+        }
 
+        /// <summary>
+        /// 获取当前地图名
+        /// </summary>
         [HttpGet("current")]
-        public Task<IResponseDto<string>> GetCurrent() => _mapService.GetCurrentMapNameAsync();
+        public Task<IResponseDto<string>> GetCurrent()
+        {
+            return _mapService.GetCurrentMapNameAsync();
+        }
 
+        /// <summary>
+        /// 切换当前地图
+        /// </summary>
         [HttpPut("current")]
-        public Task<IResponseDto> Change([FromBody] ChangeMapDto changeMap) => _mapService.ChangeMapAsync(changeMap);
+        public Task<IResponseDto> Change([FromBody] ChangeMapDto changeMap)
+        {
+            return _mapService.ChangeMapAsync(changeMap);
+        }
 
+        /// <summary>
+        /// 获取地图
+        /// </summary>
         [HttpGet("{mapName}")]
-        public Task<IResponseDto<MapDto>> Get([FromRoute] string mapName) => _mapService.GetMapAsync(mapName);
+        public Task<IResponseDto<MapDto>> Get([FromRoute] string mapName)
+        {
+            return _mapService.GetMapAsync(mapName);
+        }
 
+        /// <summary>
+        /// 根据地图具体信息添加地图
+        /// </summary>
         [HttpPost]
-        public Task<IResponseDto> Add([FromBody] MapAddDto map) => _mapService.AddMapAsync(map);
+        public Task<IResponseDto> Add([FromBody] MapAddDto map)
+        {
+            return _mapService.AddMapAsync(map);
+        }
 
+        /// <summary>
+        /// 删除地图
+        /// </summary>
         [HttpDelete("{mapName}")]
-        public Task<IResponseDto> Delete([FromRoute] string mapName) => _mapService.DeleteMapAsync(mapName);
+        public Task<IResponseDto> Delete([FromRoute] string mapName)
+        {
+            return _mapService.DeleteMapAsync(mapName);
+        }
     }
 }

@@ -7,7 +7,7 @@ using WelbeLio.IService.Config;
 namespace WelbeLio.WebApi.Controllers
 {
     /// <summary>
-    /// 系统基本配置: api/config/sysbase
+    /// 系统基本配置接口: api/config/sysbase
     /// </summary>
     [ApiController]
     [Route("api/config/sysbase")]
@@ -20,10 +20,22 @@ namespace WelbeLio.WebApi.Controllers
             _sysBaseConfigService = sysBaseConfigService;
         }
 
+        /// <summary>
+        /// 获取系统基本配置
+        /// </summary>
         [HttpGet]
-        public Task<IResponseDto<SysBaseConfigDto>> Get() => _sysBaseConfigService.GetSysBaseConfigAsync();
+        public Task<IResponseDto<SysBaseConfigDto>> Get()
+        {
+            return _sysBaseConfigService.GetSysBaseConfigAsync();
+        }
 
+        /// <summary>
+        /// 修改系统基本配置
+        /// </summary>
         [HttpPut]
-        public Task<IResponseDto> Update([FromBody] SysBaseConfigDto sysBaseConfig) => _sysBaseConfigService.UpdateSysBaseConfigAsync(sysBaseConfig);
+        public Task<IResponseDto> Update([FromBody] SysBaseConfigDto sysBaseConfig)
+        {
+            return _sysBaseConfigService.UpdateSysBaseConfigAsync(sysBaseConfig);
+        }
     }
 }

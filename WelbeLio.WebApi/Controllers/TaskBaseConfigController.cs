@@ -7,7 +7,7 @@ using WelbeLio.IService.Config;
 namespace WelbeLio.WebApi.Controllers
 {
     /// <summary>
-    /// 任务基本配置: api/config/taskbase
+    /// 任务基本配置接口: api/config/taskbase
     /// </summary>
     [ApiController]
     [Route("api/config/taskbase")]
@@ -20,10 +20,22 @@ namespace WelbeLio.WebApi.Controllers
             _taskBaseConfigService = taskBaseConfigService;
         }
 
+        /// <summary>
+        /// 获取任务基本配置
+        /// </summary>
         [HttpGet]
-        public Task<IResponseDto<TaskBaseConfigDto>> Get() => _taskBaseConfigService.GetTaskBaseConfigAsync();
+        public Task<IResponseDto<TaskBaseConfigDto>> Get()
+        {
+            return _taskBaseConfigService.GetTaskBaseConfigAsync();
+        }
 
+        /// <summary>
+        /// 修改任务基本配置
+        /// </summary>
         [HttpPut]
-        public Task<IResponseDto> Update([FromBody] TaskBaseConfigDto taskBaseConfig) => _taskBaseConfigService.UpdateTaskBaseConfigAsync(taskBaseConfig);
+        public Task<IResponseDto> Update([FromBody] TaskBaseConfigDto taskBaseConfig)
+        {
+            return _taskBaseConfigService.UpdateTaskBaseConfigAsync(taskBaseConfig);
+        }
     }
 }

@@ -7,7 +7,7 @@ using WelbeLio.IService.Config;
 namespace WelbeLio.WebApi.Controllers
 {
     /// <summary>
-    /// 任务规划配置: api/config/taskplan
+    /// 任务规划配置接口: api/config/taskplan
     /// </summary>
     [ApiController]
     [Route("api/config/taskplan")]
@@ -20,10 +20,22 @@ namespace WelbeLio.WebApi.Controllers
             _taskPlanConfigService = taskPlanConfigService;
         }
 
+        /// <summary>
+        /// 获取任务规划配置
+        /// </summary>
         [HttpGet]
-        public Task<IResponseDto<TaskPlanConfigDto>> Get() => _taskPlanConfigService.GetTaskPlanConfigAsync();
+        public Task<IResponseDto<TaskPlanConfigDto>> Get()
+        {
+            return _taskPlanConfigService.GetTaskPlanConfigAsync();
+        }
 
+        /// <summary>
+        /// 修改任务规划配置
+        /// </summary>
         [HttpPut]
-        public Task<IResponseDto> Update([FromBody] TaskPlanConfigDto taskPlanConfig) => _taskPlanConfigService.UpdateTaskPlanConfigAsync(taskPlanConfig);
+        public Task<IResponseDto> Update([FromBody] TaskPlanConfigDto taskPlanConfig)
+        {
+            return _taskPlanConfigService.UpdateTaskPlanConfigAsync(taskPlanConfig);
+        }
     }
 }

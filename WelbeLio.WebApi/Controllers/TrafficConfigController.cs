@@ -7,7 +7,7 @@ using WelbeLio.IService.Config;
 namespace WelbeLio.WebApi.Controllers
 {
     /// <summary>
-    /// 交通管制配置: api/config/traffic
+    /// 交通管制配置接口: api/config/traffic
     /// </summary>
     [ApiController]
     [Route("api/config/traffic")]
@@ -20,10 +20,22 @@ namespace WelbeLio.WebApi.Controllers
             _trafficConfigService = trafficConfigService;
         }
 
+        /// <summary>
+        /// 获取交通管制配置
+        /// </summary>
         [HttpGet]
-        public Task<IResponseDto<TrafficConfigDto>> Get() => _trafficConfigService.GetTrafficConfigAsync();
+        public Task<IResponseDto<TrafficConfigDto>> Get()
+        {
+            return _trafficConfigService.GetTrafficConfigAsync();
+        }
 
+        /// <summary>
+        /// 修改交通管制配置
+        /// </summary>
         [HttpPut]
-        public Task<IResponseDto> Update([FromBody] TrafficConfigDto trafficConfig) => _trafficConfigService.UpdateTrafficConfigAsync(trafficConfig);
+        public Task<IResponseDto> Update([FromBody] TrafficConfigDto trafficConfig)
+        {
+            return _trafficConfigService.UpdateTrafficConfigAsync(trafficConfig);
+        }
     }
 }

@@ -8,7 +8,7 @@ using WelbeLio.IService.Map;
 namespace WelbeLio.WebApi.Controllers
 {
     /// <summary>
-    /// 转弯提前量: api/map/{mapName}/turnahead
+    /// 转向点接口: api/map/{mapName}/turnahead
     /// </summary>
     [ApiController]
     [Route("api/map/{mapName}/turnahead")]
@@ -21,31 +21,85 @@ namespace WelbeLio.WebApi.Controllers
             _turnAheadService = turnAheadService;
         }
 
+        /// <summary>
+        /// 获取多个转向点
+        /// </summary>
         [HttpGet]
-        public Task<IResponseDto<IEnumerable<TurnAheadDto>>> GetAll([FromRoute] string mapName) => _turnAheadService.GetTurnAheadsAsync(mapName);
+        public Task<IResponseDto<IEnumerable<TurnAheadDto>>> GetAll([FromRoute] string mapName)
+        {
+            return _turnAheadService.GetTurnAheadsAsync(mapName);
+        }
 
+        /// <summary>
+        /// 获取单个转向点
+        /// </summary>
         [HttpGet("{turnAheadName}")]
-        public Task<IResponseDto<TurnAheadDto>> Get([FromRoute] string mapName, [FromRoute] string turnAheadName) => _turnAheadService.GetTurnAheadAsync(mapName, turnAheadName);
+        public Task<IResponseDto<TurnAheadDto>> Get([FromRoute] string mapName, [FromRoute] string turnAheadName)
+        {
+            return _turnAheadService.GetTurnAheadAsync(mapName, turnAheadName);
+        }
 
+        /// <summary>
+        /// 添加转向点
+        /// </summary>
         [HttpPost]
-        public Task<IResponseDto> Add([FromRoute] string mapName, [FromBody] TurnAheadDto turnAhead) => _turnAheadService.AddTurnAheadAsync(mapName, turnAhead);
+        public Task<IResponseDto> Add([FromRoute] string mapName, [FromBody] TurnAheadDto turnAhead)
+        {
+            return _turnAheadService.AddTurnAheadAsync(mapName, turnAhead);
+        }
 
+        /// <summary>
+        /// 更新转向点
+        /// </summary>
         [HttpPut("{turnAheadName}")]
-        public Task<IResponseDto> Update([FromRoute] string mapName, [FromRoute] string turnAheadName, [FromBody] TurnAheadDto turnAhead) => _turnAheadService.UpdateTurnAheadAsync(mapName, turnAheadName, turnAhead);
+        public Task<IResponseDto> Update([FromRoute] string mapName, [FromRoute] string turnAheadName, [FromBody] TurnAheadDto turnAhead)
+        {
+            return _turnAheadService.UpdateTurnAheadAsync(mapName, turnAheadName, turnAhead);
+        }
 
+        /// <summary>
+        /// 删除转向点
+        /// </summary>
         [HttpDelete("{turnAheadName}")]
-        public Task<IResponseDto> Delete([FromRoute] string mapName, [FromRoute] string turnAheadName) => _turnAheadService.DeleteTurnAheadAsync(mapName, turnAheadName);
+        public Task<IResponseDto> Delete([FromRoute] string mapName, [FromRoute] string turnAheadName)
+        {
+            return _turnAheadService.DeleteTurnAheadAsync(mapName, turnAheadName);
+        }
 
+        /// <summary>
+        /// 删除地图下所有转向点
+        /// </summary>
         [HttpDelete]
-        public Task<IResponseDto> DeleteAll([FromRoute] string mapName) => _turnAheadService.DeleteTurnAheadAsync(mapName);
+        public Task<IResponseDto> DeleteAll([FromRoute] string mapName)
+        {
+            return _turnAheadService.DeleteTurnAheadAsync(mapName);
+        }
 
+        /// <summary>
+        /// 批量添加转向点
+        /// </summary>
         [HttpPost("batch")]
-        public Task<IResponseDto> BatchAdd([FromRoute] string mapName, [FromBody] IEnumerable<TurnAheadDto> turnAheads) => _turnAheadService.BatchAddTurnAheadAsync(mapName, turnAheads);
+        public Task<IResponseDto> BatchAdd([FromRoute] string mapName, [FromBody] IEnumerable<TurnAheadDto> turnAheads)
+        {
+            return _turnAheadService.BatchAddTurnAheadAsync(mapName, turnAheads);
+        }
 
+        /// <summary>
+        /// 批量更新转向点
+        /// </summary>
         [HttpPut("batch")]
-        public Task<IResponseDto> BatchUpdate([FromRoute] string mapName, [FromBody] IEnumerable<TurnAheadDto> turnAheads) => _turnAheadService.BatchUpdateTurnAheadAsync(mapName, turnAheads);
+        public Task<IResponseDto> BatchUpdate([FromRoute] string mapName, [FromBody] IEnumerable<TurnAheadDto> turnAheads)
+        {
+            return _turnAheadService.BatchUpdateTurnAheadAsync(mapName, turnAheads);
+        }
 
+        /// <summary>
+        /// 批量删除转向点
+        /// </summary>
         [HttpDelete("batch")]
-        public Task<IResponseDto> BatchDelete([FromRoute] string mapName, [FromBody] IEnumerable<TurnAheadDto> turnAheads) => _turnAheadService.BatchDeleteTurnAheadAsync(mapName, turnAheads);
+        public Task<IResponseDto> BatchDelete([FromRoute] string mapName, [FromBody] IEnumerable<TurnAheadDto> turnAheads)
+        {
+            return _turnAheadService.BatchDeleteTurnAheadAsync(mapName, turnAheads);
+        }
     }
 }
