@@ -10,6 +10,9 @@ namespace WelbeLio.Common.Attributes
     {
         public PointAttribute() : base("{0} must be a point \"X,Y\"") { }
 
-        public override bool IsValid(object value) => Point.TryParse(value as string, out _);
+        public override bool IsValid(object value)
+        {
+            return Point.TryParse(value as string, out _);
+        }
     }
 }

@@ -9,6 +9,9 @@ namespace WelbeLio.Common.Attributes
     {
         public PositiveIntegerAttribute() : base("{0} must be a positive integer") { }
 
-        public override bool IsValid(object value) => value is int number && number > 0;
+        public override bool IsValid(object value)
+        {
+            return value is int number && number > 0;
+        }
     }
 }

@@ -22,6 +22,12 @@ namespace WelbeLio.Common.Auth
             _accessor = accessor;
         }
 
-        public string Name => _accessor.HttpContext?.User?.Identity?.Name;
+        public string Name
+        {
+            get
+            {
+                return _accessor.HttpContext?.User?.Identity?.Name;
+            }
+        }
     }
 }

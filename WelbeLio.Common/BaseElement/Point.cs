@@ -41,7 +41,10 @@ namespace WelbeLio.Common.BaseElement
             return true;
         }
 
-        public override string ToString() => string.Concat(X.ToString(CultureInfo.InvariantCulture), ",", Y.ToString(CultureInfo.InvariantCulture));
+        public override string ToString()
+        {
+            return string.Concat(X.ToString(CultureInfo.InvariantCulture), ",", Y.ToString(CultureInfo.InvariantCulture));
+        }
     }
 
     public static class PointExtension
@@ -49,6 +52,9 @@ namespace WelbeLio.Common.BaseElement
         /// <summary>
         /// 坐标相同
         /// </summary>
-        public static bool EqualTo(this Point point, Point other) => point.X == other.X && point.Y == other.Y;
+        public static bool EqualTo(this Point point, Point other)
+        {
+            return point.X == other.X && point.Y == other.Y;
+        }
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 
 namespace WelbeLio.Common.Helpers
 {
@@ -14,8 +13,12 @@ namespace WelbeLio.Common.Helpers
             {
                 return;
             }
-            foreach (var sourceProperty in source.GetType().GetProperties().Where(x => x.CanRead))
+            foreach (var sourceProperty in source.GetType().GetProperties())
             {
+                if (!sourceProperty.CanRead)
+                {
+                    continue;
+                }
                 if (ignoreProp != null && ignoreProp.Contains(sourceProperty.Name))
                 {
                     continue;

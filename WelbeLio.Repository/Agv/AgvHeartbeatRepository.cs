@@ -12,8 +12,14 @@ namespace WelbeLio.Repository.Agv
         {
         }
 
-        public Task<bool> AddAgvHeartbeatAsync(AgvHeartbeatEntity entity) => InsertAsync(entity);
+        public Task<bool> AddAgvHeartbeatAsync(AgvHeartbeatEntity entity)
+        {
+            return InsertAsync(entity);
+        }
 
-        public Task<bool> UpdateAgvHeartbeatAsync(AgvHeartbeatEntity entity) => UpdateByAsync(entity, x => x.CarId == entity.CarId);
+        public Task<bool> UpdateAgvHeartbeatAsync(AgvHeartbeatEntity entity)
+        {
+            return UpdateByAsync(entity, x => x.CarId == entity.CarId);
+        }
     }
 }

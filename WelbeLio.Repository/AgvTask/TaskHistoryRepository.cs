@@ -13,9 +13,14 @@ namespace WelbeLio.Repository.AgvTask
         {
         }
 
-        public Task<bool> InsertTaskHistory(TaskHistoryEntity entity) => InsertAsync(entity);
+        public Task<bool> InsertTaskHistory(TaskHistoryEntity entity)
+        {
+            return InsertAsync(entity);
+        }
 
         public Task<List<TaskHistoryEntity>> GetTaskHistoryAsync(int page, int pageSize, RefAsync<int> totalCount)
-            => Db.Queryable<TaskHistoryEntity>().OrderByDescending(x => x.Id).ToPageListAsync(page, pageSize, totalCount);
+        {
+            return Db.Queryable<TaskHistoryEntity>().OrderByDescending(x => x.Id).ToPageListAsync(page, pageSize, totalCount);
+        }
     }
 }

@@ -17,26 +17,46 @@ namespace WelbeLio.Repository.AgvTask
         {
         }
 
-        public Task<TaskEntity> GetTask(string taskId) => QuerySingleAsync(x => x.TaskId == taskId);
+        public Task<TaskEntity> GetTask(string taskId)
+        {
+            return QuerySingleAsync(x => x.TaskId == taskId);
+        }
 
-        public async Task<IEnumerable<TaskEntity>> GetUnDoingTasks() => await QueryAsync(x => x.TaskStatus == AgvTaskStatus.UnExecute);
+        public async Task<IEnumerable<TaskEntity>> GetUnDoingTasks()
+        {
+            return await QueryAsync(x => x.TaskStatus == AgvTaskStatus.UnExecute);
+        }
 
         public List<TaskEntity> GetUnDoneTasks()
-            => Db.Queryable<TaskEntity>().Where(x => x.TaskStatus == AgvTaskStatus.UnExecute || x.TaskStatus == AgvTaskStatus.Going).ToList();
+        {
+            return Db.Queryable<TaskEntity>().Where(x => x.TaskStatus == AgvTaskStatus.UnExecute || x.TaskStatus == AgvTaskStatus.Going).ToList();
+        }
 
         // 未执行的充电任务: 执行中的由 GetDoingChargeTasks 另查 (ChargeStandbyModule 分开处理两者)
         public List<TaskEntity> GetUnDoneChargeTasks(int carId)
-            => Db.Queryable<TaskEntity>().Where(x => x.CarId == carId && x.TaskType == TaskType.Charge && x.TaskStatus == AgvTaskStatus.UnExecute).ToList();
+        {
+            return Db.Queryable<TaskEntity>().Where(x => x.CarId == carId && x.TaskType == TaskType.Charge && x.TaskStatus == AgvTaskStatus.UnExecute).ToList();
+        }
 
         public List<TaskEntity> GetDoingChargeTasks(int carId)
-            => Db.Queryable<TaskEntity>().Where(x => x.CarId == carId && x.TaskType == TaskType.Charge && x.TaskStatus == AgvTaskStatus.Going).ToList();
+        {
+            return Db.Queryable<TaskEntity>().Where(x => x.CarId == carId && x.TaskType == TaskType.Charge && x.TaskStatus == AgvTaskStatus.Going).ToList();
+        }
 
-        public bool IsAnyChargeTask(int carId) => IsAnyUnDoneTask(carId, TaskType.Charge);
+        public bool IsAnyChargeTask(int carId)
+        {
+            return IsAnyUnDoneTask(carId, TaskType.Charge);
+        }
 
-        public bool IsAnyStandByTask(int carId) => IsAnyUnDoneTask(carId, TaskType.StandBy);
+        public bool IsAnyStandByTask(int carId)
+        {
+            return IsAnyUnDoneTask(carId, TaskType.StandBy);
+        }
 
         private bool IsAnyUnDoneTask(int carId, TaskType taskType)
-            => Db.Queryable<TaskEntity>().Where(x => x.CarId == carId && x.TaskType == taskType
+        {
+            return Db.Queryable<TaskEntity>().Where(x => x.CarId == carId && x.TaskType == taskType
                 && (x.TaskStatus == AgvTaskStatus.UnExecute || x.TaskStatus == AgvTaskStatus.Going)).Any();
+        }
     }
 }

@@ -13,10 +13,19 @@ namespace WelbeLio.Repository.Base
         {
         }
 
-        public Task<TEntity> GetConfigAsync() => Db.Queryable<TEntity>().FirstAsync();
+        public Task<TEntity> GetConfigAsync()
+        {
+            return Db.Queryable<TEntity>().FirstAsync();
+        }
 
-        public Task<bool> InsertConfigAsync(TEntity entity) => InsertAsync(entity);
+        public Task<bool> InsertConfigAsync(TEntity entity)
+        {
+            return InsertAsync(entity);
+        }
 
-        public Task<bool> UpdateConfigAsync(TEntity entity) => UpdateByAsync(entity, x => true);
+        public Task<bool> UpdateConfigAsync(TEntity entity)
+        {
+            return UpdateByAsync(entity, x => true);
+        }
     }
 }

@@ -13,12 +13,24 @@ namespace WelbeLio.Repository.Config
         {
         }
 
-        public Task<List<CarBaseConfigEntity>> GetConfigsAsync() => QueryAsync();
+        public Task<List<CarBaseConfigEntity>> GetConfigsAsync()
+        {
+            return QueryAsync();
+        }
 
-        public Task<CarBaseConfigEntity> GetConfigAsync(int carId) => QuerySingleAsync(x => x.CarId == carId);
+        public Task<CarBaseConfigEntity> GetConfigAsync(int carId)
+        {
+            return QuerySingleAsync(x => x.CarId == carId);
+        }
 
-        public Task<bool> InsertConfigAsync(CarBaseConfigEntity entity) => InsertAsync(entity);
+        public Task<bool> InsertConfigAsync(CarBaseConfigEntity entity)
+        {
+            return InsertAsync(entity);
+        }
 
-        public Task<bool> UpdateConfigAsync(CarBaseConfigEntity entity) => UpdateByAsync(entity, x => x.CarId == entity.CarId);
+        public Task<bool> UpdateConfigAsync(CarBaseConfigEntity entity)
+        {
+            return UpdateByAsync(entity, x => x.CarId == entity.CarId);
+        }
     }
 }

@@ -13,12 +13,24 @@ namespace WelbeLio.Repository.Config
         {
         }
 
-        public Task<List<CarBodyConfigEntity>> GetConfigsAsync() => QueryAsync();
+        public Task<List<CarBodyConfigEntity>> GetConfigsAsync()
+        {
+            return QueryAsync();
+        }
 
-        public Task<CarBodyConfigEntity> GetConfigAsync(int carId) => QuerySingleAsync(x => x.CarId == carId);
+        public Task<CarBodyConfigEntity> GetConfigAsync(int carId)
+        {
+            return QuerySingleAsync(x => x.CarId == carId);
+        }
 
-        public Task<bool> InsertConfigAsync(CarBodyConfigEntity entity) => InsertAsync(entity);
+        public Task<bool> InsertConfigAsync(CarBodyConfigEntity entity)
+        {
+            return InsertAsync(entity);
+        }
 
-        public Task<bool> UpdateConfigAsync(CarBodyConfigEntity entity) => UpdateByAsync(entity, x => x.CarId == entity.CarId);
+        public Task<bool> UpdateConfigAsync(CarBodyConfigEntity entity)
+        {
+            return UpdateByAsync(entity, x => x.CarId == entity.CarId);
+        }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using SqlSugar;
 using WelbeLio.Entity.Config;
 using WelbeLio.IRepository.Config;
@@ -17,8 +16,16 @@ namespace WelbeLio.Repository.Config
         public List<int> GetCarPriority(int customerTaskType)
         {
             var config = QuerySingle(x => x.CustomerTaskType == customerTaskType);
-            return config?.CarPriority?.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
-                .Where(id => int.TryParse(id, out _)).Select(int.Parse).ToList();
+            if (config?.CarPriority == null)
+            {
+                return null;
+            }
+            List<int> carIds = new List<int>();
+            foreach (var id in config.CarPriority.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+            {
+                carIds.Add(int.Parse(id));
+            }
+            return carIds;
         }
     }
 }

@@ -11,6 +11,9 @@ namespace WelbeLio.Repository.Config
         {
         }
 
-        public TrafficConfigEntity GetConfig() => Db.Queryable<TrafficConfigEntity>().First();
+        public TrafficConfigEntity GetConfig()
+        {
+            return Db.Queryable<TrafficConfigEntity>().First();
+        }
     }
 }

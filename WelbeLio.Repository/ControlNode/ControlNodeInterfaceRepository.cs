@@ -15,15 +15,31 @@ namespace WelbeLio.Repository.ControlNode
         }
 
         public bool UpdateReadFlag(string nodeName, string taskId, int readFlag, string flagAddress)
-            => Update(x => new ControlNodeInterfaceEntity { TaskID = taskId, ReadFlag = readFlag, FlagAddress = flagAddress }, x => x.NodeName == nodeName)
-               || Insert(new ControlNodeInterfaceEntity { NodeName = nodeName, TaskID = taskId, ReadFlag = readFlag, FlagAddress = flagAddress });
+        {
+            if (Update(x => new ControlNodeInterfaceEntity { TaskID = taskId, ReadFlag = readFlag, FlagAddress = flagAddress }, x => x.NodeName == nodeName))
+            {
+                return true;
+            }
+            return Insert(new ControlNodeInterfaceEntity { NodeName = nodeName, TaskID = taskId, ReadFlag = readFlag, FlagAddress = flagAddress });
+        }
 
-        public int QueryReadFlag(string nodeName, string taskId) => QuerySingle(x => x.NodeName == nodeName && x.TaskID == taskId)?.ReadFlag ?? 0;
+        public int QueryReadFlag(string nodeName, string taskId)
+        {
+            return QuerySingle(x => x.NodeName == nodeName && x.TaskID == taskId)?.ReadFlag ?? 0;
+        }
 
         public bool UpdateWriteFlag(string nodeName, string taskId, int writeFlag, string flagAddress)
-            => Update(x => new ControlNodeInterfaceEntity { TaskID = taskId, WriteFlag = writeFlag, FlagAddress = flagAddress }, x => x.NodeName == nodeName)
-               || Insert(new ControlNodeInterfaceEntity { NodeName = nodeName, TaskID = taskId, WriteFlag = writeFlag, FlagAddress = flagAddress });
+        {
+            if (Update(x => new ControlNodeInterfaceEntity { TaskID = taskId, WriteFlag = writeFlag, FlagAddress = flagAddress }, x => x.NodeName == nodeName))
+            {
+                return true;
+            }
+            return Insert(new ControlNodeInterfaceEntity { NodeName = nodeName, TaskID = taskId, WriteFlag = writeFlag, FlagAddress = flagAddress });
+        }
 
-        public int QueryWriteFlag(string nodeName, string taskId) => QuerySingle(x => x.NodeName == nodeName && x.TaskID == taskId)?.WriteFlag ?? 0;
+        public int QueryWriteFlag(string nodeName, string taskId)
+        {
+            return QuerySingle(x => x.NodeName == nodeName && x.TaskID == taskId)?.WriteFlag ?? 0;
+        }
     }
 }

@@ -13,6 +13,8 @@ namespace WelbeLio.Repository.Map
         }
 
         public Task<bool> UpdateCapacityAsync(string mapName, string capacityName, CapacityEntity entity)
-            => UpdateByAsync(entity, x => x.MapName == mapName && x.CapacityName == capacityName);
+        {
+            return UpdateByAsync(entity, x => x.MapName == mapName && x.CapacityName == capacityName);
+        }
     }
 }

@@ -15,9 +15,19 @@ namespace WelbeLio.Repository.Map
         {
         }
 
-        public async Task<string> GetCurrentMapName() => (await Db.Queryable<CurrentMapEntity>().FirstAsync())?.MapName;
+        public async Task<string> GetCurrentMapName()
+        {
+            CurrentMapEntity currentMap = await Db.Queryable<CurrentMapEntity>().FirstAsync();
+            return currentMap?.MapName;
+        }
 
         public async Task<bool> UpdateCurrentMapAsync(CurrentMapEntity entity)
-            => await IsAnyAsync() ? await UpdateByAsync(entity, x => true) : await InsertAsync(entity);
+        {
+            if (await IsAnyAsync())
+            {
+                return await UpdateByAsync(entity, x => true);
+            }
+            return await InsertAsync(entity);
+        }
     }
 }

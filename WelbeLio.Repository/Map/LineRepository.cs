@@ -13,7 +13,10 @@ namespace WelbeLio.Repository.Map
         {
         }
 
-        public Task<List<LineEntity>> GetLinesAsync(string mapName) => QueryAsync(x => x.MapName == mapName);
+        public Task<List<LineEntity>> GetLinesAsync(string mapName)
+        {
+            return QueryAsync(x => x.MapName == mapName);
+        }
 
         public LineEntity GetLine(string lineName)
         {
@@ -21,7 +24,10 @@ namespace WelbeLio.Repository.Map
             return QuerySingle(x => x.LineName == lineName && (mapName == null || x.MapName == mapName));
         }
 
-        public int GetLineType(string lineName) => GetLine(lineName)?.LineType ?? -1;
+        public int GetLineType(string lineName)
+        {
+            return GetLine(lineName)?.LineType ?? -1;
+        }
 
         public string GetLineName(string nodeName)
         {
@@ -31,6 +37,8 @@ namespace WelbeLio.Repository.Map
         }
 
         public Task<bool> UpdateLineAsync(string mapName, string lineName, LineEntity entity)
-            => UpdateByAsync(entity, x => x.MapName == mapName && x.LineName == lineName);
+        {
+            return UpdateByAsync(entity, x => x.MapName == mapName && x.LineName == lineName);
+        }
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 using SqlSugar;
 using WelbeLio.Entity.Map;
@@ -28,6 +27,15 @@ namespace WelbeLio.Repository.Map
             return map;
         }
 
-        public async Task<IEnumerable<string>> GetMapNamesAsync() => (await QueryAsync()).Select(x => x.MapName).ToList();
+        public async Task<IEnumerable<string>> GetMapNamesAsync()
+        {
+            List<MapEntity> maps = await QueryAsync();
+            List<string> mapNames = new List<string>();
+            foreach (var map in maps)
+            {
+                mapNames.Add(map.MapName);
+            }
+            return mapNames;
+        }
     }
 }

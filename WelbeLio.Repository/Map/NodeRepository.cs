@@ -13,7 +13,10 @@ namespace WelbeLio.Repository.Map
         {
         }
 
-        public int GetFloor(string nodeName) => GetNode(nodeName)?.Floor ?? 1;
+        public int GetFloor(string nodeName)
+        {
+            return GetNode(nodeName)?.Floor ?? 1;
+        }
 
         public string GetNodePoint(string nodeName)
         {
@@ -21,10 +24,16 @@ namespace WelbeLio.Repository.Map
             return node == null ? null : new Point(node.X, node.Y).ToString();
         }
 
-        public async Task<string> GetNodeNameAsync(double x, double y) => (await QuerySingleAsync(n => n.X == x && n.Y == y))?.NodeName;
+        public async Task<string> GetNodeNameAsync(double x, double y)
+        {
+            NodeEntity node = await QuerySingleAsync(n => n.X == x && n.Y == y);
+            return node?.NodeName;
+        }
 
         public Task<bool> UpdateNodeAsync(string mapName, string nodeName, NodeEntity entity)
-            => UpdateByAsync(entity, x => x.MapName == mapName && x.NodeName == nodeName);
+        {
+            return UpdateByAsync(entity, x => x.MapName == mapName && x.NodeName == nodeName);
+        }
 
         private NodeEntity GetNode(string nodeName)
         {

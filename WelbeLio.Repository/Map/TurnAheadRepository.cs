@@ -19,6 +19,8 @@ namespace WelbeLio.Repository.Map
         }
 
         public Task<bool> UpdateTurnAheadAsync(string mapName, string turnAheadName, TurnAheadEntity entity)
-            => UpdateByAsync(entity, x => x.MapName == mapName && x.TurnAheadName == turnAheadName);
+        {
+            return UpdateByAsync(entity, x => x.MapName == mapName && x.TurnAheadName == turnAheadName);
+        }
     }
 }

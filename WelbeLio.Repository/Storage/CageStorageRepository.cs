@@ -13,6 +13,8 @@ namespace WelbeLio.Repository.Storage
         }
 
         public Task<bool> UpdateCageStorageAsync(string deviceName, CageStorageEntity entity)
-            => UpdateByAsync(entity, x => x.DeviceName == deviceName);
+        {
+            return UpdateByAsync(entity, x => x.DeviceName == deviceName);
+        }
     }
 }

@@ -13,6 +13,8 @@ namespace WelbeLio.Repository.Storage
         }
 
         public Task<bool> UpdateStorageInfoAsync(StorageInfoEntity entity, string storageName, int layer, int carId)
-            => UpdateByAsync(entity, x => x.Name == storageName && x.Layer == layer && x.CarId == carId);
+        {
+            return UpdateByAsync(entity, x => x.Name == storageName && x.Layer == layer && x.CarId == carId);
+        }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the Cowboy.Sockets TCP client (not served here): a plain TCP client on System.Net.Sockets
-// with only the members the dispatcher calls. Each block of bytes read is handed to the dispatcher as it came.
+// Cowboy.Sockets TCP 客户端的替身 (此处无法获取该包): 基于 System.Net.Sockets 的普通 TCP 客户端,
+// 只提供调度程序用到的成员。每次读到的一块字节原样交给 dispatcher。
 using System;
 using System.Net;
 using System.Net.Sockets;
@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace Cowboy.Sockets
 {
-    /// <summary>Receives the client's connect / data / disconnect events.</summary>
+    /// <summary>接收客户端的连接 / 数据 / 断开事件</summary>
     public interface ITcpSocketSaeaClientMessageDispatcher
     {
         Task OnServerConnected(TcpSocketSaeaClient client);
@@ -57,7 +57,14 @@ namespace Cowboy.Sockets
         {
             var socket = _socket;
             if (socket == null) return;
-            try { socket.Shutdown(SocketShutdown.Both); } catch (SocketException) { }
+            try
+            {
+                socket.Shutdown(SocketShutdown.Both);
+            }
+            catch (SocketException)
+            {
+                // 连接已断开, 忽略, 直接关闭
+            }
             socket.Close();
         }
 
@@ -72,8 +79,14 @@ namespace Cowboy.Sockets
                     await _dispatcher.OnServerDataReceived(this, buffer, 0, count);
                 }
             }
-            catch (SocketException) { }
-            catch (ObjectDisposedException) { }
+            catch (SocketException)
+            {
+                // 连接断开, 结束接收
+            }
+            catch (ObjectDisposedException)
+            {
+                // socket 已关闭 (Shutdown), 结束接收
+            }
             if (_socket == socket) _socket = null;
             socket.Dispose();
             await _dispatcher.OnServerDisconnected(this);

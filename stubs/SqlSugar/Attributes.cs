@@ -1,10 +1,10 @@
-// Stand-in for SqlSugarCore (not served here): the table/column attributes and RefAsync<T>
-// that the entities and repositories use. The SQL work is done by SqlSugarClient in this folder.
+// SqlSugarCore 的替身 (此处无法获取该包): 实体和仓储用到的表/列特性以及 RefAsync<T>。
+// SQL 操作由本目录的 SqlSugarClient 完成。
 using System;
 
 namespace SqlSugar
 {
-    /// <summary>Table name of an entity.</summary>
+    /// <summary>实体对应的表名</summary>
     [AttributeUsage(AttributeTargets.Class, Inherited = true)]
     public class SugarTable : Attribute
     {
@@ -16,7 +16,7 @@ namespace SqlSugar
         public string TableName { get; }
     }
 
-    /// <summary>Column options of a property.</summary>
+    /// <summary>属性对应的列选项</summary>
     [AttributeUsage(AttributeTargets.Property, Inherited = true)]
     public class SugarColumn : Attribute
     {
@@ -31,11 +31,9 @@ namespace SqlSugar
         public string ColumnDataType { get; set; }
     }
 
-    /// <summary>A value an async method hands back through an argument (e.g. a page's total count).</summary>
+    /// <summary>异步方法通过参数带回的值 (如分页查询的总行数)</summary>
     public class RefAsync<T>
     {
-        public RefAsync() { }
-
         public RefAsync(T value)
         {
             Value = value;
@@ -43,10 +41,14 @@ namespace SqlSugar
 
         public T Value { get; set; }
 
-        public static implicit operator RefAsync<T>(T value) => new RefAsync<T>(value);
+        public static implicit operator RefAsync<T>(T value)
+        {
+            return new RefAsync<T>(value);
+        }
 
-        public static implicit operator T(RefAsync<T> value) => value.Value;
-
-        public override string ToString() => Value?.ToString();
+        public static implicit operator T(RefAsync<T> value)
+        {
+            return value.Value;
+        }
     }
 }

@@ -1,7 +1,7 @@
-// Stand-in for SqlSugarCore's SqlSugarClient (not served here): only the calls the repositories make.
-// The SQL work is done by linq2db over SQLite (Microsoft.Data.Sqlite). Table and column names, key, identity,
-// nullable and ignored columns come from SugarTable / SugarColumn (SugarMetadataReader.cs).
-// Every call opens its own DataConnection, so one client serves background threads and requests at the same time.
+// SqlSugarCore 中 SqlSugarClient 的替身 (此处无法获取该包): 只提供仓储用到的调用。
+// SQL 操作由 linq2db 在 SQLite (Microsoft.Data.Sqlite) 上完成。表名、列名、主键、自增、
+// 可空和忽略的列取自 SugarTable / SugarColumn (见 SugarMetadataReader.cs)。
+// 每次调用都打开自己的 DataConnection, 因此一个客户端可同时服务后台线程和请求。
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,12 +16,12 @@ using LinqToDB.Mapping;
 
 namespace SqlSugar
 {
-    /// <summary>Database client: queries, insert, update, delete and table creation.</summary>
+    /// <summary>数据库客户端: 查询、插入、修改、删除和建表</summary>
     public class SqlSugarClient
     {
         private readonly DataOptions _options;
 
-        /// <param name="connectionString">SQLite connection string, e.g. "Data Source=welbelio.db".</param>
+        /// <param name="connectionString">SQLite 连接字符串, 如 "Data Source=welbelio.db"</param>
         public SqlSugarClient(string connectionString)
         {
             var mappingSchema = new MappingSchema();
@@ -29,9 +29,15 @@ namespace SqlSugar
             _options = new DataOptions().UseSQLite(connectionString, SQLiteProvider.Microsoft).UseMappingSchema(mappingSchema);
         }
 
-        internal DataConnection Open() => new DataConnection(_options);
+        internal DataConnection Open()
+        {
+            return new DataConnection(_options);
+        }
 
-        public SugarQueryable<T> Queryable<T>() where T : class => new SugarQueryable<T>(this, q => q);
+        public SugarQueryable<T> Queryable<T>() where T : class
+        {
+            return new SugarQueryable<T>(this, q => q);
+        }
 
         public int Insert<T>(T entity) where T : class
         {
@@ -45,14 +51,14 @@ namespace SqlSugar
             return await db.InsertAsync(entity);
         }
 
-        /// <summary>Updates the row with the entity's key.</summary>
+        /// <summary>按实体的主键修改该行</summary>
         public async Task<int> UpdateAsync<T>(T entity) where T : class
         {
             await using var db = Open();
             return await db.UpdateAsync(entity);
         }
 
-        /// <summary>Sets the columns given in <paramref name="columns"/> on every row matching <paramref name="where"/>.</summary>
+        /// <summary>对满足 <paramref name="where"/> 的每一行设置 <paramref name="columns"/> 中给出的列</summary>
         public int Update<T>(Expression<Func<T, T>> columns, Expression<Func<T, bool>> where) where T : class
         {
             using var db = Open();
@@ -66,8 +72,8 @@ namespace SqlSugar
         }
 
         /// <summary>
-        /// Writes the entity's values into the first row matching <paramref name="where"/>; the key and
-        /// <paramref name="ignoreColumns"/> keep the row's values (they are copied into the entity).
+        /// 把实体的值写入满足 <paramref name="where"/> 的第一行; 主键和 <paramref name="ignoreColumns"/>
+        /// 保留该行原来的值 (这些值会复制到实体中)
         /// </summary>
         public async Task<int> UpdateWhereAsync<T>(T entity, Expression<Func<T, bool>> where, params string[] ignoreColumns) where T : class
         {
@@ -99,13 +105,17 @@ namespace SqlSugar
             return await db.GetTable<T>().DeleteAsync(where);
         }
 
-        /// <summary>Creates the missing table of every class with [SugarTable] in the assembly.</summary>
+        /// <summary>为程序集中每个带 [SugarTable] 的类创建尚不存在的表</summary>
         public void InitTables(Assembly assembly)
         {
             using var db = Open();
             var createTable = typeof(SqlSugarClient).GetMethod(nameof(CreateTable), BindingFlags.NonPublic | BindingFlags.Static);
-            foreach (var type in assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && t.GetCustomAttribute<SugarTable>() != null))
+            foreach (var type in assembly.GetTypes())
             {
+                if (!type.IsClass || type.IsAbstract || type.GetCustomAttribute<SugarTable>() == null)
+                {
+                    continue;
+                }
                 createTable.MakeGenericMethod(type).Invoke(null, new object[] { db });
             }
         }
@@ -116,7 +126,7 @@ namespace SqlSugar
         }
     }
 
-    /// <summary>A query on one table, run on its own connection when a result is asked for.</summary>
+    /// <summary>单表查询, 取结果时在自己的连接上执行</summary>
     public class SugarQueryable<T> where T : class
     {
         private readonly SqlSugarClient _client;
@@ -128,30 +138,57 @@ namespace SqlSugar
             _query = query;
         }
 
-        public SugarQueryable<T> Where(Expression<Func<T, bool>> predicate) => new SugarQueryable<T>(_client, q => _query(q).Where(predicate));
-
-        public SugarQueryable<T> OrderByDescending<TKey>(Expression<Func<T, TKey>> key) => new SugarQueryable<T>(_client, q => _query(q).OrderByDescending(key));
-
-        public List<T> ToList() => Run(q => q.ToList());
-
-        /// <summary>The first row, or null.</summary>
-        public T First() => Run(q => q.FirstOrDefault());
-
-        public bool Any() => Run(q => q.Any());
-
-        public Task<List<T>> ToListAsync() => RunAsync(q => q.ToListAsync());
-
-        /// <summary>The first row, or null.</summary>
-        public Task<T> FirstAsync() => RunAsync(q => q.FirstOrDefaultAsync());
-
-        public Task<bool> AnyAsync() => RunAsync(q => q.AnyAsync());
-
-        /// <summary>One page (pageIndex from 1) and the count of all rows in <paramref name="totalNumber"/>.</summary>
-        public Task<List<T>> ToPageListAsync(int pageIndex, int pageSize, RefAsync<int> totalNumber) => RunAsync(async q =>
+        public SugarQueryable<T> Where(Expression<Func<T, bool>> predicate)
         {
-            totalNumber.Value = await q.CountAsync();
-            return await q.Skip((Math.Max(pageIndex, 1) - 1) * pageSize).Take(pageSize).ToListAsync();
-        });
+            return new SugarQueryable<T>(_client, q => _query(q).Where(predicate));
+        }
+
+        public SugarQueryable<T> OrderByDescending<TKey>(Expression<Func<T, TKey>> key)
+        {
+            return new SugarQueryable<T>(_client, q => _query(q).OrderByDescending(key));
+        }
+
+        public List<T> ToList()
+        {
+            return Run(q => q.ToList());
+        }
+
+        /// <summary>第一行, 没有时为 null</summary>
+        public T First()
+        {
+            return Run(q => q.FirstOrDefault());
+        }
+
+        public bool Any()
+        {
+            return Run(q => q.Any());
+        }
+
+        public Task<List<T>> ToListAsync()
+        {
+            return RunAsync(q => q.ToListAsync());
+        }
+
+        /// <summary>第一行, 没有时为 null</summary>
+        public Task<T> FirstAsync()
+        {
+            return RunAsync(q => q.FirstOrDefaultAsync());
+        }
+
+        public Task<bool> AnyAsync()
+        {
+            return RunAsync(q => q.AnyAsync());
+        }
+
+        /// <summary>取一页 (pageIndex 从 1 起), 全部行数写入 <paramref name="totalNumber"/></summary>
+        public Task<List<T>> ToPageListAsync(int pageIndex, int pageSize, RefAsync<int> totalNumber)
+        {
+            return RunAsync(async q =>
+            {
+                totalNumber.Value = await q.CountAsync();
+                return await q.Skip((Math.Max(pageIndex, 1) - 1) * pageSize).Take(pageSize).ToListAsync();
+            });
+        }
 
         private TResult Run<TResult>(Func<IQueryable<T>, TResult> execute)
         {

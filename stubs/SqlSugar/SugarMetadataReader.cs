@@ -1,5 +1,5 @@
-// Stand-in for SqlSugarCore's attribute mapping (not served here): tells linq2db's MappingSchema the table and
-// columns of every class with [SugarTable], read from SugarTable / SugarColumn.
+// SqlSugarCore 特性映射的替身 (此处无法获取该包): 从 SugarTable / SugarColumn 读出每个带 [SugarTable] 的类的
+// 表和列, 告诉 linq2db 的 MappingSchema。
 using System;
 using System.Linq.Expressions;
 using System.Reflection;
@@ -29,7 +29,7 @@ namespace SqlSugar
             {
                 return new MappingAttribute[] { new NotColumnAttribute() };
             }
-            // ColumnDataType (a MySQL type name such as "mediumtext") is not used: SQLite takes the type from the property.
+            // 不使用 ColumnDataType (MySQL 类型名, 如 "mediumtext"): SQLite 按属性类型建列
             var attribute = new ColumnAttribute(property.Name)
             {
                 IsPrimaryKey = column.IsPrimaryKey,
@@ -41,7 +41,7 @@ namespace SqlSugar
                 : new MappingAttribute[] { attribute };
         }
 
-        // An enum column holds the enum's number; a plain cast also reads enums that declare no members.
+        // 枚举列存枚举的数值; 直接强制转换, 没有声明成员的枚举也能读出
         private static IValueConverter EnumAsNumber(Type enumType)
         {
             var numberType = Enum.GetUnderlyingType(enumType);
@@ -51,8 +51,14 @@ namespace SqlSugar
                 Expression.Lambda(Expression.Convert(value, numberType), value), Expression.Lambda(Expression.Convert(number, enumType), number), false);
         }
 
-        public MemberInfo[] GetDynamicColumns(Type type) => Array.Empty<MemberInfo>();
+        public MemberInfo[] GetDynamicColumns(Type type)
+        {
+            return Array.Empty<MemberInfo>();
+        }
 
-        public string GetObjectID() => "." + nameof(SugarMetadataReader) + ".";
+        public string GetObjectID()
+        {
+            return "." + nameof(SugarMetadataReader) + ".";
+        }
     }
 }

@@ -240,11 +240,21 @@ namespace WelbeLio.Module.Communication
         {
             provider = new ServiceCollection().AddEasyNetQ(connStr).Services.BuildServiceProvider();
             IBus bus = provider.GetRequiredService<IBus>();
-            try { bus.Advanced.EnsureConnectedAsync(PersistentConnectionType.Producer).GetAwaiter().GetResult(); } catch (Exception) { }
+            try
+            {
+                bus.Advanced.EnsureConnectedAsync(PersistentConnectionType.Producer).GetAwaiter().GetResult();
+            }
+            catch (Exception)
+            {
+                // 连不上时忽略: 由调用方用 IsConnected 判断是否已连接
+            }
             return bus;
         }
 
-        private static bool IsConnected(IBus bus) => bus.Advanced.GetConnectionStatus(PersistentConnectionType.Producer).State == PersistentConnectionState.Connected;
+        private static bool IsConnected(IBus bus)
+        {
+            return bus.Advanced.GetConnectionStatus(PersistentConnectionType.Producer).State == PersistentConnectionState.Connected;
+        }
 
     }
 
