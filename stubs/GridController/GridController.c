@@ -20,7 +20,6 @@ typedef struct { int Car_length, Car_width, LF, LB, Protection_distance; } CarSi
 typedef struct { int x, y; } AreaPoint;
 typedef struct { int ID, N; AreaPoint a[10]; } Area;
 typedef struct { int ID, Range; } AreaRange;
-typedef struct { int sides_num; TrfficPoint a[255]; } Polygons;
 
 #define MAXCARS 64
 #define MAXAREAS 256
@@ -28,10 +27,8 @@ typedef struct { int sides_num; TrfficPoint a[255]; } Polygons;
 #define MAXCELLS 100000   /* the caller's TrfficPoint buffer */
 
 typedef struct {
-    int used, id, npath, ncells, nranges;
+    int used, id, npath;
     TrfficLinePath *path;
-    TrfficPoint *cells, corner[4];
-    AreaRange ranges[MAXRANGES];
 } Car;
 
 static pthread_mutex_t mu = PTHREAD_MUTEX_INITIALIZER;
@@ -135,11 +132,6 @@ static int find_car(int carID, TrfficPoint *pos, float deltaL, CarSize *size, fl
     double hx = cos(pos->angel), hy = sin(pos->angel), p = size->Protection_distance;
     double hw = size->Car_width / 2.0 + p, lf = size->LF + p, lb = size->LB + p;
     sweep(pos->x, pos->y, hx, hy, -lb, lf, -hw, hw, 0, 1);
-    for (int k = 0; k < 4; k++) {
-        double u = k == 0 || k == 3 ? lf : -lb, v = k < 2 ? hw : -hw;
-        TrfficPoint q = { (int)(pos->x + u * hx - v * hy), (int)(pos->y + u * hy + v * hx), pos->angel, 0, 0, k };
-        c->corner[k] = q;
-    }
     if (pos->ID != -1 && c->npath > 0) {
         /* the path ahead starts at the point of the path nearest to the car */
         int first = 0;
@@ -160,114 +152,27 @@ static int find_car(int carID, TrfficPoint *pos, float deltaL, CarSize *size, fl
             s += len - u0;
         }
     }
-    c->nranges = 0;
-    for (int a = 0; a < nareas && c->nranges < MAXRANGES; a++) {
+    int nranges = 0;
+    for (int a = 0; a < nareas && nranges < MAXRANGES; a++) {
         int range = -1;
         for (int i = 0; i < nout; i++)
             if ((range < 0 || list[i].ID < range) && inside(&areas[a], list[i].x, list[i].y)) range = list[i].ID;
         if (range >= 0) {
             AreaRange r = { areas[a].ID, range };
-            c->ranges[c->nranges++] = r;
+            if (areaRange) areaRange[nranges] = r;
+            nranges++;
         }
     }
     for (int i = 0; i < nout; i++) seen[slot[i]] = 0;
-    free(c->cells);
-    c->cells = malloc(sizeof(TrfficPoint) * (nout ? nout : 1));
-    memcpy(c->cells, list, sizeof(TrfficPoint) * nout);
-    c->ncells = nout;
     if (gridSize) *gridSize = nout;
-    if (capacityRangeSize) *capacityRangeSize = c->nranges;
-    if (areaRange) memcpy(areaRange, c->ranges, sizeof(AreaRange) * c->nranges);
+    if (capacityRangeSize) *capacityRangeSize = nranges;
     return nout;
 }
 
-static int get_point(int carID, TrfficPoint *list)
+static int init_areas(int count, Area *list)
 {
-    Car *c = car(carID, 0);
-    if (!c) return 0;
-    memcpy(list, c->cells, sizeof(TrfficPoint) * c->ncells);
-    return 1;
-}
-
-static int edges_size(int carID)
-{
-    Car *c = car(carID, 0);
-    return c ? c->npath : 0;
-}
-
-static int get_edges(int carID, TrfficLinePath *list)
-{
-    Car *c = car(carID, 0);
-    if (!c) return 0;
-    memcpy(list, c->path, sizeof(TrfficLinePath) * c->npath);
-    return 1;
-}
-
-static int add_area(Area *area, float deltaL)
-{
-    if (nareas == MAXAREAS) return 0;
-    areas[nareas++] = *area;
-    return 1;
-}
-
-static int init_areas(int count, Area *list, float deltaL)
-{
-    nareas = 0;
-    for (int i = 0; i < count; i++) add_area(&list[i], deltaL);
-    return 1;
-}
-
-static int delete_area(int id)
-{
-    for (int i = 0; i < nareas; i++)
-        if (areas[i].ID == id) {
-            areas[i] = areas[--nareas];
-            return 1;
-        }
-    return 0;
-}
-
-static int update_area(int id, Area n, float deltaL)
-{
-    for (int i = 0; i < nareas; i++)
-        if (areas[i].ID == id) {
-            areas[i] = n;
-            return 1;
-        }
-    return 0;
-}
-
-static int ranges_size(int carID)
-{
-    Car *c = car(carID, 0);
-    return c ? c->nranges : 0;
-}
-
-static int get_ranges(int carID, AreaRange *areaRange)
-{
-    Car *c = car(carID, 0);
-    if (!c) return 0;
-    memcpy(areaRange, c->ranges, sizeof(AreaRange) * c->nranges);
-    return 1;
-}
-
-/* the car's body outline at its last FindCarInGrid */
-static int get_polygon(int carID, Polygons *polygons)
-{
-    Car *c = car(carID, 0);
-    if (!c) return 0;
-    polygons->sides_num = 4;
-    memcpy(polygons->a, c->corner, sizeof(c->corner));
-    return 1;
-}
-
-static int free_car(int carID)
-{
-    Car *c = car(carID, 0);
-    if (!c) return 0;
-    free(c->path);
-    free(c->cells);
-    c->used = 0;
+    nareas = count < 0 ? 0 : count < MAXAREAS ? count : MAXAREAS;
+    memcpy(areas, list, sizeof(Area) * nareas);
     return 1;
 }
 
@@ -278,14 +183,4 @@ int initPaths(int carID, int count, TrfficLinePath *list, float deltaL) LOCKED(i
 int FindCarInGrid(int carID, TrfficPoint *pos, float deltaL, CarSize *size, float Lf, int *gridSize, TrfficPoint *list,
                   int *capacityRangeSize, AreaRange *areaRange)
     LOCKED(find_car(carID, pos, deltaL, size, Lf, gridSize, list, capacityRangeSize, areaRange))
-int GetPoint(int carID, TrfficPoint *list) LOCKED(get_point(carID, list))
-int getEdgesSize(int carID) LOCKED(edges_size(carID))
-int getEdges(int carID, TrfficLinePath *list) LOCKED(get_edges(carID, list))
-int initCapacityRange(int count, Area *areas, float deltaL) LOCKED(init_areas(count, areas, deltaL))
-int addCapacityRange(Area *area, float deltaL) LOCKED(add_area(area, deltaL))
-int deleteCapacityRange(int id) LOCKED(delete_area(id))
-int updateCapacityRange(int id, Area n, float deltaL) LOCKED(update_area(id, n, deltaL))
-int GetCapacityRangeSize(int carID) LOCKED(ranges_size(carID))
-int GetCapacityRange(int carID, AreaRange *areaRange) LOCKED(get_ranges(carID, areaRange))
-int GetPolygon(int carID, Polygons *polygons) LOCKED(get_polygon(carID, polygons))
-int FreeCar(int carID) LOCKED(free_car(carID))
+int initCapacityRange(int count, Area *areas, float deltaL) LOCKED(init_areas(count, areas))
