@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using WelbeLio.Common.BaseElement;
+using WelbeLio.Common.Helpers;
 using WelbeLio.Core.Models;
 using WelbeLio.IData.Config;
 using WelbeLio.IData.Map;
@@ -37,19 +38,40 @@ namespace WelbeLio.Module.RoutePlan
             List<Point> result = new List<Point>();
             Point carPoint = new Point(Math.Round(x), Math.Round(y));
             double deadZone = _taskPlanConfig.Config.StartToLerance;
-            var lines = _lineData.Lines.Where(c => c != null && c.Floor == floor).ToList();
-
-            //死区内最近的线路端点, 同一点优先取从该点出发的线路
-            var node = lines.SelectMany(c => new[] { (Line: c, Pt: c.Line.sPoint, Order: 0), (Line: c, Pt: c.Line.ePoint, Order: 1) })
-                .Select(c => (c.Line, c.Pt, c.Order, Distance: GetDistance(carPoint, c.Pt)))
-                .Where(c => c.Distance <= deadZone)
-                .OrderBy(c => c.Distance).ThenBy(c => c.Order)
-                .FirstOrDefault();
-            if (node.Line != null)
+            List<LineOrientation> lines = new List<LineOrientation>();
+            foreach (var line in _lineData.Lines)
             {
-                startLineName = node.Line.Name;
+                if (line != null && line.Floor == floor)
+                {
+                    lines.Add(line);
+                }
+            }
+
+            //死区内最近的线路端点, 同一点优先取从该点出发的线路(order 0 起点, 1 终点)
+            LineOrientation nodeLine = null;
+            Point node = new Point();
+            double nodeDistance = 0;
+            int nodeOrder = 0;
+            foreach (var line in lines)
+            {
+                for (int order = 0; order < 2; order++)
+                {
+                    Point end = order == 0 ? line.Line.sPoint : line.Line.ePoint;
+                    double distance = MathHelper.GetDistanceOfTwoPoints(carPoint, end);
+                    if (distance <= deadZone && (nodeLine == null || distance < nodeDistance || (distance == nodeDistance && order < nodeOrder)))
+                    {
+                        nodeLine = line;
+                        node = end;
+                        nodeDistance = distance;
+                        nodeOrder = order;
+                    }
+                }
+            }
+            if (nodeLine != null)
+            {
+                startLineName = nodeLine.Name;
                 result.Add(carPoint);
-                result.Add(node.Pt);
+                result.Add(node);
                 return result;
             }
 
@@ -82,8 +104,30 @@ namespace WelbeLio.Module.RoutePlan
         protected List<LineOrientation> GetCarUsableLines(List<LineOrientation> lines, int carId, int floor = 1)
         {
             string car = carId.ToString();
-            return lines.Where(c => c != null && c.Floor == floor &&
-                (string.IsNullOrWhiteSpace(c.CarS) || c.CarS.Split(',').Any(s => s.Trim() == car))).ToList();
+            List<LineOrientation> result = new List<LineOrientation>();
+            foreach (var line in lines)
+            {
+                if (line == null || line.Floor != floor)
+                {
+                    continue;
+                }
+                bool usable = string.IsNullOrWhiteSpace(line.CarS);
+                if (!usable)
+                {
+                    foreach (var lineCar in line.CarS.Split(','))
+                    {
+                        if (lineCar.Trim() == car)
+                        {
+                            usable = true;
+                        }
+                    }
+                }
+                if (usable)
+                {
+                    result.Add(line);
+                }
+            }
+            return result;
         }
 
         /// <summary>
@@ -101,7 +145,7 @@ namespace WelbeLio.Module.RoutePlan
                 double length = 0;
                 for (int i = 0; i < points.Count - 1; i++)
                 {
-                    length += GetDistance(points[i], points[i + 1]);
+                    length += MathHelper.GetDistanceOfTwoPoints(points[i], points[i + 1]);
                 }
                 if (shortest == null || length < shortest.Weight)
                 {
@@ -128,8 +172,8 @@ namespace WelbeLio.Module.RoutePlan
             Point carPoint = new Point(netClientObject.CarObject.CarX, netClientObject.CarObject.CarY);
             double deadZone = _taskPlanConfig.Config.StartToLerance;
             while (path.PathNodeList.Count > 2 &&
-                GetDistance(carPoint, Point.Parse(path.PathNodeList[0])) <= deadZone &&
-                GetDistance(carPoint, Point.Parse(path.PathNodeList[1])) <= deadZone)
+                MathHelper.GetDistanceOfTwoPoints(carPoint, Point.Parse(path.PathNodeList[0])) <= deadZone &&
+                MathHelper.GetDistanceOfTwoPoints(carPoint, Point.Parse(path.PathNodeList[1])) <= deadZone)
             {
                 path.PathNodeList.RemoveAt(0);
             }
@@ -156,17 +200,22 @@ namespace WelbeLio.Module.RoutePlan
         {
             Point a = new Point(x1, y1);
             Point b = new Point(x2, y2);
-            var line = _lineData.Lines.Where(c => c != null && c.Floor == floor)
-                .Select(c => (Line: c, Distance: Math.Max(GetDistanceToLine(a, c.Line, out _), GetDistanceToLine(b, c.Line, out _))))
-                .Where(c => c.Distance <= OnLineTolerance)
-                .OrderBy(c => c.Distance)
-                .FirstOrDefault();
-            return line.Line?.Name ?? string.Empty;
-        }
-
-        private static double GetDistance(Point a, Point b)
-        {
-            return Math.Sqrt((a.X - b.X) * (a.X - b.X) + (a.Y - b.Y) * (a.Y - b.Y));
+            string lineName = string.Empty;
+            double best = OnLineTolerance;
+            foreach (var line in _lineData.Lines)
+            {
+                if (line == null || line.Floor != floor)
+                {
+                    continue;
+                }
+                double distance = Math.Max(GetDistanceToLine(a, line.Line, out _), GetDistanceToLine(b, line.Line, out _));
+                if (distance < best || (distance == best && lineName == string.Empty))
+                {
+                    best = distance;
+                    lineName = line.Name;
+                }
+            }
+            return lineName;
         }
 
         /// <summary>
@@ -180,7 +229,7 @@ namespace WelbeLio.Module.RoutePlan
             double t = lengthSquare == 0 ? 0 : ((p.X - line.sPoint.X) * dx + (p.Y - line.sPoint.Y) * dy) / lengthSquare;
             t = Math.Max(0, Math.Min(1, t));
             foot = new Point(line.sPoint.X + t * dx, line.sPoint.Y + t * dy);
-            return GetDistance(p, foot);
+            return MathHelper.GetDistanceOfTwoPoints(p, foot);
         }
     }
 }
