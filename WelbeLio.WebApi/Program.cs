@@ -37,7 +37,7 @@ namespace WelbeLio.WebApi
         {
             var builder = WebApplication.CreateBuilder(args);
             var services = builder.Services;
-            services.AddControllers().AddNewtonsoftJson();
+            services.AddControllers().AddApplicationPart(typeof(Program).Assembly).AddNewtonsoftJson();
             services.AddHttpContextAccessor();
             services.AddSingleton<IUser, AspNetUser>();
             services.AddAutoMapper(cfg => cfg.AddProfile<MappingProfile>());
