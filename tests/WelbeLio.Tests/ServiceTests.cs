@@ -11,6 +11,7 @@ using WelbeLio.Dto.Map;
 using WelbeLio.Dto.RequestDto;
 using WelbeLio.Dto.Storage;
 using WelbeLio.Dto.System;
+using WelbeLio.Entity.Map;
 using WelbeLio.Entity.System;
 using WelbeLio.IData.Agv;
 using WelbeLio.IData.Config;
@@ -37,7 +38,12 @@ namespace WelbeLio.Tests
 
         public async Task InitializeAsync()
         {
-            _program = await new TestProgram().StartAsync();
+            //地图 M1 在程序启动前已是当前地图
+            _program = new TestProgram();
+            var db = _program.Database();
+            db.Insert(new MapEntity { MapName = "M1" });
+            db.Insert(new CurrentMapEntity { MapName = "M1" });
+            await _program.StartAsync();
             _scope = _program.App.Services.CreateScope();
         }
 
@@ -52,11 +58,11 @@ namespace WelbeLio.Tests
             return _scope.ServiceProvider.GetRequiredService<T>();
         }
 
-        /// <summary>Map M1 as the current map with nodes A (0,0) and B (1000,0).</summary>
+        /// <summary>
+        /// 当前地图 M1 上的节点 A (0,0) 和 B (1000,0)
+        /// </summary>
         private async Task MapM1Async()
         {
-            Assert.Equal(200, (await S<IMapService>().AddMapAsync(new MapAddDto { MapName = "M1" })).Code);
-            Assert.Equal(200, (await S<IMapService>().ChangeMapAsync(new ChangeMapDto { MapName = "M1" })).Code);
             Assert.Equal(200, (await S<INodeService>().BatchAddNodeAsync("M1", new[]
             {
                 new NodeDto { NodeName = "A", MapName = "M1", X = 0, Y = 0 },

@@ -1,7 +1,8 @@
 using System;
-using System.IO;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Data.Sqlite;
 using Microsoft.Extensions.DependencyInjection;
 using SqlSugar;
 using WelbeLio.WebApi;
@@ -9,11 +10,24 @@ using WelbeLio.WebApi;
 namespace WelbeLio.Tests
 {
     /// <summary>
-    /// 按 Program.cs 组装的程序, 使用临时 SQLite 文件和空闲的本机端口; 释放时删除该文件
+    /// 按 Program.cs 组装的程序, 使用空闲的本机端口和内存中的临时 SQLite 数据库(不留文件): 程序的后台线程在释放后
+    /// 仍会访问数据库, 所以由一个始终打开的连接保留它, 直到测试进程结束
     /// </summary>
     public sealed class TestProgram : IAsyncDisposable
     {
-        private readonly string _file = Path.Combine(Path.GetTempPath(), $"welbelio-{Guid.NewGuid():N}.db");
+        private static readonly List<SqliteConnection> KeepAlive = new List<SqliteConnection>();
+
+        private readonly string _connectionString = $"Data Source=welbelio-{Guid.NewGuid():N};Mode=Memory;Cache=Shared";
+
+        public TestProgram()
+        {
+            var connection = new SqliteConnection(_connectionString);
+            connection.Open();
+            lock (KeepAlive)
+            {
+                KeepAlive.Add(connection);
+            }
+        }
 
         public WebApplication App { get; private set; }
 
@@ -22,14 +36,14 @@ namespace WelbeLio.Tests
         /// </summary>
         public SqlSugarClient Database()
         {
-            var db = new SqlSugarClient($"Data Source={_file}");
+            var db = new SqlSugarClient(_connectionString);
             db.InitTables(typeof(Program).Assembly);
             return db;
         }
 
         public async Task<TestProgram> StartAsync()
         {
-            App = await Program.StartAsync(new[] { $"--ConnectionStrings:Default=Data Source={_file}", "--Urls=http://127.0.0.1:0" });
+            App = await Program.StartAsync(new[] { $"--ConnectionStrings:Default={_connectionString}", "--Urls=http://127.0.0.1:0" });
             return this;
         }
 
@@ -44,7 +58,6 @@ namespace WelbeLio.Tests
             {
                 await App.DisposeAsync();
             }
-            File.Delete(_file);
         }
     }
 }
