@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Threading.Tasks;
 using SqlSugar;
 using WelbeLio.Entity.Config;
 using WelbeLio.IRepository.Config;
@@ -7,30 +5,10 @@ using WelbeLio.Repository.Base;
 
 namespace WelbeLio.Repository.Config
 {
-    public class CarBaseConfigRepository : BaseRepository<CarBaseConfigEntity>, ICarBaseConfigRepository
+    public class CarBaseConfigRepository : CarConfigRepository<CarBaseConfigEntity>, ICarBaseConfigRepository
     {
-        public CarBaseConfigRepository(SqlSugarClient db) : base(db)
+        public CarBaseConfigRepository(SqlSugarClient db) : base(db, x => x.CarId)
         {
-        }
-
-        public Task<List<CarBaseConfigEntity>> GetConfigsAsync()
-        {
-            return QueryAsync();
-        }
-
-        public Task<CarBaseConfigEntity> GetConfigAsync(int carId)
-        {
-            return QuerySingleAsync(x => x.CarId == carId);
-        }
-
-        public Task<bool> InsertConfigAsync(CarBaseConfigEntity entity)
-        {
-            return InsertAsync(entity);
-        }
-
-        public Task<bool> UpdateConfigAsync(CarBaseConfigEntity entity)
-        {
-            return UpdateByAsync(entity, x => x.CarId == entity.CarId);
         }
     }
 }
