@@ -26,9 +26,7 @@ namespace WelbeLio.Tests
         public async Task StoredMapLinesAndCarsAreLoadedAtStart()
         {
             var program = new TestProgram();
-            var db = program.Database();
-            db.Insert(new MapEntity { MapName = "M1" });
-            db.Insert(new CurrentMapEntity { MapName = "M1" });
+            var db = program.Database("M1");
             db.Insert(new LineEntity { LineName = "L1", MapName = "M1", StartPoint = "0,0", EndPoint = "1000,0", SD = 2 });
             db.Insert(new LineEntity { LineName = "L9", MapName = "M2", StartPoint = "0,0", EndPoint = "0,1000" });
             db.Insert(new CarBaseConfigEntity { CarId = 1, Ip = "127.0.0.1", Port = 6001 });

@@ -131,9 +131,7 @@ namespace WelbeLio.Tests
         {
             // W(2000,6000) - X(8000,6000) - E(14000,6000), S(8000,2000) - X - N(8000,10000), W - CH(2000,10000), W - SB(2000,2000)
             var program = new TestProgram();
-            var db = program.Database();
-            db.Insert(new MapEntity { MapName = "CX" });
-            db.Insert(new CurrentMapEntity { MapName = "CX" });
+            var db = program.Database("CX");
             string[][] lines =
             {
                 new[] { "WX", "2000,6000", "8000,6000", null }, new[] { "XE", "8000,6000", "14000,6000", "E" },

@@ -11,7 +11,6 @@ using WelbeLio.Dto.Map;
 using WelbeLio.Dto.RequestDto;
 using WelbeLio.Dto.Storage;
 using WelbeLio.Dto.System;
-using WelbeLio.Entity.Map;
 using WelbeLio.Entity.System;
 using WelbeLio.IData.Agv;
 using WelbeLio.IData.Config;
@@ -40,9 +39,7 @@ namespace WelbeLio.Tests
         {
             //地图 M1 在程序启动前已是当前地图
             _program = new TestProgram();
-            var db = _program.Database();
-            db.Insert(new MapEntity { MapName = "M1" });
-            db.Insert(new CurrentMapEntity { MapName = "M1" });
+            _program.Database("M1");
             await _program.StartAsync();
             _scope = _program.App.Services.CreateScope();
         }

@@ -32,9 +32,7 @@ namespace WelbeLio.Tests
         /// </summary>
         public static async Task<AgvSimulator> SetUpAsync(TestProgram program, double battery = 100, double x = 1000, double y = 1000)
         {
-            var db = program.Database();
-            db.Insert(new MapEntity { MapName = "M1" });
-            db.Insert(new CurrentMapEntity { MapName = "M1" });
+            var db = program.Database("M1");
             var points = new Dictionary<string, string> { { "S", "1000,1000" }, { "J1", "5000,1000" }, { "P", "5000,4000" }, { "D", "9000,1000" }, { "CH", "1000,4000" } };
             foreach (var node in points)
             {
@@ -94,6 +92,23 @@ namespace WelbeLio.Tests
         }
 
         /// <summary>
+        /// 在带地图 M1 和模拟车辆 1 的程序上运行 test, 最后停止该车
+        /// </summary>
+        public static async Task WithAgvAsync(Func<TestProgram, AgvSimulator, Task> test, double battery = 100, double x = 1000, double y = 1000)
+        {
+            await using var program = new TestProgram();
+            var agv = await SetUpAsync(program, battery, x, y);
+            try
+            {
+                await test(program, agv);
+            }
+            finally
+            {
+                agv.Stop();
+            }
+        }
+
+        /// <summary>
         /// 在 P 取货、在 D 放货的任务
         /// </summary>
         private static async Task<int> CreateTaskAsync(TestProgram program, string taskId, string pickNode = "P")
@@ -109,9 +124,7 @@ namespace WelbeLio.Tests
         [Fact]
         public async Task PickAndDropTaskReachesTheAgvAndEndsInHistory()
         {
-            await using var program = new TestProgram();
-            var agv = await SetUpAsync(program);
-            try
+            await WithAgvAsync(async (program, agv) =>
             {
                 Assert.Equal(200, await CreateTaskAsync(program, "T1"));
 
@@ -121,21 +134,15 @@ namespace WelbeLio.Tests
                 Assert.Equal((1, AgvTaskStatus.Completed), (done.CarId, done.TaskStatus));
                 // the AGV drove the route: pick at P (5000,4000), then drop at D and back out to J1
                 Assert.Equal((5000d, 1000d), (agv.Car.CarX, agv.Car.CarY));
-            }
-            finally
-            {
-                agv.Stop();
-            }
+            });
         }
 
         [Fact]
         public async Task RunningTaskPausesWhereItIsAndGoesOnWhenRestored()
         {
-            await using var program = new TestProgram();
-            var agv = await SetUpAsync(program);
-            agv.Speed = 1000;
-            try
+            await WithAgvAsync(async (program, agv) =>
             {
+                agv.Speed = 1000;
                 Assert.Equal(200, await CreateTaskAsync(program, "T1"));
                 Assert.True(await WaitAsync(() => Task.FromResult(agv.Car.TaskID == "T1" && agv.Car.CarX > 1500), 20));
 
@@ -149,19 +156,13 @@ namespace WelbeLio.Tests
 
                 Assert.Equal(200, (await tasks.RestoreTaskAsync("T1")).Code);
                 Assert.True(await WaitAsync(() => program.Get<ITaskHistoryRepository>().IsAnyAsync(x => x.TaskId == "T1"), 60));
-            }
-            finally
-            {
-                agv.Stop();
-            }
+            });
         }
 
         [Fact]
         public async Task ControlNodeStopsTheAgvUntilTheExternalSystemAnswers()
         {
-            await using var program = new TestProgram();
-            var agv = await SetUpAsync(program);
-            try
+            await WithAgvAsync(async (program, agv) =>
             {
                 // J1 往 P 方向 (45°-135°): 外部接口写, 到达后停车
                 await program.Get<IControlNodeRepository>().InsertAsync(new ControlNodeEntity
@@ -178,19 +179,13 @@ namespace WelbeLio.Tests
 
                 interfaces.UpdateWriteFlag("J1", "T1", 2, null); // 外部系统完成
                 Assert.True(await WaitAsync(() => program.Get<ITaskHistoryRepository>().IsAnyAsync(x => x.TaskId == "T1"), 60));
-            }
-            finally
-            {
-                agv.Stop();
-            }
+            });
         }
 
         [Fact]
         public async Task HeartbeatsAndTaskErrorsAreWrittenToTheDatabase()
         {
-            await using var program = new TestProgram();
-            var agv = await SetUpAsync(program, battery: 80);
-            try
+            await WithAgvAsync(async (program, agv) =>
             {
                 var heartbeats = program.Get<IAgvHeartbeatRepository>();
                 Assert.True(await WaitAsync(() => heartbeats.IsAnyAsync(x => x.CarId == 1 && x.X == 1000 && x.Electricity == 80), 10));
@@ -200,11 +195,7 @@ namespace WelbeLio.Tests
                 Assert.True(await WaitAsync(() => program.Get<IErrorRepository>().IsAnyAsync(x => x.TaskId == "T9"), 20));
                 var task = await program.Get<ITaskRepository>().GetTask("T9");
                 Assert.Equal((int)AgvStatusUIEnum.exception, task.StatusUI);
-            }
-            finally
-            {
-                agv.Stop();
-            }
+            }, battery: 80);
         }
     }
 }

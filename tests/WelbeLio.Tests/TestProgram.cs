@@ -5,6 +5,7 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.Data.Sqlite;
 using Microsoft.Extensions.DependencyInjection;
 using SqlSugar;
+using WelbeLio.Entity.Map;
 using WelbeLio.WebApi;
 
 namespace WelbeLio.Tests
@@ -32,12 +33,17 @@ namespace WelbeLio.Tests
         public WebApplication App { get; private set; }
 
         /// <summary>
-        /// 程序启动前的数据库, 像用户已经录入的那样写入数据
+        /// 程序启动前的数据库, 像用户已经录入的那样写入数据; 给出地图名时写入该地图并设为当前地图
         /// </summary>
-        public SqlSugarClient Database()
+        public SqlSugarClient Database(string currentMapName = null)
         {
             var db = new SqlSugarClient(_connectionString);
             db.InitTables(typeof(Program).Assembly);
+            if (currentMapName != null)
+            {
+                db.Insert(new MapEntity { MapName = currentMapName });
+                db.Insert(new CurrentMapEntity { MapName = currentMapName });
+            }
             return db;
         }
 
