@@ -12,7 +12,7 @@ using Xunit;
 namespace WelbeLio.Tests
 {
     /// <summary>
-    /// Auto charge, auto standby and traffic control decided by the running modules, with simulated AGVs on map M1.
+    /// 运行中的模块在地图 M1 上对模拟车辆做出的自动充电、自动待命和交通管制
     /// </summary>
     public class ChargeStandbyTrafficTests
     {
@@ -28,7 +28,7 @@ namespace WelbeLio.Tests
                 await scope.ServiceProvider.GetRequiredService<IAgvService>().SwithAutoChargeAsync(new AutoChargeDto { AutoChargeEnable = true });
                 var history = program.Get<ITaskHistoryRepository>();
                 Assert.True(await TaskFlowTests.WaitAsync(() => history.IsAnyAsync(x => x.CarId == 1 && x.TaskType == TaskType.Charge), 30));
-                Assert.Equal((1000d, 4000d, 1), (agv.Car.CarX, agv.Car.CarY, agv.Car.IsCharging)); // charging at its charge node CH
+                Assert.Equal((1000d, 4000d, 1), (agv.Car.CarX, agv.Car.CarY, agv.Car.IsCharging)); // 在其充电点 CH 充电
             }, battery: 20);
         }
 
@@ -41,7 +41,7 @@ namespace WelbeLio.Tests
                 await scope.ServiceProvider.GetRequiredService<IAgvService>().SwithAutoStandbyAsync(new AutoStandbyDto { AutoStandbyEnable = true });
                 var history = program.Get<ITaskHistoryRepository>();
                 Assert.True(await TaskFlowTests.WaitAsync(() => history.IsAnyAsync(x => x.CarId == 1 && x.TaskType == TaskType.StandBy), 30));
-                Assert.Equal((1000d, 1000d), (agv.Car.CarX, agv.Car.CarY)); // at its standby node S
+                Assert.Equal((1000d, 1000d), (agv.Car.CarX, agv.Car.CarY)); // 在其待命点 S
             }, x: 9000, y: 1000);
         }
 
@@ -50,7 +50,7 @@ namespace WelbeLio.Tests
         {
             await TaskFlowTests.WithAgvAsync(async (program, agv) =>
             {
-                var parked = await TaskFlowTests.AddAgvAsync(program, 2, 5000, 1000); // on J1, on car 1's way to P
+                var parked = await TaskFlowTests.AddAgvAsync(program, 2, 5000, 1000); // 停在 J1, 车辆 1 去 P 的路上
                 agv.Speed = 1000;
                 try
                 {
@@ -62,12 +62,12 @@ namespace WelbeLio.Tests
                         NodeList = new List<TaskNodeDto> { new TaskNodeDto { Node = "P", NodeType = 1 }, new TaskNodeDto { Node = "D", NodeType = 2 } },
                     });
 
-                    // paused by the traffic control (reason 1) before it reaches car 2
+                    // 到达车辆 2 之前被交通管制暂停(原因 1)
                     Assert.True(await TaskFlowTests.WaitAsync(() => Task.FromResult(agv.Car.IsPause == 1 && agv.Car.PauseReason == 1), 20));
                     await Task.Delay(1000);
                     Assert.True(agv.Car.CarX < 3000, $"car 1 at {agv.Car.CarX}, task {agv.Car.TaskID}");
 
-                    parked.Car.CarX = 9000; // car 2 is moved off the way (to 9000,4000)
+                    parked.Car.CarX = 9000; // 车辆 2 移开 (到 9000,4000)
                     parked.Car.CarY = 4000;
                     var history = program.Get<ITaskHistoryRepository>();
                     Assert.True(await TaskFlowTests.WaitAsync(() => history.IsAnyAsync(x => x.TaskId == "T1"), 60));

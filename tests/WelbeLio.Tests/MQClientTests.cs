@@ -6,7 +6,7 @@ using Xunit;
 namespace WelbeLio.Tests
 {
     /// <summary>
-    /// Needs RabbitMQ on loopback with the user welbelio / welbelio (.ci/rabbitmq.sh starts it).
+    /// 需要本机 RabbitMQ 及用户 welbelio / welbelio (.ci/rabbitmq.sh 启动)
     /// </summary>
     public class MQClientTests
     {

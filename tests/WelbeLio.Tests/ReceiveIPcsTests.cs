@@ -43,7 +43,7 @@ namespace WelbeLio.Tests
             Announce("2", "127.0.0.13");
             Thread.Sleep(300);
             Assert.DoesNotContain(server.GetIPList(), x => x.ID == "2");
-            new ServerReceiveIPcs().Close(); // the port is free again
+            new ServerReceiveIPcs().Close(); // 端口已释放
         }
     }
 }

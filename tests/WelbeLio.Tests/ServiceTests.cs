@@ -28,7 +28,7 @@ using Xunit;
 namespace WelbeLio.Tests
 {
     /// <summary>
-    /// The HTTP jobs 1-12 through the services as Program.cs joins them: the stored result and one refusal each.
+    /// 按 Program.cs 组装的服务完成的 HTTP 功能 1-12: 各自保存的结果和一次拒绝
     /// </summary>
     public class ServiceTests : IAsyncLifetime
     {
@@ -233,7 +233,7 @@ namespace WelbeLio.Tests
             Assert.Equal(new[] { "T1", "T2", "T3" }, undone.Data.Select(x => x.TaskId));
             Assert.Equal(("A", "B"), (undone.Data.First().PickNode, undone.Data.First().DropNode));
 
-            Assert.Equal(5011, (await tasks.PauseTaskAsync("T1")).Code); // pending, no car
+            Assert.Equal(5011, (await tasks.PauseTaskAsync("T1")).Code); // 未分配, 没有车
             Assert.Equal(200, (await tasks.BatchDeleteTaskAsync(new[] { NewTask("T1"), NewTask("T2") })).Code);
             Assert.Equal(4011, (await tasks.DeleteTaskAsync("T1")).Code);
             Assert.Equal(2, (await tasks.GetTaskHistoryListAsync(new PageRequestDto())).TotalCounts);

@@ -132,7 +132,7 @@ namespace WelbeLio.Tests
                 Assert.True(await WaitAsync(() => history.IsAnyAsync(x => x.TaskId == "T1"), 60));
                 var done = await history.QuerySingleAsync(x => x.TaskId == "T1");
                 Assert.Equal((1, AgvTaskStatus.Completed), (done.CarId, done.TaskStatus));
-                // the AGV drove the route: pick at P (5000,4000), then drop at D and back out to J1
+                // 车辆走完路线: 在 P (5000,4000) 取货, 在 D 放货后退回 J1
                 Assert.Equal((5000d, 1000d), (agv.Car.CarX, agv.Car.CarY));
             });
         }

@@ -34,7 +34,7 @@ namespace WelbeLio.Tests
         [Fact]
         public void GetLanguageReadsSheet1OfStandbyXls()
         {
-            string file = Path.Combine(Environment.CurrentDirectory, "Files", "Standby.xls"); // where TaskHelper.GetLanguage looks
+            string file = Path.Combine(Environment.CurrentDirectory, "Files", "Standby.xls"); // TaskHelper.GetLanguage 读取的位置
             var book = new HSSFWorkbook();
             var sheet = book.CreateSheet("Sheet1");
             string[][] rows = { new[] { "待命", "Standby" }, new[] { "充电", "Charge" }, new[] { "待命", "Wait" }, new[] { "取货", "Pick" } };
