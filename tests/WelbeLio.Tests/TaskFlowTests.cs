@@ -94,7 +94,7 @@ namespace WelbeLio.Tests
         /// <summary>
         /// 在带地图 M1 和模拟车辆 1 的程序上运行 test, 最后停止该车
         /// </summary>
-        public static async Task WithAgvAsync(Func<TestProgram, AgvSimulator, Task> test, double battery = 100, double x = 1000, double y = 1000)
+        internal static async Task WithAgvAsync(Func<TestProgram, AgvSimulator, Task> test, double battery = 100, double x = 1000, double y = 1000)
         {
             await using var program = new TestProgram();
             var agv = await SetUpAsync(program, battery, x, y);
