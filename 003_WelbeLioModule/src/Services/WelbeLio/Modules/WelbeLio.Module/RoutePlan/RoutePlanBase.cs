@@ -200,8 +200,8 @@ namespace WelbeLio.Module.RoutePlan
         {
             Point a = new Point(x1, y1);
             Point b = new Point(x2, y2);
-            string lineName = string.Empty;
-            double best = OnLineTolerance;
+            LineOrientation found = null;
+            double best = 0;
             foreach (var line in _lineData.Lines)
             {
                 if (line == null || line.Floor != floor)
@@ -209,13 +209,13 @@ namespace WelbeLio.Module.RoutePlan
                     continue;
                 }
                 double distance = Math.Max(GetDistanceToLine(a, line.Line, out _), GetDistanceToLine(b, line.Line, out _));
-                if (distance < best || (distance == best && lineName == string.Empty))
+                if (distance <= OnLineTolerance && (found == null || distance < best))
                 {
                     best = distance;
-                    lineName = line.Name;
+                    found = line;
                 }
             }
-            return lineName;
+            return found == null ? string.Empty : found.Name;
         }
 
         /// <summary>
