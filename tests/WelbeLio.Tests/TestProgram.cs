@@ -24,10 +24,7 @@ namespace WelbeLio.Tests
         {
             var connection = new SqliteConnection(_connectionString);
             connection.Open();
-            lock (KeepAlive)
-            {
-                KeepAlive.Add(connection);
-            }
+            KeepAlive.Add(connection);
         }
 
         public WebApplication App { get; private set; }
