@@ -15,8 +15,8 @@ namespace WelbeLio.IRepository.Map
         /// <summary>节点坐标 "X,Y", 无此节点时为 null</summary>
         string GetNodePoint(string nodeName);
 
-        /// <summary>坐标处的节点名, 没有时为 null</summary>
-        Task<string> GetNodeNameAsync(double x, double y);
+        /// <summary>地图上坐标处的节点名, 没有时为 null</summary>
+        Task<string> GetNodeNameAsync(string mapName, double x, double y);
 
         Task<bool> UpdateNodeAsync(string mapName, string nodeName, NodeEntity entity);
     }

@@ -24,9 +24,9 @@ namespace WelbeLio.Repository.Map
             return node == null ? null : new Point(node.X, node.Y).ToString();
         }
 
-        public async Task<string> GetNodeNameAsync(double x, double y)
+        public async Task<string> GetNodeNameAsync(string mapName, double x, double y)
         {
-            NodeEntity node = await QuerySingleAsync(n => n.X == x && n.Y == y);
+            NodeEntity node = await QuerySingleAsync(n => n.MapName == mapName && n.X == x && n.Y == y);
             return node?.NodeName;
         }
 

@@ -16,6 +16,7 @@ using WelbeLio.IData.Agv;
 using WelbeLio.IData.Config;
 using WelbeLio.IData.Map;
 using WelbeLio.IData.Storage;
+using WelbeLio.IRepository.Map;
 using WelbeLio.IRepository.System;
 using WelbeLio.IService.Agv;
 using WelbeLio.IService.AgvTask;
@@ -96,8 +97,12 @@ namespace WelbeLio.Tests
             Assert.Equal(200, (await maps.ChangeMapAsync(new ChangeMapDto { MapName = "M2" })).Code);
             Assert.Equal("M2", (await maps.GetCurrentMapNameAsync()).Data);
             Assert.Equal(2, (await maps.GetMapAsync("M1")).Data.Nodes.Count());
+            Assert.Equal(200, (await S<INodeService>().AddNodeAsync("M2", new NodeDto { NodeName = "C", MapName = "M2" })).Code);
             Assert.Equal(200, (await maps.DeleteMapAsync("M1")).Code);
             Assert.Equal(new[] { "M2" }, (await maps.GetMapNamesAsync()).Data);
+            //只删除 M1 节点的货位
+            Assert.Equal(4005, (await S<IStorageService>().GetCageStorageAsync("A")).Code);
+            Assert.Equal(200, (await S<IStorageService>().GetCageStorageAsync("C")).Code);
         }
 
         [Fact]
@@ -129,6 +134,13 @@ namespace WelbeLio.Tests
 
             Assert.Equal(200, (await lines.DeleteLineAsync("M1", "AB")).Code);
             Assert.Empty(_program.Get<ILineData>().Lines);
+
+            //M2 在同一坐标上另有节点; 线路归入路径中的地图 M2, 起点是 M2 的节点
+            await S<IMapService>().AddMapAsync(new MapAddDto { MapName = "M2" });
+            await S<INodeService>().AddNodeAsync("M2", new NodeDto { NodeName = "A2", MapName = "M2", X = 0, Y = 0 });
+            Assert.Equal(200, (await lines.AddLineAsync("M2", new LineDto { LineName = "L2", MapName = "M1", StartPoint = "0,0", EndPoint = "1000,0" })).Code);
+            Assert.Equal(200, (await lines.GetLineAsync("M2", "L2")).Code);
+            Assert.Equal("A2", (await _program.Get<ILineRepository>().QuerySingleAsync(x => x.LineName == "L2")).StartNodeName);
         }
 
         [Fact]
@@ -171,6 +183,14 @@ namespace WelbeLio.Tests
             Assert.Equal(200, (await storages.UpdateStorageInfoAsync(new StorageInfoDto { Name = "S1", Height = 500 }, "S1")).Code);
             Assert.Equal(500, _program.Get<IStorageData>().GetStorageInfo("S1").Height);
             Assert.Equal(4004, (await storages.AddStorageInfoAsync(new StorageInfoDto { Name = "S1", Layer = 2, CarId = 1 })).Code);
+
+            //批量修改第 2 层车辆 1 的货位, 第 1 层的不变
+            Assert.Equal(200, (await storages.BatchUpdateStorageInfoAsync(new[] { new StorageInfoDto { Name = "S1", Layer = 2, CarId = 1, Height = 800 } })).Code);
+            Assert.Equal(800, (await storages.GetStorageInfoAsync("S1", 2, 1)).Data.Height);
+            Assert.Equal(500, (await storages.GetStorageInfoAsync("S1", 1, 0)).Data.Height);
+
+            Assert.Equal(200, (await storages.DeleteStorageInfoAsync("S1")).Code);
+            Assert.Null(_program.Get<IStorageData>().GetStorageInfo("S1").Name);
         }
 
         [Fact]
@@ -276,7 +296,8 @@ namespace WelbeLio.Tests
             Assert.Equal(200, (await errors.CloseErrorAsync(ids[0])).Code);
             Assert.Equal(200, (await errors.DeleteErrorAsync(ids[1])).Code);
             Assert.Equal(4005, (await errors.DeleteErrorAsync(ids[1])).Code);
-            Assert.Equal(1, Assert.Single((await errors.GetErrorsAsync()).Data).IsClosed);
+            var closed = Assert.Single((await errors.GetErrorsAsync()).Data);
+            Assert.Equal((1, "t", null), (closed.IsClosed, closed.CreateBy, closed.SolvedTime));
         }
     }
 }

@@ -50,9 +50,9 @@ namespace WelbeLio.Service.Map
             }
             //计算起终点nodeName
             var startPoint = Point.Parse(line.StartPoint);
-            var startNodeName =await _nodeRepository.GetNodeNameAsync(startPoint.X, startPoint.Y);
+            var startNodeName =await _nodeRepository.GetNodeNameAsync(mapName, startPoint.X, startPoint.Y);
             var endPoint =Point.Parse(line.EndPoint);
-            var endNodeName = await _nodeRepository.GetNodeNameAsync(endPoint.X, endPoint.Y);
+            var endNodeName = await _nodeRepository.GetNodeNameAsync(mapName, endPoint.X, endPoint.Y);
             //计算行走方向
             if (line.Direction == 1 || line.Direction == 2)
             {
@@ -71,6 +71,7 @@ namespace WelbeLio.Service.Map
             var lineEntity = _mapper.Map<LineEntity>(line);
             lineEntity.CreationTime = global::System.DateTime.Now;
             lineEntity.CreatorUserName = _user.Name;
+            lineEntity.MapName = mapName; //所属地图以路径中的地图为准
             lineEntity.StartNodeName = startNodeName;
             lineEntity.EndNodeName = endNodeName;
             //执行
@@ -151,9 +152,9 @@ namespace WelbeLio.Service.Map
             }
             //计算起终点nodeName
             var startPoint = Point.Parse(line.StartPoint);
-            var startNodeName = await _nodeRepository.GetNodeNameAsync(startPoint.X, startPoint.Y);
+            var startNodeName = await _nodeRepository.GetNodeNameAsync(mapName, startPoint.X, startPoint.Y);
             var endPoint = Point.Parse(line.EndPoint);
-            var endNodeName = await _nodeRepository.GetNodeNameAsync(endPoint.X, endPoint.Y);
+            var endNodeName = await _nodeRepository.GetNodeNameAsync(mapName, endPoint.X, endPoint.Y);
             //计算行走方向
             if (line.Direction == 1 || line.Direction == 2)
             {
@@ -172,6 +173,7 @@ namespace WelbeLio.Service.Map
             var lineEntity = _mapper.Map<LineEntity>(line);
             lineEntity.ModifiedUserName = _user.Name;
             lineEntity.LastModificationTime = global::System.DateTime.Now;
+            lineEntity.MapName = mapName; //所属地图以路径中的地图为准
             lineEntity.StartNodeName = startNodeName;
             lineEntity.EndNodeName = endNodeName;
             //执行

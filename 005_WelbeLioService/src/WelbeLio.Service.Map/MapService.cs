@@ -91,9 +91,10 @@ namespace WelbeLio.Service.Map
             }
             var capacityResponse = await _capacityService.DeleteCapacityAsync(mapName);
             var lineResponse = await _lineService.DeleteLineAsync(mapName);
+            //货位按地图的节点删除, 须在删除节点之前
+            await _storageService.DeleteStorageByMapAsync(mapName);
             var nodeResponse = await _nodeService.DeleteNodeAsync(mapName);
             var turnAheadResponese = await _turnAheadService.DeleteTurnAheadAsync(mapName);
-            _storageService.DeleteStorageByMapAsync(mapName);
             if (!await _mapRepository.DeleteAsync(x => x.MapName == mapName)
                 || capacityResponse.Code == 5002
                 || lineResponse.Code == 5002

@@ -50,6 +50,7 @@ namespace WelbeLio.Service.Map
             var nodeEntity = _mapper.Map<NodeEntity>(node);
             nodeEntity.CreationTime = DateTime.Now;
             nodeEntity.CreatorUserName = _user.Name;
+            nodeEntity.MapName = mapName; //所属地图以路径中的地图为准
 
             //If floor is 0, set default floor value to 1
             if (nodeEntity.Floor == 0) nodeEntity.Floor = 1;
@@ -63,6 +64,11 @@ namespace WelbeLio.Service.Map
             var result = await _storageService.AddStorageAsync(node);
             if (result.Code != 200)
             {
+                //货位写入失败时撤回刚插入的节点, 以便重试; 货位已存在(4004)时节点沿用它
+                if (result.Code != 4004)
+                {
+                    await _nodeRepository.DeleteAsync(x => x.MapName == mapName && x.NodeName == node.NodeName);
+                }
                 return result;
             }
 
@@ -154,6 +160,7 @@ namespace WelbeLio.Service.Map
             var nodeEntity = _mapper.Map<NodeEntity>(node);
             nodeEntity.ModifiedUserName = _user.Name;
             nodeEntity.LastModificationTime = DateTime.Now;
+            nodeEntity.MapName = mapName; //所属地图以路径中的地图为准
 
             //If floor is 0, set default floor value to 1
             if (nodeEntity.Floor == 0) nodeEntity.Floor = 1;

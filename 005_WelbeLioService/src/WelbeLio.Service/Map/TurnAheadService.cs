@@ -50,6 +50,7 @@ namespace WelbeLio.Service.Map
             TurnAheadEntity tme = _mapper.Map<TurnAheadEntity>(turnAhead);
             tme.CreationTime = global::System.DateTime.Now;
             tme.CreatorUserName = _user.Name;
+            tme.MapName = mapName; //所属地图以路径中的地图为准
             if (!await _turnAheadRepository.InsertAsync(tme))
             {
                 return ResponseDto.DbInsertFailed();
@@ -141,6 +142,7 @@ namespace WelbeLio.Service.Map
             TurnAheadEntity tme = _mapper.Map<TurnAheadEntity>(turnAhead);
             tme.LastModificationTime = global::System.DateTime.Now;
             tme.ModifiedUserName = _user.Name;
+            tme.MapName = mapName; //所属地图以路径中的地图为准
             if (!await _turnAheadRepository.UpdateTurnAheadAsync(mapName, turnAheadName, tme))
             {
                 return ResponseDto.DbUpdateFailed();

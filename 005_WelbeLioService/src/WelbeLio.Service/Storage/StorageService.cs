@@ -5,6 +5,7 @@ using WelbeLio.Dto.ResponseDto;
 using WelbeLio.Dto.Storage;
 using WelbeLio.Entity.Storage;
 using WelbeLio.IData.Storage;
+using WelbeLio.IRepository.Map;
 using WelbeLio.IRepository.Storage;
 using WelbeLio.IService.Storage;
 using System;
@@ -23,15 +24,17 @@ namespace WelbeLio.Service.Storage
         private readonly IStorageData _storageData;
         private readonly ICageStorageRepository _cageStorageRepository;
         private readonly IStorageInfoRepository _storageInfoRepository;
+        private readonly INodeRepository _nodeRepository;
 
         public StorageService(IUser user, IMapper mapper, IStorageData storageData,
-            ICageStorageRepository cageStorageRepository, IStorageInfoRepository storageInfoRepository)
+            ICageStorageRepository cageStorageRepository, IStorageInfoRepository storageInfoRepository, INodeRepository nodeRepository)
         {
             _user = user;
             _mapper = mapper;
             _storageData = storageData;
             _cageStorageRepository = cageStorageRepository;
             _storageInfoRepository = storageInfoRepository;
+            _nodeRepository = nodeRepository;
         }
 
         public async Task<IResponseDto> AddStorageAsync(NodeDto nodeDto)
@@ -141,8 +144,14 @@ namespace WelbeLio.Service.Storage
 
         public async Task<IResponseDto> DeleteStorageByMapAsync(string mapName)
         {
-            await _cageStorageRepository.DeleteAsync(x => x.Id >= 0);
-            await _storageInfoRepository.DeleteAsync(x => x.Id >= 0);
+            //货位以节点命名: 只删除该地图各节点的货位, 并同步缓存
+            foreach (var node in await _nodeRepository.QueryAsync(x => x.MapName == mapName))
+            {
+                await _cageStorageRepository.DeleteAsync(x => x.DeviceName == node.NodeName);
+                await _storageInfoRepository.DeleteAsync(x => x.Name == node.NodeName);
+                _storageData.DeleteCageStorage(node.NodeName);
+                _storageData.DeleteStorageInfo(node.NodeName);
+            }
             return ResponseDto.Success();
         }
 
@@ -202,6 +211,7 @@ namespace WelbeLio.Service.Storage
             if (!await _storageInfoRepository.DeleteAsync(x => x.Name == storageName))
                 return ResponseDto.DbDeleteFailed();
 
+            _storageData.DeleteStorageInfo(storageName);
             return ResponseDto.Success();
         }
 
@@ -310,7 +320,7 @@ namespace WelbeLio.Service.Storage
             var errorMsg = string.Empty;
             foreach (var item in storageInfos)
             {
-                var result = await UpdateStorageInfoAsync(item, item.Name);
+                var result = await UpdateStorageInfoAsync(item, item.Name, item.Layer, item.CarId);
                 if (result.Code != 200)
                 {
                     isAllSuccess = false;

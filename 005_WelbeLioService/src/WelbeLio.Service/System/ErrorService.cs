@@ -54,8 +54,8 @@ namespace WelbeLio.Service.System
 			{
 				var entity = await _errorRepository.QuerySingleAsync(x => x.Id == Id);
 				entity.IsClosed = 1;
-				entity.CreateDate = DateTime.Now;
-				entity.CreateBy = "Interface";
+				entity.ModifyDate = DateTime.Now;
+				entity.ModifyBy = "Interface";
 				var res = await _errorRepository.UpdateAsync(entity);
 				if (!res)
 				{

@@ -99,7 +99,7 @@ namespace WelbeLio.Service.System
 
 			if (!await _userRepository.UpdateAsync(userEntity))
 			{
-				return ResponseDto.DbInsertFailed();
+				return ResponseDto.DbUpdateFailed();
 			}
 
 			return ResponseDto.Success();

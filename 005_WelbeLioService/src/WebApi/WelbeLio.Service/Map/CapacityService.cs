@@ -67,6 +67,7 @@ namespace WelbeLio.Service.Map
             var capacityEntity = _mapper.Map<CapacityEntity>(capacity);
             capacityEntity.CreationTime = DateTime.Now;
             capacityEntity.CreatorUserName = _user.Name;
+            capacityEntity.MapName = mapName; //所属地图以路径中的地图为准
 
             var isSuccess = await _capacityRepository.InsertAsync(capacityEntity);
             if (!isSuccess)
@@ -162,6 +163,7 @@ namespace WelbeLio.Service.Map
             var capacityEntity = _mapper.Map<CapacityEntity>(capacity);
             capacityEntity.ModifiedUserName = _user.Name;
             capacityEntity.LastModificationTime = DateTime.Now;
+            capacityEntity.MapName = mapName; //所属地图以路径中的地图为准
 
             var isSuccess = await _capacityRepository.UpdateCapacityAsync(mapName,capacityName, capacityEntity);
             if (!isSuccess)
