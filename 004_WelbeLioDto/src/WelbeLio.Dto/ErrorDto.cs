@@ -19,6 +19,6 @@ namespace WelbeLio.Dto.System
         public int State { get; set; }
         public string Suggestion { get; set; }
         public string CreateBy { get; set; }
-        public DateTime SolvedTime { get; set; }
+        public DateTime? SolvedTime { get; set; }
     }
 }

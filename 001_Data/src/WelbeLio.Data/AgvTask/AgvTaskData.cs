@@ -38,7 +38,7 @@ namespace WelbeLio.Data.AgvTask
         /// <summary>
         /// 小车异常ErrCode缓冲区
         /// </summary>
-        private Queue<ErrorDto> _AvgErrsBuffer { get; set; } = new Queue<ErrorDto>();
+        private ConcurrentQueue<ErrorDto> _AvgErrsBuffer { get; set; } = new ConcurrentQueue<ErrorDto>();
 
         public AgvTaskData
             (
@@ -75,34 +75,40 @@ namespace WelbeLio.Data.AgvTask
                 while (true)
                 {
                     Thread.Sleep(1000);
-                    if (_AvgErrsBuffer != null && _AvgErrsBuffer.Count >= 1)
+                    //数据库一时出错时不结束消费线程, 下一轮继续
+                    try
                     {
-                        while (_AvgErrsBuffer.Count > 0)
+                        if (_AvgErrsBuffer != null && _AvgErrsBuffer.Count >= 1)
                         {
-                            var err = _AvgErrsBuffer.Dequeue();
-                            if (err != null)
+                            while (_AvgErrsBuffer.TryDequeue(out var err))
                             {
-                                var errList = await _errorRepository.QueryAsync(x => x.Code == err.Code && x.TaskId == err.TaskId && x.IsClosed != 1 && x.Message == err.Message);
-                                if (errList != null && errList.Count > 0)
+                                if (err != null)
                                 {
-                                    errList[0].ModifyDate = DateTime.Now;
-                                    errList[0].ModifyBy = "Interface";
-                                    await _errorRepository.UpdateAsync(errList[0]);
-                                }
-                                else
-                                {
-                                    var entity = _mapper.Map<WelbeLio.Entity.System.ErrorEntity>(err);
-                                    entity.CreateDate = System.DateTime.Now;
-                                    entity.CreateBy = "Interface";
-                                    entity.ModifyDate = entity.CreateDate;
-                                    entity.ModifyBy = "Interface";
-                                    await _errorRepository.InsertAsync(entity);
-                                }
+                                    var errList = await _errorRepository.QueryAsync(x => x.Code == err.Code && x.TaskId == err.TaskId && x.IsClosed != 1 && x.Message == err.Message);
+                                    if (errList != null && errList.Count > 0)
+                                    {
+                                        errList[0].ModifyDate = DateTime.Now;
+                                        errList[0].ModifyBy = "Interface";
+                                        await _errorRepository.UpdateAsync(errList[0]);
+                                    }
+                                    else
+                                    {
+                                        var entity = _mapper.Map<WelbeLio.Entity.System.ErrorEntity>(err);
+                                        entity.CreateDate = System.DateTime.Now;
+                                        entity.CreateBy = "Interface";
+                                        entity.ModifyDate = entity.CreateDate;
+                                        entity.ModifyBy = "Interface";
+                                        await _errorRepository.InsertAsync(entity);
+                                    }
 
-                                if (!string.IsNullOrEmpty(err.TaskId))
-                                    await _taskRepository.UpdateAsync(x => new WelbeLio.Entity.AgvTask.TaskEntity() { StatusUI = (int)AgvStatusUIEnum.exception }, x => x.TaskId == err.TaskId);
+                                    if (!string.IsNullOrEmpty(err.TaskId))
+                                        await _taskRepository.UpdateAsync(x => new WelbeLio.Entity.AgvTask.TaskEntity() { StatusUI = (int)AgvStatusUIEnum.exception }, x => x.TaskId == err.TaskId);
+                                }
                             }
                         }
+                    }
+                    catch (Exception)
+                    {
                     }
                 }
 

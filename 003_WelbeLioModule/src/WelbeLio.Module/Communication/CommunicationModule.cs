@@ -59,6 +59,7 @@ namespace WelbeLio.Module.Communication
                 {
                     var tcpSocketSaeaClientConfiguration = new TcpSocketSaeaClientConfiguration() { ReceiveBufferSize = int.MaxValue };
                     var ipEndPoint = new IPEndPoint(IPAddress.Parse(netClientObject.CarModel.Ip), netClientObject.CarModel.Port);
+                    netClientObject.Client?.Shutdown(); //关闭旧地址的连接
                     netClientObject.Client = new TcpSocketSaeaClient(ipEndPoint, _saeaClientMessage, tcpSocketSaeaClientConfiguration);
                 }
                 await netClientObject.Client.Connect();

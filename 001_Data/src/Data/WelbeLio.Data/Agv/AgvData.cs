@@ -118,6 +118,8 @@ namespace WelbeLio.Data.Agv
 
                     var client = new TcpSocketSaeaClient(endPoint, _saeaClientMessage, _ClientConfig);
 
+                    //关闭旧地址的连接
+                    oldNetClientObject.Client?.Shutdown();
                     oldNetClientObject.Client = client;
                     oldNetClientObject.IsConn = false;
                 }

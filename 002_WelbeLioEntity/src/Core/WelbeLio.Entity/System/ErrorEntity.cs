@@ -23,7 +23,7 @@ namespace WelbeLio.Entity.System
         [SugarColumn(IsNullable = true)]
         public string Suggestion { get; set; }
         [SugarColumn(IsNullable = true, ColumnDataType = "datetime")]
-        public DateTime SolvedTime { get; set; }
+        public DateTime? SolvedTime { get; set; }
         [SugarColumn(IsNullable = true, ColumnDataType = "datetime")]
         public DateTime CreateDate { get; set; } = DateTime.Now;
         public string CreateBy { get; set; }
