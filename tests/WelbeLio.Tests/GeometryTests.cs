@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using WelbeLio.Common.BaseElement;
 using WelbeLio.Core.Utility;
+using WelbeLio.Module.TrafficManager;
 using Xunit;
 
 namespace WelbeLio.Tests
@@ -14,6 +16,15 @@ namespace WelbeLio.Tests
 
             var end = MethodsInterface.GetEndPoint(Point.Parse("100,200"), 90, 50);
             Assert.Equal("100,250", end.ToString());
+        }
+
+        [Fact]
+        public void BorderOfAreaPoints()
+        {
+            //离第一个点最远的是原点
+            Assert.Equal(3, Commonee.GetBorderPointFs(new List<System.Drawing.PointF> { new System.Drawing.PointF(1000, 1000), new System.Drawing.PointF(0, 0), new System.Drawing.PointF(1000, 0) }).Count);
+            //点都重合
+            Assert.Equal(new[] { new System.Drawing.PointF(5, 5) }, Commonee.GetBorderPointFs(new List<System.Drawing.PointF> { new System.Drawing.PointF(5, 5), new System.Drawing.PointF(5, 5), new System.Drawing.PointF(5, 5) }));
         }
     }
 }

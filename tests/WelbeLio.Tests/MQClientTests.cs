@@ -32,6 +32,11 @@ namespace WelbeLio.Tests
                 Assert.True(mq.RPCResponse<Ping, Pong>(p => Task.FromResult(new Pong { Text = p.Text + " pong" }), "welbelio.test.rpc"));
                 Pong pong = await mq.RPCRequest<Ping, Pong>(new Ping { Text = "ping" }, "welbelio.test.rpc").WaitAsync(TimeSpan.FromSeconds(15));
                 Assert.Equal("ping pong", pong.Text);
+
+                //断开后可再连接
+                mq.Disconnect();
+                Assert.True(mq.Connect(ConnString));
+                Assert.True(await mq.PublishWithTopicAsync("welbelio.test.topic", msg, "WelbeLioTest"));
             }
             finally
             {

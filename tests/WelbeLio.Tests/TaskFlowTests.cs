@@ -9,10 +9,13 @@ using WelbeLio.Core.Models.Agv;
 using WelbeLio.Dto.AgvTask;
 using WelbeLio.Dto.Config;
 using WelbeLio.Dto.Map;
+using WelbeLio.Entity.AgvTask;
+using WelbeLio.Entity.Config;
 using WelbeLio.Entity.ControlNode;
 using WelbeLio.Entity.Map;
 using WelbeLio.IRepository.Agv;
 using WelbeLio.IRepository.AgvTask;
+using WelbeLio.IRepository.Config;
 using WelbeLio.IRepository.ControlNode;
 using WelbeLio.IRepository.System;
 using WelbeLio.IService.Agv;
@@ -126,6 +129,8 @@ namespace WelbeLio.Tests
         {
             await WithAgvAsync(async (program, agv) =>
             {
+                //Json 无法解析的任务不妨碍其他任务下发
+                await program.Get<ITaskRepository>().InsertAsync(new TaskEntity { TaskId = "T0", TaskJson = "{", TaskStatus = AgvTaskStatus.UnExecute });
                 Assert.Equal(200, await CreateTaskAsync(program, "T1"));
 
                 var history = program.Get<ITaskHistoryRepository>();
@@ -134,6 +139,28 @@ namespace WelbeLio.Tests
                 Assert.Equal((1, AgvTaskStatus.Completed), (done.CarId, done.TaskStatus));
                 // 车辆走完路线: 在 P (5000,4000) 取货, 在 D 放货后退回 J1
                 Assert.Equal((5000d, 1000d), (agv.Car.CarX, agv.Car.CarY));
+            });
+        }
+
+        [Fact]
+        public async Task TaskGoesToTheNextPriorityCarWhenTheFirstHasNoRoute()
+        {
+            await WithAgvAsync(async (program, agv) =>
+            {
+                //车辆 2 优先, 但它不在任何线路上
+                await program.Get<ITaskTypeConfigRepository>().InsertAsync(new TaskTypeConfigEntity { CustomerTaskType = 0, CarPriority = "2,1" });
+                var agv2 = await AddAgvAsync(program, 2, 20000, 20000);
+                try
+                {
+                    Assert.Equal(200, await CreateTaskAsync(program, "T1"));
+                    var history = program.Get<ITaskHistoryRepository>();
+                    Assert.True(await WaitAsync(() => history.IsAnyAsync(x => x.TaskId == "T1"), 60));
+                    Assert.Equal(1, (await history.QuerySingleAsync(x => x.TaskId == "T1")).CarId);
+                }
+                finally
+                {
+                    agv2.Stop();
+                }
             });
         }
 

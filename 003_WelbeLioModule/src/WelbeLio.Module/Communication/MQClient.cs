@@ -58,10 +58,11 @@ namespace WelbeLio.Module.Communication
                 {
                     return false;
                 }
-                IBus idus = CreateBus(connStr, out _);
-
-                if (idus != null && IsConnected(idus)) return true;
-                else return false;
+                IBus idus = CreateBus(connStr, out ServiceProvider testBusProvider);
+                bool isConnected = idus != null && IsConnected(idus);
+                //测试用的 bus 随其服务容器释放
+                testBusProvider.DisposeAsync().AsTask().GetAwaiter().GetResult();
+                return isConnected;
             }
             catch (Exception)
             {
@@ -108,6 +109,9 @@ namespace WelbeLio.Module.Communication
         {
 
             busProvider?.DisposeAsync().AsTask().GetAwaiter().GetResult();
+            //再次连接时新建 bus
+            busProvider = null;
+            Bus = null;
         }
 
         /// <summary>

@@ -304,7 +304,7 @@ namespace WelbeLio.Module.TaskManager
             {
                 if (taskJson == null) return null;
                 var drop = JsonConvert.DeserializeObject<DropTask>(
-                    taskJson.TaskInfo.FirstOrDefault(x => x.GeneralType == "Drop")?.TaskMes);
+                    taskJson.TaskInfo.LastOrDefault(x => x.GeneralType == "Drop")?.TaskMes);
                 return drop;
             }
             catch (Exception ex)
@@ -593,11 +593,11 @@ namespace WelbeLio.Module.TaskManager
             if (!Directory.Exists(filePath)) Directory.CreateDirectory(filePath);
             if (File.Exists(fileName))
             {
-                FileStream excelFileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read);
+                using FileStream excelFileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read);
                 HSSFSheet sheetExcel = (HSSFSheet)new
                     HSSFWorkbook(excelFileStream).GetSheet("Sheet1");
-                int trows = sheetExcel.LastRowNum; //只取数据行，从0起                
-                if (trows > 0)
+                int trows = sheetExcel?.LastRowNum ?? -1; //只取数据行，从0起; 没有 Sheet1 时为 -1
+                if (trows >= 0 && sheetExcel.GetRow(0) != null)
                 {
                     short tCells = sheetExcel.GetRow(0).LastCellNum; //总列数,这以第一行第一列，必须有一列总列数没数
                     for (int i = 0; i <= trows; i++)

@@ -64,14 +64,15 @@ namespace WelbeLio.Module.TrafficManager
                areaRangesIn = new AreaRange[20];
                IntilMap();
                TrfficDllMethods.IntilAreaCapacity(_capacityRepository);
-               Thread thread_shape = new Thread(RefreshRegion) {IsBackground = true};
-               thread_shape.Start();
-               Thread thread_Judge = new Thread(JudgeTraffic) { IsBackground = true };
-               thread_Judge.Start();
            }
            catch (Exception)
            {
            }
+           //初始化某一步出错时交通管制照样运行
+           Thread thread_shape = new Thread(RefreshRegion) {IsBackground = true};
+           thread_shape.Start();
+           Thread thread_Judge = new Thread(JudgeTraffic) { IsBackground = true };
+           thread_Judge.Start();
        }
 
         private void JudgeTraffic()

@@ -179,8 +179,9 @@ namespace WelbeLio.Module.RoutePlan
                                     }
                                     else
                                     {
-                                        testPath = tempPaths[choses.Index];
+                                        //同一线路的下一条历史路径
                                         choses.Index++;
+                                        testPath = tempPaths[choses.Index];
                                     }
                                 }
                             }
@@ -252,8 +253,9 @@ namespace WelbeLio.Module.RoutePlan
                                     }
                                     else
                                     {
-                                        testPath2 = tempPaths2[choses.Index];
+                                        //同一线路的下一条历史路径
                                         choses.Index++;
+                                        testPath2 = tempPaths2[choses.Index];
                                     }
                                 }
                             }
@@ -923,7 +925,7 @@ namespace WelbeLio.Module.RoutePlan
             }
 
             //两线无公共点
-            if (DoubleEqual(Math.Abs(B.X - A.Y) + Math.Abs(B.X - A.X) + Math.Abs(D.Y - C.Y) + Math.Abs(D.X - C.X), 0.0))
+            if (DoubleEqual(Math.Abs(B.Y - A.Y) + Math.Abs(B.X - A.X) + Math.Abs(D.Y - C.Y) + Math.Abs(D.X - C.X), 0.0))
             {
                 return false;
             }
@@ -970,7 +972,7 @@ namespace WelbeLio.Module.RoutePlan
             }
 
             //两线无公共点
-            if (DoubleEqual(Math.Abs(B.X - A.Y) + Math.Abs(B.X - A.X) + Math.Abs(D.Y - C.Y) + Math.Abs(D.X - C.X), 0.0))
+            if (DoubleEqual(Math.Abs(B.Y - A.Y) + Math.Abs(B.X - A.X) + Math.Abs(D.Y - C.Y) + Math.Abs(D.X - C.X), 0.0))
             {
                 return false;
             }

@@ -201,7 +201,8 @@ namespace WelbeLio.Module.TrafficManager
                 yDistance = itemPointF.Y - aPointF.Y;
 
                 distance = Math.Sqrt(xDistance * xDistance + yDistance * yDistance);
-                if (max < distance)
+                //点都重合时取点集中的点, 不是空点
+                if (max <= distance)
                 {
                     max = distance;
                     result = itemPointF;
@@ -235,7 +236,8 @@ namespace WelbeLio.Module.TrafficManager
 
             PointF end = aPoints.First();
             PointF maxAnglePointF = PointF.Empty;
-            while (!start.Equals(maxAnglePointF))
+            //至少绕一圈: 起点可能就是原点(空点)
+            do
             {
                 PlaneVector baseLine = new PlaneVector(end, middle);
 
@@ -259,6 +261,7 @@ namespace WelbeLio.Module.TrafficManager
                 end = middle;
                 middle = maxAnglePointF;
             }
+            while (!start.Equals(maxAnglePointF));
 
             return result;
         }

@@ -254,6 +254,12 @@ namespace WelbeLio.Module.TaskManager
             foreach (var task in tasks)
             {
                 var taskJson = TaskHelper.DealTaskJson(task.TaskJson);
+                if (taskJson == null)
+                {
+                    //Json 无法解析的任务不分配车辆, 其余任务照常下发
+                    EnqueueErrs(new ErrorDto { Code = "6001", TaskId = task.TaskId, Message = "任务Json解析异常,任务编号: [" + task.TaskId + "]" });
+                    continue;
+                }
                 var netClientObjects = AssignCars(taskJson);
                 if (netClientObjects != null && netClientObjects.Count > 0)
                 {
@@ -316,7 +322,7 @@ namespace WelbeLio.Module.TaskManager
                         {
                             var errorMessage = $"任务编号: [{task.TaskId}] ,小车编号: [{tempNetClient.CarModel.CarId}] ,规划错误,取货路线不通,取货点: [{moveTask.EndNode}]";
                             EnqueueErrs(new ErrorDto { Code = "6006", TaskId = task.TaskId, CarId = task.CarId, Message = errorMessage });
-                            throw new Exception(errorMessage);
+                            continue; //下一辆优先车辆
                         }
 
                         tempNetClientObject = tempNetClient;
@@ -939,55 +945,37 @@ namespace WelbeLio.Module.TaskManager
             {
                 while (true)
                 {
-                    var unDoneTasks = _taskRepository.GetUnDoneTasks();
-                    unDoneTasks = TaskOrderByPrority(unDoneTasks).ToList();
-                    var unDoneTaskDtos = new AsyncObservableCollection<TaskResponseDto>();
-                    unDoneTasks.ForEach(x => unDoneTaskDtos.Add(new TaskResponseDto
+                    //数据库一时出错时不结束刷新线程, 下一轮继续
+                    try
                     {
-                        TaskId = x.TaskId,
-                        CarId = x.CarId,
-                        Priority = x.Priority,
-                        TaskStatus = x.TaskStatus,
-                        TaskType = x.TaskType,
-                        StatusUI = x.StatusUI,
-                        PickNode = TaskHelper.GetPickNode(x.TaskJson),
-                        DropNode = TaskHelper.GetDropNode(x.TaskJson)
-                    }));
+                        var unDoneTasks = _taskRepository.GetUnDoneTasks();
+                        unDoneTasks = TaskOrderByPrority(unDoneTasks).ToList();
+                        var unDoneTaskDtos = new AsyncObservableCollection<TaskResponseDto>();
+                        unDoneTasks.ForEach(x => unDoneTaskDtos.Add(new TaskResponseDto
+                        {
+                            TaskId = x.TaskId,
+                            CarId = x.CarId,
+                            Priority = x.Priority,
+                            TaskStatus = x.TaskStatus,
+                            TaskType = x.TaskType,
+                            StatusUI = x.StatusUI,
+                            PickNode = TaskHelper.GetPickNode(x.TaskJson),
+                            DropNode = TaskHelper.GetDropNode(x.TaskJson)
+                        }));
 
-                    if (_agvTaskData.UnDoneTasks.Count == 0)
-                    {
-                        for (var i = 0; i < unDoneTaskDtos.Count; i++)
+                        if (_agvTaskData.UnDoneTasks.Count == 0)
                         {
-                            var unDoneTaskDto = unDoneTaskDtos[i];
-                            _agvTaskData.UnDoneTasks.Add(unDoneTaskDto);
-                        }
-                    }
-                    else if (_agvTaskData.UnDoneTasks.Count > unDoneTaskDtos.Count)
-                    {
-                        for (var i = 0; i < unDoneTaskDtos.Count; i++)
-                        {
-                            var unDoneTaskDto = unDoneTaskDtos[i];
-                            _agvTaskData.UnDoneTasks[i].TaskId = unDoneTaskDto.TaskId;
-                            _agvTaskData.UnDoneTasks[i].CarId = unDoneTaskDto.CarId;
-                            _agvTaskData.UnDoneTasks[i].TaskStatus = unDoneTaskDto.TaskStatus;
-                            _agvTaskData.UnDoneTasks[i].TaskType = unDoneTaskDto.TaskType;
-                            _agvTaskData.UnDoneTasks[i].Priority = unDoneTaskDto.Priority;
-                            _agvTaskData.UnDoneTasks[i].PickNode = unDoneTaskDto.PickNode;
-                            _agvTaskData.UnDoneTasks[i].DropNode = unDoneTaskDto.DropNode;
-                            _agvTaskData.UnDoneTasks[i].StatusUI = unDoneTaskDto.StatusUI;
-                        }
-                        for (var i = _agvTaskData.UnDoneTasks.Count - 1; i >= unDoneTaskDtos.Count; i--)
-                        {
-                            _agvTaskData.UnDoneTasks.RemoveAt(i);
-                        }
-                    }
-                    else
-                    {
-                        for (var i = 0; i < unDoneTaskDtos.Count; i++)
-                        {
-                            var unDoneTaskDto = unDoneTaskDtos[i];
-                            if (i < _agvTaskData.UnDoneTasks.Count)
+                            for (var i = 0; i < unDoneTaskDtos.Count; i++)
                             {
+                                var unDoneTaskDto = unDoneTaskDtos[i];
+                                _agvTaskData.UnDoneTasks.Add(unDoneTaskDto);
+                            }
+                        }
+                        else if (_agvTaskData.UnDoneTasks.Count > unDoneTaskDtos.Count)
+                        {
+                            for (var i = 0; i < unDoneTaskDtos.Count; i++)
+                            {
+                                var unDoneTaskDto = unDoneTaskDtos[i];
                                 _agvTaskData.UnDoneTasks[i].TaskId = unDoneTaskDto.TaskId;
                                 _agvTaskData.UnDoneTasks[i].CarId = unDoneTaskDto.CarId;
                                 _agvTaskData.UnDoneTasks[i].TaskStatus = unDoneTaskDto.TaskStatus;
@@ -997,11 +985,36 @@ namespace WelbeLio.Module.TaskManager
                                 _agvTaskData.UnDoneTasks[i].DropNode = unDoneTaskDto.DropNode;
                                 _agvTaskData.UnDoneTasks[i].StatusUI = unDoneTaskDto.StatusUI;
                             }
-                            else
+                            for (var i = _agvTaskData.UnDoneTasks.Count - 1; i >= unDoneTaskDtos.Count; i--)
                             {
-                                _agvTaskData.UnDoneTasks.Add(unDoneTaskDto);
+                                _agvTaskData.UnDoneTasks.RemoveAt(i);
                             }
                         }
+                        else
+                        {
+                            for (var i = 0; i < unDoneTaskDtos.Count; i++)
+                            {
+                                var unDoneTaskDto = unDoneTaskDtos[i];
+                                if (i < _agvTaskData.UnDoneTasks.Count)
+                                {
+                                    _agvTaskData.UnDoneTasks[i].TaskId = unDoneTaskDto.TaskId;
+                                    _agvTaskData.UnDoneTasks[i].CarId = unDoneTaskDto.CarId;
+                                    _agvTaskData.UnDoneTasks[i].TaskStatus = unDoneTaskDto.TaskStatus;
+                                    _agvTaskData.UnDoneTasks[i].TaskType = unDoneTaskDto.TaskType;
+                                    _agvTaskData.UnDoneTasks[i].Priority = unDoneTaskDto.Priority;
+                                    _agvTaskData.UnDoneTasks[i].PickNode = unDoneTaskDto.PickNode;
+                                    _agvTaskData.UnDoneTasks[i].DropNode = unDoneTaskDto.DropNode;
+                                    _agvTaskData.UnDoneTasks[i].StatusUI = unDoneTaskDto.StatusUI;
+                                }
+                                else
+                                {
+                                    _agvTaskData.UnDoneTasks.Add(unDoneTaskDto);
+                                }
+                            }
+                        }
+                    }
+                    catch (Exception)
+                    {
                     }
 
                     Thread.Sleep(500);

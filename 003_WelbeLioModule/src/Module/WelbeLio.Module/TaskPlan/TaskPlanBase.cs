@@ -639,9 +639,10 @@ namespace WelbeLio.Module.TaskPlan
         {
             try
             {
+                int floor = this._nodeRepository.GetFloor(moveTask.EndNode);
                 string nodeLineName = this._lineRepository.GetLineName(moveTask.EndNode);
                 Point endPoint = GetCagePoint(moveTask.EndNode);
-                XPath xPath = this._routePlanModule.GetPassToPassMovePath(startPoint, endPoint, startLineName, nodeLineName, netObject, 1);
+                XPath xPath = this._routePlanModule.GetPassToPassMovePath(startPoint, endPoint, startLineName, nodeLineName, netObject, floor);
                 if (xPath == null)
                 {
                     throw new Exception("途径点到途径点路线规划异常,目标点:" + moveTask.EndNode);
@@ -1307,7 +1308,7 @@ namespace WelbeLio.Module.TaskPlan
                         TineOffset = pickTask.Offset,
                         OffsetAngle = pickTask.OffsetAngle,
                         MaterialWidth = pickTask.MaterialWidth,
-                        StopDistance = ((pickTask.Type == (int)TaskMesType.Pick_Self) && (pickTask.StopDistance == 0)) ? 100 : 0,
+                        StopDistance = ((pickTask.Type == (int)TaskMesType.Pick_Self) && (pickTask.StopDistance == 0)) ? 100 : pickTask.StopDistance,
                         SpaceBetween = pickTask.SpaceBetween,
                         BaffleHeight = pickTask.BaffleHeight,
                         HotThickness = pickTask.HotThickness,
@@ -1543,7 +1544,7 @@ namespace WelbeLio.Module.TaskPlan
                         TineHeight = (carType != 3 && TineBack) ? tineInfo.PrepareDropTineHeight : 0,
                         DistanceOffset = this._taskPlanConfig.Config.DistanceOffSet,
                         TimGroup = lineRule.AnticollisionType,
-                        StopDistance = ((dropTask.Type == (int)TaskMesType.Drop_Self) && (dropTask.StopDistance == 0)) ? 100 : 0,
+                        StopDistance = ((dropTask.Type == (int)TaskMesType.Drop_Self) && (dropTask.StopDistance == 0)) ? 100 : dropTask.StopDistance,
                         MapNum = lineRule.MapNum,
                         Floor = lineRule.Floor
                     };
@@ -1824,7 +1825,8 @@ namespace WelbeLio.Module.TaskPlan
                     }
                     else
                     {
-                        taskRow = netObject.TaskModel.TaskRows[netObject.TaskModel.TaskRows.Count - 2];
+                        //取货前可能另有一条叉尺任务行: 取最后一条行走任务行
+                        taskRow = netObject.TaskModel.TaskRows.Last(x => x.X1 != 0 || x.Y1 != 0 || x.X2 != 0 || x.Y2 != 0);
                     }
                     x1 = taskRow.X1;
                     y1 = taskRow.Y1;

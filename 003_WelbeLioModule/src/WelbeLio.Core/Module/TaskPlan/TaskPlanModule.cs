@@ -357,7 +357,7 @@ namespace WelbeLio.Module.TaskPlan
                             {
                                 Point startPoint = new Point(netClientObject.CarObject.CarX, netClientObject.CarObject.CarY);
                                 var lastTaskRow = netClientObject.TaskModel.TaskRows.LastOrDefault(
-                                    x => x.X1 != 0 || x.Y2 != 0 || x.X2 != 0 || x.Y2 != 0);
+                                    x => x.X1 != 0 || x.Y1 != 0 || x.X2 != 0 || x.Y2 != 0);
 
                                 if (netClientObject.TaskModel.TaskRows.Count != 0)
                                 {
@@ -368,7 +368,7 @@ namespace WelbeLio.Module.TaskPlan
                                 }
 
                                 var pickTaskInfoMes = (i + 1 < taskJson.TaskInfo.Count ? taskJson.TaskInfo[i + 1] : null);
-                                if (pickTaskInfoMes != null && pickTaskInfoMes.GeneralType != "Pick")
+                                if (pickTaskInfoMes == null || pickTaskInfoMes.GeneralType != "Pick")
                                 {
                                     throw new Exception("下一个流程不为取货流程!");
                                 }
@@ -384,7 +384,7 @@ namespace WelbeLio.Module.TaskPlan
                             else if (moveTask.Type == 2)
                             {
                                 var dropTaskInfoMes = (i + 1 < taskJson.TaskInfo.Count ? taskJson.TaskInfo[i + 1] : null);
-                                if (dropTaskInfoMes != null && dropTaskInfoMes.GeneralType != "Drop")
+                                if (dropTaskInfoMes == null || dropTaskInfoMes.GeneralType != "Drop")
                                 {
                                     throw new Exception("下一个流程不为放货流程!");
                                 }
@@ -410,7 +410,7 @@ namespace WelbeLio.Module.TaskPlan
                                 {
                                     //判断为一楼去提升机取货 - 放货任务一块执行
                                     var lastTaskRow = netClientObject.TaskModel.TaskRows.LastOrDefault(
-                                        x => x.X1 != 0 || x.Y2 != 0 || x.X2 != 0 || x.Y2 != 0);
+                                        x => x.X1 != 0 || x.Y1 != 0 || x.X2 != 0 || x.Y2 != 0);
                                     Point fromPoint = new Point(lastTaskRow.X2, lastTaskRow.Y2);
                                     string line = lastTaskRow.LineName;
                                     _taskRowModule
@@ -419,10 +419,11 @@ namespace WelbeLio.Module.TaskPlan
                                 else
                                 {
                                     var lastTaskRow = netClientObject.TaskModel.TaskRows.LastOrDefault(
-                                        x => x.X1 != 0 || x.Y2 != 0 || x.X2 != 0 || x.Y2 != 0);
+                                        x => x.X1 != 0 || x.Y1 != 0 || x.X2 != 0 || x.Y2 != 0);
                                     Point startPoint = new Point(lastTaskRow.X2, lastTaskRow.Y2);
 
-                                    var pickTaskInfoMes = taskJson.TaskInfo.LastOrDefault(x => x.GeneralType == "Pick");
+                                    //本组的取货: 此步之前最近的取货步骤
+                                    var pickTaskInfoMes = taskJson.TaskInfo.Take(i).LastOrDefault(x => x.GeneralType == "Pick");
                                     GeneralTask generalTask = new GeneralTask
                                     {
                                         PickTask = JsonConvert.DeserializeObject<PickTask>(pickTaskInfoMes.TaskMes),
@@ -441,7 +442,7 @@ namespace WelbeLio.Module.TaskPlan
                                 //通过取货完成部分
                                 Point startPoint = new Point(netClientObject.CarObject.CarX, netClientObject.CarObject.CarY);
                                 var lastTaskRow = netClientObject.TaskModel.TaskRows.LastOrDefault(
-                                    x => x.X1 != 0 || x.Y2 != 0 || x.X2 != 0 || x.Y2 != 0);
+                                    x => x.X1 != 0 || x.Y1 != 0 || x.X2 != 0 || x.Y2 != 0);
                                 if (netClientObject.TaskModel.TaskRows.Count != 0)
                                 {
                                     if (lastTaskRow != null)
@@ -494,7 +495,7 @@ namespace WelbeLio.Module.TaskPlan
                                 else
                                 {
                                     var lastTaskRow = netClientObject.TaskModel.TaskRows.LastOrDefault(
-                                        x => x.X1 != 0 || x.Y2 != 0 || x.X2 != 0 || x.Y2 != 0);
+                                        x => x.X1 != 0 || x.Y1 != 0 || x.X2 != 0 || x.Y2 != 0);
 
                                     if (lastTaskRow != null)
                                     {
@@ -534,7 +535,7 @@ namespace WelbeLio.Module.TaskPlan
                             if (pickTaskInfo == null) { throw new ArgumentNullException("pickTask"); }
                             Point startPickPoint = new Point(netClientObject.CarObject.CarX, netClientObject.CarObject.CarY);
                             var pickLastTaskRow = netClientObject.TaskModel.TaskRows.LastOrDefault(
-                                x => x.X1 != 0 || x.Y2 != 0 || x.X2 != 0 || x.Y2 != 0);
+                                x => x.X1 != 0 || x.Y1 != 0 || x.X2 != 0 || x.Y2 != 0);
                             if (pickLastTaskRow != null)
                             {
                                 startPickPoint = new Point(pickLastTaskRow.X2, pickLastTaskRow.Y2);
@@ -552,7 +553,7 @@ namespace WelbeLio.Module.TaskPlan
                             if (dropTaskInfo == null) { throw new ArgumentNullException("dropTask"); }
 
                             var dropLastTaskRow = netClientObject.TaskModel.TaskRows.LastOrDefault(
-                                x => x.X1 != 0 || x.Y2 != 0 || x.X2 != 0 || x.Y2 != 0);
+                                x => x.X1 != 0 || x.Y1 != 0 || x.X2 != 0 || x.Y2 != 0);
                             if (dropLastTaskRow == null) { throw new ArgumentNullException("dropLastTaskRow"); }
 
                             Point startDropPoint = new Point(dropLastTaskRow.X2, dropLastTaskRow.Y2);

@@ -109,6 +109,7 @@ namespace WelbeLio.Core.Utility
         public void SetIPList(List<IP> li)
         {
             list = li;
+            listIP = li; //接收线程在设置的集合上继续
         }
         //用于判断是否关闭监听线程UDP设备标志位
         private bool receive = true;

@@ -627,9 +627,10 @@ namespace WelbeLio.Module.TaskPlan
         {
             try
             {
+                int floor = _nodeRepository.GetFloor(moveTask.EndNode);
                 string endLineName = _lineRepository.GetLineName(moveTask.EndNode);
                 Point storagePoint = GetCagePoint(moveTask.EndNode);
-                XPath xPath = _routePlanModule.GetPassToPassMovePath(startPoint, storagePoint, startLineName, endLineName, netObject, 1);
+                XPath xPath = _routePlanModule.GetPassToPassMovePath(startPoint, storagePoint, startLineName, endLineName, netObject, floor);
                 if (xPath == null)
                 {
                     throw new Exception("途径点到途径点路线规划异常,目标点:" + moveTask.EndNode);
@@ -1625,7 +1626,7 @@ namespace WelbeLio.Module.TaskPlan
                     pickEndPoint = new Point(twoX, twoY);
                 }
                 var currentLine = GetLineParameter(lineName);
-                var preTaskRow = netObject.TaskModel.TaskRows.LastOrDefault(x => x.X1 != 0 || x.Y2 != 0 || x.X2 != 0 || x.Y2 != 0);
+                var preTaskRow = netObject.TaskModel.TaskRows.LastOrDefault(x => x.X1 != 0 || x.Y1 != 0 || x.X2 != 0 || x.Y2 != 0);
                 if (preTaskRow != null) {
                     GetTurnAheadInfo(lineName, preTaskRow.LineName, out double radius, out int turnClass);
                     Point turnPoint = MathHelper.GetPoint(preTaskRow.X1, preTaskRow.Y1, preTaskRow.X2, preTaskRow.Y2, radius, 1);
@@ -1666,7 +1667,7 @@ namespace WelbeLio.Module.TaskPlan
                         TineOffset = pickTask.Offset,
                         OffsetAngle = pickTask.OffsetAngle,
                         MaterialWidth = pickTask.MaterialWidth,
-                        StopDistance = (pickTask.Type == 5 && pickTask.StopDistance == 0) ? 100 : 0,
+                        StopDistance = (pickTask.Type == 5 && pickTask.StopDistance == 0) ? 100 : pickTask.StopDistance,
                         SpaceBetween = pickTask.SpaceBetween,
                         BaffleHeight = pickTask.BaffleHeight,
                         HotThickness = pickTask.HotThickness,
@@ -1805,7 +1806,7 @@ namespace WelbeLio.Module.TaskPlan
                 if (dropEndPoint.X == 0 && dropEndPoint.Y == 0) {
                     dropEndPoint = new Point(twoX, twoY);
                 }
-                var preTaskRow = netObject.TaskModel.TaskRows.LastOrDefault(x => x.X1 != 0 || x.Y2 != 0 || x.X2 != 0 || x.Y2 != 0);
+                var preTaskRow = netObject.TaskModel.TaskRows.LastOrDefault(x => x.X1 != 0 || x.Y1 != 0 || x.X2 != 0 || x.Y2 != 0);
                 if (preTaskRow != null) {
                     GetTurnAheadInfo(lineName, preTaskRow.LineName, out double radius, out int turnClass);
                     Point turnPoint = MathHelper.GetPoint(preTaskRow.X1, preTaskRow.Y1, preTaskRow.X2, preTaskRow.Y2, radius, 1);
@@ -1839,7 +1840,7 @@ namespace WelbeLio.Module.TaskPlan
                         TineHeight = (netObject.CarObject.CarType != 3 && TineBack) ? holtInfo.PrepareDropTineHeight : 0,
                         DistanceOffset = _taskPlanConfig.Config.DistanceOffSet,
                         TimGroup = currentLine.AnticollisionType,
-                        StopDistance = (dropTask.Type == 4 && dropTask.StopDistance == 0) ? 100 : 0,
+                        StopDistance = (dropTask.Type == 4 && dropTask.StopDistance == 0) ? 100 : dropTask.StopDistance,
                         MapNum = currentLine.MapNum,
                         Floor = currentLine.Floor
                     };
@@ -2059,11 +2060,11 @@ namespace WelbeLio.Module.TaskPlan
                 double distance = MathHelper.GetDistance(xOne, yOne, xTwo, yTwo);
                 double xOneNow = 0, yOneNow = 0, xTwoNow = 0.0, yTwoNow = 0;
                 TaskRow lastTaskRow = new TaskRow();
-                //当存在取货点的放货偏移时，倒数第二个为Drop任务行
+                //叉尺不同时也不后退时, 取货前另有一条叉尺任务行: 取最后一条行走任务行
                 if (TineSameTime || TineBack) {
                     lastTaskRow = netObject.TaskModel.TaskRows[netObject.TaskModel.TaskRows.Count - 1];
                 } else {
-                    lastTaskRow = netObject.TaskModel.TaskRows[netObject.TaskModel.TaskRows.Count - 2];
+                    lastTaskRow = netObject.TaskModel.TaskRows.Last(x => x.X1 != 0 || x.Y1 != 0 || x.X2 != 0 || x.Y2 != 0);
                 }
                 xOneNow = lastTaskRow.X1;
                 yOneNow = lastTaskRow.Y1;

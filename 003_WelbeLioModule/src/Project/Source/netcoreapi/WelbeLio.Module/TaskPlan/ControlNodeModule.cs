@@ -96,10 +96,10 @@ namespace WelbeLio.Module.TaskPlan
                 var oldRow = carClient.TaskModel.TaskRows.Last();
                 allCurrentConfig = allCurrentConfig.Where(c => c.StrategyNo == thisStrategyNo).ToList();
                 //1. 顺序执行事件，直到遇到动作
-                var marjorNos = allCurrentConfig.Select(t => t.MajorStepNo).OrderBy(t => t).ToList();
+                var marjorNos = allCurrentConfig.Select(t => t.MajorStepNo).Distinct().OrderBy(t => t).ToList();
                 for (int i = 0; i < marjorNos.Count; i++)
                 {
-                    var marjorNo = marjorNos[i];//1,1,2
+                    var marjorNo = marjorNos[i];//1,2 (配置行的大步骤 1,1,2)
                     var marjorNoConfigs = allCurrentConfig.Where(c => c.MajorStepNo == marjorNo).ToList();
                     if (marjorNoConfigs.Count(c => c.Action == 4 || c.Action == 5 || c.Action == 6 || c.Action == 7) > 0)
                     {
@@ -221,7 +221,7 @@ namespace WelbeLio.Module.TaskPlan
                             foreach (var item in configs.OrderBy(c => c.StepNo).ToList())
                             {
                                 var actionType = ConvertToEnum<ActionType>(item.Action);//权重最大执行
-                                isFinihsDo &= await ExecuteActionRequestAsync(item, actionType, carClient.CarObject.TaskID, item.FlagAddress);
+                                isFinihsDo &= await ExecuteActionRequestAsync(item, actionType, thisTaskID, item.FlagAddress);
                             }
                             //所有任务都执行完毕，查看之前是否需要先停车
                             if (configs.Any(x => x.NeedStop == 1) && isFinihsDo)
@@ -381,11 +381,11 @@ namespace WelbeLio.Module.TaskPlan
             double tempEnd = controlNode.EndAngle < 0 ? 360 + controlNode.EndAngle : controlNode.EndAngle;
             //区间角度
             double tempDis = controlNode.EndAngle - controlNode.StartAngle;
-            //约束区间最小角度与线角度之间差距
-            double top = Math.Abs(tempStart - lineAngle) < 180 ? Math.Abs(tempStart - lineAngle) : 360 - Math.Abs(tempStart - lineAngle);
-            //约束区间最大角度与线角度之间差距
-            double lower = Math.Abs(tempEnd - lineAngle) < 180 ? Math.Abs(tempEnd - lineAngle) : 360 - Math.Abs(tempEnd - lineAngle);
-            return (top + lower - tempDis) % 360 < 0.01;
+            //线角度自约束区间最小角度起(逆时针)的差距
+            double top = ((lineAngle - tempStart) % 360 + 360) % 360;
+            //约束区间自最小角度起(逆时针)到最大角度的宽度, 区间角度不小于 360 时为所有方向
+            double lower = tempDis >= 360 ? 360 : ((tempEnd - tempStart) % 360 + 360) % 360;
+            return top <= lower + 0.01 || 360 - top < 0.01;
         }
         public T ConvertToEnum<T>(string value)
         {

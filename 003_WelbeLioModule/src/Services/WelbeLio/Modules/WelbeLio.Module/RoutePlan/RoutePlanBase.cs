@@ -136,6 +136,7 @@ namespace WelbeLio.Module.RoutePlan
         protected XPath GetShortestPath(List<List<Point>> listPath, int floor = 1)
         {
             XPath shortest = null;
+            double shortestLength = 0;
             foreach (var points in listPath ?? new List<List<Point>>())
             {
                 if (points == null || points.Count == 0)
@@ -147,8 +148,10 @@ namespace WelbeLio.Module.RoutePlan
                 {
                     length += MathHelper.GetDistanceOfTwoPoints(points[i], points[i + 1]);
                 }
-                if (shortest == null || length < shortest.Weight)
+                //与未取整的最短长度比较
+                if (shortest == null || length < shortestLength)
                 {
+                    shortestLength = length;
                     shortest = new XPath
                     {
                         Weight = (int)Math.Round(length),
