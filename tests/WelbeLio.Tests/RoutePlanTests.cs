@@ -85,6 +85,9 @@ namespace WelbeLio.Tests
                 {
                     await lineRepository.InsertAsync(new LineEntity { LineName = l.Name, MapName = "M1", StartPoint = l.Start, EndPoint = l.End, EndNodeName = l.EndNode, SD = 2 });
                 }
+                //二楼: F1(20000,4000) -> 途径点 Q(30000,4000)
+                await nodeRepository.InsertAsync(new NodeEntity { NodeName = "Q", MapName = "M1", X = 30000, Y = 4000, Floor = 2 });
+                await lineRepository.InsertAsync(new LineEntity { LineName = "F1", MapName = "M1", StartPoint = "20000,4000", EndPoint = "30000,4000", EndNodeName = "Q", SD = 2, Floor = 2 });
                 var lineData = new LineData(lineRepository, currentMapRepository, mapRepository);
                 await lineData.LineDataInit();
 
@@ -143,6 +146,11 @@ namespace WelbeLio.Tests
                 Assert.True(taskPlanModule.GetTaskPlan(car2, new TaskEntity { TaskId = "T3", TaskType = TaskType.Move, TaskJson = JsonConvert.SerializeObject(twoGroups) }, twoGroups, out error), error);
                 Assert.Equal(moves, car2.TaskModel.TaskRows.Where(r => r.X1 != 0 || r.Y1 != 0 || r.X2 != 0 || r.Y2 != 0)
                     .Select(r => $"{r.LineName}:{r.X1},{r.Y1}>{r.X2},{r.Y2}").Take(6).ToList());
+
+                //途径点在二楼: 按途径点所在楼层的线路规划
+                var car3 = new NetClientObject { CarId = 1, CarModel = new CarModel { CarId = 1 }, CarObject = new CarObject { CarID = 1, CarX = 20000, CarY = 4000 }, TaskModel = new TaskModel { TaskRows = new List<TaskRow>() } };
+                taskRowModule.GetPassToPassTaskRow(new Point(20000, 4000), "F1", new MoveTask { Type = 3, EndNode = "Q", Direction = 1 }, task, car3);
+                Assert.Contains(car3.TaskModel.TaskRows, r => r.LineName == "F1" && r.X2 == 30000 && r.Y2 == 4000);
 
                 //目标点不在车辆可走的线路上: 规划失败并说明原因
                 var unreachable = new TaskJson { TaskId = "T2", TaskType = TaskType.Move, TaskInfo = taskJson.TaskInfo.Take(2).ToList() };
