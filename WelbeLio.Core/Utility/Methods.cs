@@ -26,9 +26,9 @@ namespace WelbeLio.Core.Utility
                         File.Delete(file.FullName);
                 }
                 DirectoryInfo[] dirInfoList = di.GetDirectories();
-                foreach (DirectoryInfo fileInfo in dirInfoList)
+                foreach (DirectoryInfo dirInfo in dirInfoList)
                 {
-                    ClearLogByDir(fileInfo.FullName, day);
+                    ClearLogByDir(dirInfo.FullName, day);
                 }
             }
             catch (Exception)
