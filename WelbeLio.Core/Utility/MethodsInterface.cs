@@ -35,13 +35,12 @@ namespace WelbeLio.Core.Utility
 
         public static Point GetEndPoint(Point StartPoint, double angle, double length)
         {
-            Point result = new Point()
+            return new Point()
             {
                 X = (int)(StartPoint.X + Math.Cos(angle * Math.PI / 180) * length),
                 Y = (int)(StartPoint.Y + Math.Sin(angle * Math.PI / 180) * length),
 
             };
-            return result;
         }
 
 

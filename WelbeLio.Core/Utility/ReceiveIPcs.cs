@@ -44,8 +44,7 @@ namespace WelbeLio.Core.Utility
             {
                 try
                 {
-                    byte[] d1 = client.Receive(ref remote);
-                    string json = Encoding.Default.GetString(d1);
+                    string json = Encoding.Default.GetString(client.Receive(ref remote));
                     IP data = null;
                     try
                     {
