@@ -49,8 +49,8 @@ namespace WelbeLio.Data.Config
                 return true;
             }
 
-            ChargeConfigEntity sysBaseConfig = new ChargeConfigEntity() { Id = 1, CreatorUserName = "admin", CreationTime = System.DateTime.Now };
-            bool isSuccess = await _chargeConfigRepository.InsertConfigAsync(sysBaseConfig);
+            ChargeConfigEntity chargeConfig = new ChargeConfigEntity() { Id = 1, CreatorUserName = "admin", CreationTime = System.DateTime.Now };
+            bool isSuccess = await _chargeConfigRepository.InsertConfigAsync(chargeConfig);
             if (!isSuccess)
             {
                 return false;
