@@ -47,11 +47,11 @@ namespace WelbeLio.Service.Map
             {
                 turnAhead.Floor = 1; //楼层默认为1
             }
-            TurnAheadEntity tme = _mapper.Map<TurnAheadEntity>(turnAhead);
-            tme.CreationTime = global::System.DateTime.Now;
-            tme.CreatorUserName = _user.Name;
-            tme.MapName = mapName; //所属地图以路径中的地图为准
-            if (!await _turnAheadRepository.InsertAsync(tme))
+            TurnAheadEntity turnAheadEntity = _mapper.Map<TurnAheadEntity>(turnAhead);
+            turnAheadEntity.CreationTime = global::System.DateTime.Now;
+            turnAheadEntity.CreatorUserName = _user.Name;
+            turnAheadEntity.MapName = mapName; //所属地图以路径中的地图为准
+            if (!await _turnAheadRepository.InsertAsync(turnAheadEntity))
             {
                 return ResponseDto.DbInsertFailed();
             }
@@ -139,11 +139,11 @@ namespace WelbeLio.Service.Map
             {
                 turnAhead.Floor = 1; //楼层默认为1
             }
-            TurnAheadEntity tme = _mapper.Map<TurnAheadEntity>(turnAhead);
-            tme.LastModificationTime = global::System.DateTime.Now;
-            tme.ModifiedUserName = _user.Name;
-            tme.MapName = mapName; //所属地图以路径中的地图为准
-            if (!await _turnAheadRepository.UpdateTurnAheadAsync(mapName, turnAheadName, tme))
+            TurnAheadEntity turnAheadEntity = _mapper.Map<TurnAheadEntity>(turnAhead);
+            turnAheadEntity.LastModificationTime = global::System.DateTime.Now;
+            turnAheadEntity.ModifiedUserName = _user.Name;
+            turnAheadEntity.MapName = mapName; //所属地图以路径中的地图为准
+            if (!await _turnAheadRepository.UpdateTurnAheadAsync(mapName, turnAheadName, turnAheadEntity))
             {
                 return ResponseDto.DbUpdateFailed();
             }
@@ -169,13 +169,13 @@ namespace WelbeLio.Service.Map
             {
                 return ResponseDto<TurnAheadDto>.ArgumentIsNullOrEmpty(nameof(turnAheadName));
             }
-            TurnAheadEntity tme = await _turnAheadRepository.QuerySingleAsync(x => x.MapName == mapName &&
+            TurnAheadEntity turnAheadEntity = await _turnAheadRepository.QuerySingleAsync(x => x.MapName == mapName &&
                                                                          x.TurnAheadName == turnAheadName);
-            if (tme == null)
+            if (turnAheadEntity == null)
             {
                 return ResponseDto<TurnAheadDto>.NoResourceExisted("TurnAhead", nameof(turnAheadName), turnAheadName);
             }
-            return ResponseDto<TurnAheadDto>.Success(_mapper.Map<TurnAheadDto>(tme));
+            return ResponseDto<TurnAheadDto>.Success(_mapper.Map<TurnAheadDto>(turnAheadEntity));
         }
         /// <summary>
         /// 获取多个转向点
