@@ -279,9 +279,9 @@ namespace WelbeLio.Service.Map
             }
             string errorMsg = string.Empty;
             bool isAllSuccess = true;
-            foreach (var node in lines)
+            foreach (var line in lines)
             {
-                var response = await DeleteLineAsync(mapName, node?.LineName);
+                var response = await DeleteLineAsync(mapName, line?.LineName);
                 if (response.Code != 200)
                 {
                     errorMsg += response.Message + ",";
@@ -311,9 +311,9 @@ namespace WelbeLio.Service.Map
             }
             string errorMsg = string.Empty;
             bool isAllSuccess = true;
-            foreach (var node in lines)
+            foreach (var line in lines)
             {
-                var response = await UpdateLineAsync(mapName, node?.LineName, node);
+                var response = await UpdateLineAsync(mapName, line?.LineName, line);
                 if (response.Code != 200)
                 {
                     errorMsg += response.Message + ",";
