@@ -90,8 +90,8 @@ namespace WelbeLio.Service.Agv
             {
                 return ResponseDto.NoResourceExisted("Agv", "carId", carId.ToString());
             }
-            var pauseResult = await _agvManagerModule.HandRestorePauseAGV(carId);
-            if (!pauseResult)
+            var restoreResult = await _agvManagerModule.HandRestorePauseAGV(carId);
+            if (!restoreResult)
             {
                 return ResponseDto.Fail(4011, $"Agv:{carId} restore failed");
             }
