@@ -200,13 +200,13 @@ namespace WelbeLio.Service.AgvTask
                 return ResponseDto.NoResourceExisted("Task", nameof(taskId), taskId);
             }
 
-            var result = Enum.TryParse<AgvTaskStatus>(task.TaskStatus.ToString(), out var ots);
+            var result = Enum.TryParse<AgvTaskStatus>(task.TaskStatus.ToString(), out var taskStatus);
             if (!result)
             {
                 return ResponseDto.Fail(4011, string.Format("unknown taskStatus:{0}", task.TaskStatus));
             }
 
-            switch (ots)
+            switch (taskStatus)
             {
                 case AgvTaskStatus.Pending:
                     //从任务列表里删除，增加到任务历史中
@@ -216,8 +216,8 @@ namespace WelbeLio.Service.AgvTask
                         return ResponseDto.DbDeleteFailed();
                     }
                     task.TaskStatus = AgvTaskStatus.Deleted;
-                    var tt = _mapper.Map<TaskHistoryEntity>(task);
-                    var res2 = await _taskHistoryRepository.InsertTaskHistory(tt);
+                    var taskHistory = _mapper.Map<TaskHistoryEntity>(task);
+                    var res2 = await _taskHistoryRepository.InsertTaskHistory(taskHistory);
                     if (!res2)
                     {
                         return ResponseDto.DbInsertFailed();
