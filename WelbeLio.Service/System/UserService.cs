@@ -150,12 +150,12 @@ namespace WelbeLio.Service.System
 			}
 
 			user.Password = MD5Encrypt.Encrypt32(user.Password);
-			var dto = await _userRepository.QuerySingleAsync(x => x.UserName == user.UserName);
-			if (dto == null)
+			var userEntity = await _userRepository.QuerySingleAsync(x => x.UserName == user.UserName);
+			if (userEntity == null)
 			{
 				return ResponseDto.NoResourceExisted("User", "UserName", user.UserName);
 			}
-			if (user.Password != dto.Password)
+			if (user.Password != userEntity.Password)
 			{
 				return ResponseDto.Fail(4001, $"user:{user.UserName} or password is wrong");
 			}
