@@ -161,7 +161,7 @@ namespace WelbeLio.Module.TaskPlan
                 {
                     throw new ArgumentNullException("generalTask");
                 }
-                bool flag2 = false;
+                bool isJudgeTineHeight = false;
                 string pathInfo = string.Empty;
                 TaskType taskType = taskEntity.TaskType;
                 MoveTask moveTask = generalTask.MoveTask_A;
@@ -186,7 +186,7 @@ namespace WelbeLio.Module.TaskPlan
                     var prePoint = new Point(x1, y1);
                     var nowPoint = new Point(x2, y2);
                     var nexPoint = new Point();
-                    double num6 = 0;
+                    double landingHeight = 0;
                     int tineDown = 0;
                     double car_r = 0;
                     int turnClass = 0;
@@ -196,7 +196,7 @@ namespace WelbeLio.Module.TaskPlan
                         // 执行充电任务
                         if (taskType == TaskType.Charge || taskType == TaskType.MoveToCharge)
                         {
-                            if (netObject.CarObject.CarType != 3 && !flag2)
+                            if (netObject.CarObject.CarType != 3 && !isJudgeTineHeight)
                             {
                                 netObject.TaskModel.TaskRows.Add(new TaskRow()
                                 {
@@ -206,13 +206,13 @@ namespace WelbeLio.Module.TaskPlan
                                     MapNum = GetLineParameter(lineName).MapNum,
                                     Floor = xPath.Floor
                                 });
-                                flag2 = true;
+                                isJudgeTineHeight = true;
                             }
                         }
-                        if (pickTask != null && netObject.CarObject.CarType != 3 && !flag2)
+                        if (pickTask != null && netObject.CarObject.CarType != 3 && !isJudgeTineHeight)
                         {
-                            num6 = tineHeight;
-                            flag2 = true;
+                            landingHeight = tineHeight;
+                            isJudgeTineHeight = true;
                         }
                     }
                     // 获取任务行
@@ -252,7 +252,7 @@ namespace WelbeLio.Module.TaskPlan
                             MinAngle = 1,
                             Car_r = car_r,
                             TurnClass = turnClass,
-                            TineHeight = (int)num6,
+                            TineHeight = (int)landingHeight,
                             DistanceOffset = _taskPlanConfig.Config.DistanceOffSet,
                             PickTineDown = tineDown,
                             MapNum = lineInfo.MapNum,
@@ -267,9 +267,9 @@ namespace WelbeLio.Module.TaskPlan
                     else
                     {
                         var ruleLine = GetLineParameter(lineName);
-                        if (!flag2 && netObject.CarObject.CarType != 3)
+                        if (!isJudgeTineHeight && netObject.CarObject.CarType != 3)
                         {
-                            flag2 = true;
+                            isJudgeTineHeight = true;
                             // 执行
                             netObject.TaskModel.TaskRows.Add(new TaskRow()
                             {
@@ -300,7 +300,7 @@ namespace WelbeLio.Module.TaskPlan
                             MinAngle = 1,
                             TurnClass = 3,
                             DistanceOffset = _taskPlanConfig.Config.DistanceOffSet,
-                            TineHeight = (int)num6,
+                            TineHeight = (int)landingHeight,
                             MapNum = ruleLine.MapNum,
                             Floor = ruleLine.Floor
                         };
@@ -416,7 +416,7 @@ namespace WelbeLio.Module.TaskPlan
                 {
                     throw new ArgumentNullException("MoveTask_B");
                 }
-                bool flag2 = false;
+                bool isJudgeTineHeight = false;
                 string pathInfo = string.Empty;
                 TaskType taskType = taskEntity.TaskType;
                 MoveTask moveTask = generalTask.MoveTask_B;
@@ -431,7 +431,7 @@ namespace WelbeLio.Module.TaskPlan
                     double x2 = Convert.ToDouble(xPath.PathNodeList[i + 1].Split(',')[0]);
                     double y2 = Convert.ToDouble(xPath.PathNodeList[i + 1].Split(',')[1]);
                     string lineName = GetLineNameByNode(x1, y1, x2, y2, xPath.Floor);
-                    double num6 = 0;
+                    double landingHeight = 0;
                     int tineDown = 0;
                     // 规划第一段路
                     if (i == 0)
@@ -479,10 +479,10 @@ namespace WelbeLio.Module.TaskPlan
                     }
                     if (i == 1)
                     {
-                        if (netObject.CarObject.CarType != 3 && !flag2)
+                        if (netObject.CarObject.CarType != 3 && !isJudgeTineHeight)
                         {
-                            num6 = carConfig.WalkTineHeight;
-                            flag2 = true;
+                            landingHeight = carConfig.WalkTineHeight;
+                            isJudgeTineHeight = true;
                         }
                     }
                     pathInfo += $"{x1},{y1}_{x2},{y2}_";
@@ -536,7 +536,7 @@ namespace WelbeLio.Module.TaskPlan
                             MinAngle = 1,
                             Car_r = car_r,
                             TurnClass = turnClass,
-                            TineHeight = (int)num6,
+                            TineHeight = (int)landingHeight,
                             DistanceOffset = _taskPlanConfig.Config.DistanceOffSet,
                             PickTineDown = tineDown,
                             MapNum = lineInfo.MapNum,
@@ -552,9 +552,9 @@ namespace WelbeLio.Module.TaskPlan
                     else
                     {
                         var ruleLine = GetLineParameter(lineName);
-                        if (!flag2 && netObject.CarObject.CarType != 3)
+                        if (!isJudgeTineHeight && netObject.CarObject.CarType != 3)
                         {
-                            flag2 = true;
+                            isJudgeTineHeight = true;
                             // 执行
                             netObject.TaskModel.TaskRows.Add(new TaskRow()
                             {
@@ -585,7 +585,7 @@ namespace WelbeLio.Module.TaskPlan
                             MinAngle = 1,
                             TurnClass = 3,
                             DistanceOffset = _taskPlanConfig.Config.DistanceOffSet,
-                            TineHeight = (int)num6,
+                            TineHeight = (int)landingHeight,
                             MapNum = ruleLine.MapNum,
                             Floor = ruleLine.Floor
                         };
@@ -684,7 +684,7 @@ namespace WelbeLio.Module.TaskPlan
                 {
                     throw new Exception("取货点到途径点路线规划异常,目标点:" + moveTask.EndNode);
                 }
-                bool flag2 = false;
+                bool isJudgeTineHeight = false;
                 string pathInfo = string.Empty;
                 TaskType taskType = taskEntity.TaskType;
                 RunAction runAction = null;
@@ -698,7 +698,7 @@ namespace WelbeLio.Module.TaskPlan
                     double x2 = Convert.ToDouble(xPath.PathNodeList[i + 1].Split(',')[0]);
                     double y2 = Convert.ToDouble(xPath.PathNodeList[i + 1].Split(',')[1]);
                     string lineName = GetLineNameByNode(x1, y1, x2, y2, floor);
-                    double num6 = 0;
+                    double landingHeight = 0;
                     int tineDown = 0;
                     // 规划第一段路
                     if (i == 0)
@@ -723,10 +723,10 @@ namespace WelbeLio.Module.TaskPlan
                     }
                     if (i == 1)
                     {
-                        if (netObject.CarObject.CarType != 3 && !flag2)
+                        if (netObject.CarObject.CarType != 3 && !isJudgeTineHeight)
                         {
-                            num6 = carConfig.WalkTineHeight;
-                            flag2 = true;
+                            landingHeight = carConfig.WalkTineHeight;
+                            isJudgeTineHeight = true;
                         }
                     }
                     pathInfo += $"{x1},{y1}_{x2},{y2}_";
@@ -779,7 +779,7 @@ namespace WelbeLio.Module.TaskPlan
                             MinAngle = 1,
                             Car_r = car_r,
                             TurnClass = turnClass,
-                            TineHeight = (int)num6,
+                            TineHeight = (int)landingHeight,
                             DistanceOffset = _taskPlanConfig.Config.DistanceOffSet,
                             PickTineDown = tineDown,
                             MapNum = lineInfo.MapNum,
@@ -815,7 +815,7 @@ namespace WelbeLio.Module.TaskPlan
                             MinAngle = 1,
                             TurnClass = 3,
                             DistanceOffset = _taskPlanConfig.Config.DistanceOffSet,
-                            TineHeight = (int)num6,
+                            TineHeight = (int)landingHeight,
                             MapNum = ruleLine.MapNum,
                             Floor = ruleLine.Floor
                         };
@@ -932,7 +932,7 @@ namespace WelbeLio.Module.TaskPlan
                 double x2 = Convert.ToDouble(movePath.PathNodeList[i + 1].Split(',')[0]);
                 double y2 = Convert.ToDouble(movePath.PathNodeList[i + 1].Split(',')[1]);
                 string lineName = GetLineNameByNode(x1, y1, x2, y2, movePath.Floor);
-                double num6 = 0;
+                double landingHeight = 0;
                 int tineDown = 0;
 
                 pathInfo += string.Format("{0},{1}_{2},{3}_", x1, y1, x2, y2);
@@ -984,7 +984,7 @@ namespace WelbeLio.Module.TaskPlan
                         MinAngle = 1,
                         Car_r = car_r,
                         TurnClass = turnClass,
-                        TineHeight = (int)num6,
+                        TineHeight = (int)landingHeight,
                         DistanceOffset = _taskPlanConfig.Config.DistanceOffSet,
                         PickTineDown = tineDown,
                         MapNum = lineInfo.MapNum,
@@ -1021,7 +1021,7 @@ namespace WelbeLio.Module.TaskPlan
                         MinAngle = 1,
                         TurnClass = 3,
                         DistanceOffset = _taskPlanConfig.Config.DistanceOffSet,
-                        TineHeight = (int)num6,
+                        TineHeight = (int)landingHeight,
                         MapNum = ruleLine.MapNum,
                         Floor = ruleLine.Floor
                     };
@@ -2171,21 +2171,21 @@ namespace WelbeLio.Module.TaskPlan
             {
                 if (taskInfoList.Count % 4 == 0)
                 {
-                    bool flag1 = true;
+                    bool isAllGeneral = true;
                     for (int i = 0; i < taskInfoList.Count; i += 4)
                     {
                         if (taskInfoList[i].GeneralType == "Move" && taskInfoList[i + 1].GeneralType == "Pick"
                         && taskInfoList[i + 2].GeneralType == "Move" && taskInfoList[i + 3].GeneralType == "Drop")
                         {
-                            flag1 &= true;
+                            isAllGeneral &= true;
                         }
                         else
                         {
-                            flag1 &= false;
+                            isAllGeneral &= false;
                             break;
                         }
                     }
-                    if (flag1)
+                    if (isAllGeneral)
                     {
                         return PlanMode.MutiPickToDrop;
                     }
