@@ -372,16 +372,16 @@ namespace WelbeLio.Module.TaskPlan
                     throw new ArgumentNullException("MoveTask_B");
                 }
                 // 得到起点楼层
-                int floor1 = _nodeRepository.GetFloor(generalTask.PickTask.EndNode);
-                Point point2 = GetCagePoint(generalTask.MoveTask_B.EndNode);
+                int pickFloor = _nodeRepository.GetFloor(generalTask.PickTask.EndNode);
+                Point storagePoint = GetCagePoint(generalTask.MoveTask_B.EndNode);
                 // 运算规划路线
-                XPath xpath = _routePlanModule.GetPickToDropMovePath(startPoint, point2, generalTask.PickTask.EndNode, generalTask.MoveTask_B.EndNode, netClientObject, floor1);
+                XPath xpath = _routePlanModule.GetPickToDropMovePath(startPoint, storagePoint, generalTask.PickTask.EndNode, generalTask.MoveTask_B.EndNode, netClientObject, pickFloor);
                 if (xpath == null)
                 {
                     throw new Exception("路线规划异常,起始点:" + generalTask.PickTask.EndNode + ",目标点:" + generalTask.MoveTask_B.EndNode);
                 }
                 if (xpath != null && xpath.PathNodeList.Count > 0 &&
-                   xpath.PathNodeList.Last() == string.Format("{0},{1}", point2.X, point2.Y))
+                   xpath.PathNodeList.Last() == string.Format("{0},{1}", storagePoint.X, storagePoint.Y))
                 {
                     xpath.PathNodeList.RemoveAt(xpath.PathNodeList.Count - 1);
                 }
@@ -1710,19 +1710,19 @@ namespace WelbeLio.Module.TaskPlan
                 double y2 = endPoint.Y;
                 #region [放货完成任务行配置]
 
-                Point point1 = new Point();
+                Point taskEndPoint = new Point();
                 var backDistance = this._storageData.GetStorageInfo(dropTask.EndNode, dropTask.Layer, netObject.CarId).DropBackDistance;
                 if (backDistance > 0)
                 {
-                    double num11 = Math.Sin(Math.Atan2(y2 - y1, x2 - x1)) * backDistance;
-                    double num12 = Math.Cos(Math.Atan2(y2 - y1, x2 - x1)) * backDistance;
-                    point1.X = Convert.ToDouble((x1 + num12).ToString().Split('.')[0]);
-                    point1.Y = Convert.ToDouble((y1 + num11).ToString().Split('.')[0]);
+                    double y = Math.Sin(Math.Atan2(y2 - y1, x2 - x1)) * backDistance;
+                    double x = Math.Cos(Math.Atan2(y2 - y1, x2 - x1)) * backDistance;
+                    taskEndPoint.X = Convert.ToDouble((x1 + x).ToString().Split('.')[0]);
+                    taskEndPoint.Y = Convert.ToDouble((y1 + y).ToString().Split('.')[0]);
                 }
                 else
                 {
-                    point1.X = x2;
-                    point1.Y = y2;
+                    taskEndPoint.X = x2;
+                    taskEndPoint.Y = y2;
                 }
                 var lineRule = GetLineParameter(lineName);
                 TaskRow taskRow_Done = new TaskRow()
@@ -1730,8 +1730,8 @@ namespace WelbeLio.Module.TaskPlan
                     Index = netObject.j++,
                     X1 = (int)x1,
                     Y1 = (int)y1,
-                    X2 = (int)(point1.X),
-                    Y2 = (int)(point1.Y),
+                    X2 = (int)(taskEndPoint.X),
+                    Y2 = (int)(taskEndPoint.Y),
                     LineName = lineName,
                     AngleDrop = _taskPlanConfig.Config.MaxAngleDrop,
                     Direction = 1,
