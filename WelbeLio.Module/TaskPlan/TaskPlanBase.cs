@@ -231,8 +231,8 @@ namespace WelbeLio.Module.TaskPlan
                         var firstPoint = new Point(x1, y1);
                         var secondPoint = MathHelper.GetPoint(x1, y1, x2, y2, car_r, 1);
                         var lineInfo = GetLineParameter(lineName);
-                        int taskRow_Direction2 = moveTask.Direction;
-                        UpdateDirection(lineInfo, prePoint, nowPoint, ref taskRow_Direction2);
+                        int taskRow_Direction = moveTask.Direction;
+                        UpdateDirection(lineInfo, prePoint, nowPoint, ref taskRow_Direction);
                         taskRow = new TaskRow()
                         {
                             Index = netObject.j++,
@@ -242,7 +242,7 @@ namespace WelbeLio.Module.TaskPlan
                             Y2 = (int)secondPoint.Y,
                             LineName = lineName,
                             AngleDrop = _taskPlanConfig.Config.MaxAngleDrop,
-                            Direction = taskRow_Direction2,
+                            Direction = taskRow_Direction,
                             TargetAccuracy = lineInfo.TargetAccuracy != 0 ? lineInfo.TargetAccuracy : 2,
                             Rotation = lineInfo.Rotation,
                             NeedStop = lineInfo.NeedStop,
@@ -258,7 +258,7 @@ namespace WelbeLio.Module.TaskPlan
                             MapNum = lineInfo.MapNum,
                             Floor = xPath.Floor
                         };
-                        if (taskRow_Direction2 == -1)
+                        if (taskRow_Direction == -1)
                         {
                             taskRow.MaxSpeed = _taskPlanConfig.Config.MaxBackSpeed;
                             taskRow.MinSpeed = _taskPlanConfig.Config.MinBackSpeed;
@@ -564,8 +564,8 @@ namespace WelbeLio.Module.TaskPlan
                                 Floor = ruleLine.Floor
                             });
                         }
-                        int direction2 = moveTask.Direction;
-                        UpdateDirection(ruleLine, prePoint, nowPoint, ref direction2);
+                        int direction = moveTask.Direction;
+                        UpdateDirection(ruleLine, prePoint, nowPoint, ref direction);
                         taskRow = new TaskRow()
                         {
                             Index = netObject.j++,
@@ -575,7 +575,7 @@ namespace WelbeLio.Module.TaskPlan
                             Y2 = (int)y2,
                             LineName = lineName,
                             AngleDrop = _taskPlanConfig.Config.MinAngleDrop,
-                            Direction = direction2,
+                            Direction = direction,
                             TargetAccuracy = 1,
                             Rotation = ruleLine.Rotation,
                             NeedStop = ruleLine.NeedStop,
@@ -589,7 +589,7 @@ namespace WelbeLio.Module.TaskPlan
                             MapNum = ruleLine.MapNum,
                             Floor = ruleLine.Floor
                         };
-                        if (direction2 == -1)
+                        if (direction == -1)
                         {
                             taskRow.MaxSpeed = _taskPlanConfig.Config.MaxBackSpeed;
                             taskRow.MinSpeed = _taskPlanConfig.Config.MinBackSpeed;
@@ -794,8 +794,8 @@ namespace WelbeLio.Module.TaskPlan
                     else
                     {
                         var ruleLine = GetLineParameter(lineName);
-                        int direction2 = moveTask.Direction;
-                        UpdateDirection(ruleLine, prePoint, nowPoint, ref direction2);
+                        int direction = moveTask.Direction;
+                        UpdateDirection(ruleLine, prePoint, nowPoint, ref direction);
                         taskRow = new TaskRow()
                         {
                             Index = netObject.j++,
@@ -805,7 +805,7 @@ namespace WelbeLio.Module.TaskPlan
                             Y2 = (int)y2,
                             LineName = lineName,
                             AngleDrop = _taskPlanConfig.Config.MinAngleDrop,
-                            Direction = direction2,
+                            Direction = direction,
                             TargetAccuracy = 1,
                             Rotation = ruleLine.Rotation,
                             NeedStop = ruleLine.NeedStop,
@@ -819,7 +819,7 @@ namespace WelbeLio.Module.TaskPlan
                             MapNum = ruleLine.MapNum,
                             Floor = ruleLine.Floor
                         };
-                        if (direction2 == -1)
+                        if (direction == -1)
                         {
                             taskRow.MaxSpeed = this._taskPlanConfig.Config.MaxBackSpeed;
                             taskRow.MinSpeed = this._taskPlanConfig.Config.MinBackSpeed;
@@ -1000,8 +1000,8 @@ namespace WelbeLio.Module.TaskPlan
                 else
                 {
                     var ruleLine = GetLineParameter(lineName);
-                    int direction2 = moveTask.Direction;
-                    UpdateDirection(ruleLine, prePoint, nowPoint, ref direction2);
+                    int direction = moveTask.Direction;
+                    UpdateDirection(ruleLine, prePoint, nowPoint, ref direction);
                     taskRow = new TaskRow()
                     {
                         Index = netClientObject.j++,
@@ -1011,7 +1011,7 @@ namespace WelbeLio.Module.TaskPlan
                         Y2 = (int)y2,
                         LineName = lineName,
                         AngleDrop = _taskPlanConfig.Config.MinAngleDrop,
-                        Direction = direction2,
+                        Direction = direction,
                         TargetAccuracy = 1,
                         Rotation = ruleLine.Rotation,
                         NeedStop = ruleLine.NeedStop,
@@ -1025,7 +1025,7 @@ namespace WelbeLio.Module.TaskPlan
                         MapNum = ruleLine.MapNum,
                         Floor = ruleLine.Floor
                     };
-                    if (direction2 == -1)
+                    if (direction == -1)
                     {
                         taskRow.MaxSpeed = _taskPlanConfig.Config.MaxBackSpeed;
                         taskRow.MinSpeed = _taskPlanConfig.Config.MinBackSpeed;
