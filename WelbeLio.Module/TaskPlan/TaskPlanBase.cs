@@ -316,7 +316,7 @@ namespace WelbeLio.Module.TaskPlan
                         }
                         if (TineSameTime && netObject.CarObject.CarType != 3 && !TineBack && pickTask != null)
                         {
-                            var tineMoveInfo = GetPickTineMoveInfo((int)netObject.TaskModel.TaskType, pickTask, netObject);
+                            var tineMoveInfo = GetPickTineMoveInfo(netObject.TaskModel.TaskType, pickTask, netObject);
                             taskRow.TineHeight = tineMoveInfo.PreparePickTineHeight;
                         }
                     }
@@ -1222,7 +1222,7 @@ namespace WelbeLio.Module.TaskPlan
 
                 #region [获取叉尺参数]
 
-                var tineInfo = GetPickTineMoveInfo((int)netObject.TaskModel.TaskType, pickTask, netObject);
+                var tineInfo = GetPickTineMoveInfo(netObject.TaskModel.TaskType, pickTask, netObject);
                 if (tineInfo == null)
                 {
                     throw new Exception(string.Format("未找到对应参数的叉尺配置信息,储位名:{0},层数:{1}", pickTask.EndNode, pickTask.Layer));
@@ -1403,8 +1403,7 @@ namespace WelbeLio.Module.TaskPlan
                     difference = JsonConvert.DeserializeObject<List<LineCarDiff>>(lineEntity.Difference)
                         .Find(c => c.CarID == netObject.CarModel.CarId).Difference;
                 }
-                var point = MethodsInterface.GetEndPoint(startPoint, angle, distance + difference);
-                return point;
+                return MethodsInterface.GetEndPoint(startPoint, angle, distance + difference);
             }
             catch (Exception)
             {
@@ -1474,7 +1473,7 @@ namespace WelbeLio.Module.TaskPlan
 
                 #region [获取叉尺参数]
 
-                var tineInfo = GetDropTineMoveInfo((int)netObject.TaskModel.TaskType, dropTask, netObject);
+                var tineInfo = GetDropTineMoveInfo(netObject.TaskModel.TaskType, dropTask, netObject);
                 if (tineInfo == null)
                 {
                     throw new Exception(string.Format("未找到对应参数的叉尺配置信息,储位名:{0},层数:{1}", dropTask.EndNode, dropTask.Layer));
@@ -1645,8 +1644,7 @@ namespace WelbeLio.Module.TaskPlan
                     difference = JsonConvert.DeserializeObject<List<LineCarDiff>>(lineEntity.Difference)
                         .Find(c => c.CarID == netObject.CarModel.CarId).Difference;
                 }
-                var point = MethodsInterface.GetEndPoint(startPoint, angle, distance + difference);
-                return point;
+                return MethodsInterface.GetEndPoint(startPoint, angle, distance + difference);
             }
             catch (Exception)
             {
@@ -2207,8 +2205,7 @@ namespace WelbeLio.Module.TaskPlan
         }
         public Point GetCagePoint(string cageName)
         {
-            string point = this._nodeRepository.GetNodePoint(cageName);
-            return Point.Parse(point);
+            return Point.Parse(this._nodeRepository.GetNodePoint(cageName));
         }
 
 
