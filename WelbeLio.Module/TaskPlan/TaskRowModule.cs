@@ -1601,8 +1601,8 @@ namespace WelbeLio.Module.TaskPlan
                 if (xpath.PathNodeList.Count != 2) {
                     throw new Exception("Pick路线规划异常,点集数量不为2! 储位名:" + pickTask.EndNode);
                 }
-                var holtInfo = GetPickTineMoveInfo(netObject.TaskModel.TaskType, pickTask, netObject);
-                if (holtInfo == null) {
+                var tineInfo = GetPickTineMoveInfo(netObject.TaskModel.TaskType, pickTask, netObject);
+                if (tineInfo == null) {
                     throw new Exception($"未找到对应参数的叉尺配置信息,储位名:{pickTask.EndNode},层数:{pickTask.Layer}");
                 }
                 double oneX = Convert.ToDouble(xpath.PathNodeList[0].Split(',')[0]);
@@ -1641,7 +1641,7 @@ namespace WelbeLio.Module.TaskPlan
                     netObject.TaskModel.TaskRows.Add(new TaskRow()
                     {
                         Index = netObject.j++,
-                        TineHeight = holtInfo.PreparePickTineHeight,
+                        TineHeight = tineInfo.PreparePickTineHeight,
                         MapNum = currentLine.MapNum,
                         Floor = currentLine.Floor
                     });
@@ -1658,7 +1658,7 @@ namespace WelbeLio.Module.TaskPlan
                         Y1 = (int)pickStartPoint.Y,
                         X2 = (int)pickEndPoint.X,
                         Y2 = (int)pickEndPoint.Y,
-                        TineHeight = TineBack && netObject.CarObject.CarType != 3 ? holtInfo.PreparePickTineHeight : 0,
+                        TineHeight = TineBack && netObject.CarObject.CarType != 3 ? tineInfo.PreparePickTineHeight : 0,
                         TargetAccuracy = 1,
                         Direction = dir,
                         LineName = lineName,
@@ -1683,7 +1683,7 @@ namespace WelbeLio.Module.TaskPlan
                     }
                     netObject.TaskModel.TaskRows.Add(row);
                 } else {
-                    netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.j++, LineName = lineName, TineHeight = TineBack && netObject.CarObject.CarType != 3 ? holtInfo.PreparePickTineHeight : 0, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
+                    netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.j++, LineName = lineName, TineHeight = TineBack && netObject.CarObject.CarType != 3 ? tineInfo.PreparePickTineHeight : 0, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
                     netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.j++, LineName = lineName, ForkDirection = direction == 2 ? 3 : direction == 1 ? 1 : 0, TimGroup = currentLine.AnticollisionType, Entruck = 2, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
                 }
                 if (TineSameTime) {
@@ -1692,11 +1692,11 @@ namespace WelbeLio.Module.TaskPlan
                         Index = netObject.j++,
                         LineName = lineName,
                         TineUpDown = 2,
-                        TineHeight = (carType != 3) ? holtInfo.PickTineHeight : 0,
+                        TineHeight = (carType != 3) ? tineInfo.PickTineHeight : 0,
                         RFID = pickTask.RFID,
                         ReadRFID = pickTask.ReadRFID,
-                        ForkMoveToForwardDis = holtInfo.PickTineForward,
-                        ForkBackMoveDis = holtInfo.PickTineBack,
+                        ForkMoveToForwardDis = tineInfo.PickTineForward,
+                        ForkBackMoveDis = tineInfo.PickTineBack,
                         MapNum = currentLine.MapNum,
                         Floor = currentLine.Floor
                     });
@@ -1733,13 +1733,13 @@ namespace WelbeLio.Module.TaskPlan
             {
                 double angle = Math.Atan2(endPoint.Y - startPoint.Y, endPoint.X - startPoint.X) * (180 / Math.PI);
                 double distance = Math.Sqrt((startPoint.X - endPoint.X) * (startPoint.X - endPoint.X) + (startPoint.Y - endPoint.Y) * (startPoint.Y - endPoint.Y));
-                int finaNum = 0;
+                int difference = 0;
                 var line = _lineRepository.GetLine(currentLineName);
                 if (line != null)
                 {
-                    finaNum = JsonConvert.DeserializeObject<List<LineCarDiff>>(line.Difference).Find(c => c.CarID == netObject.CarModel.CarId).Difference;
+                    difference = JsonConvert.DeserializeObject<List<LineCarDiff>>(line.Difference).Find(c => c.CarID == netObject.CarModel.CarId).Difference;
                 }
-                return MethodsInterface.GetEndPoint(startPoint, angle, distance + finaNum);
+                return MethodsInterface.GetEndPoint(startPoint, angle, distance + difference);
             }
             catch (Exception)
             {
@@ -1786,8 +1786,8 @@ namespace WelbeLio.Module.TaskPlan
                 if (xpath.PathNodeList.Count != 2) {
                     throw new Exception("Drop路线规划异常,点集数量不为2! 储位名:" + dropTask.EndNode);
                 }
-                var holtInfo = GetDropTineMoveInfo(netObject.TaskModel.TaskType, dropTask, netObject);
-                if (holtInfo == null) {
+                var tineInfo = GetDropTineMoveInfo(netObject.TaskModel.TaskType, dropTask, netObject);
+                if (tineInfo == null) {
                     throw new Exception($"未找到对应参数的叉尺配置信息,储位名:{dropTask.EndNode},层数:{dropTask.Layer}");
                 }
                 double oneX = Convert.ToDouble(xpath.PathNodeList[0].Split(',')[0]);
@@ -1837,7 +1837,7 @@ namespace WelbeLio.Module.TaskPlan
                         MaxSpeed = _taskPlanConfig.Config.MaxBackSpeed,
                         MinSpeed = _taskPlanConfig.Config.MinBackSpeed,
                         RFID = dropTask.RFID,
-                        TineHeight = (netObject.CarObject.CarType != 3 && TineBack) ? holtInfo.PrepareDropTineHeight : 0,
+                        TineHeight = (netObject.CarObject.CarType != 3 && TineBack) ? tineInfo.PrepareDropTineHeight : 0,
                         DistanceOffset = _taskPlanConfig.Config.DistanceOffSet,
                         TimGroup = currentLine.AnticollisionType,
                         StopDistance = (dropTask.Type == 4 && dropTask.StopDistance == 0) ? 100 : dropTask.StopDistance,
@@ -1849,18 +1849,18 @@ namespace WelbeLio.Module.TaskPlan
                     }
                     netObject.TaskModel.TaskRows.Add(row);
                 } else {
-                    netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.j++, LineName = lineName, TineHeight = (netObject.CarObject.CarType != 3 && TineBack) ? holtInfo.PrepareDropTineHeight : 0, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
+                    netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.j++, LineName = lineName, TineHeight = (netObject.CarObject.CarType != 3 && TineBack) ? tineInfo.PrepareDropTineHeight : 0, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
                     netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.j++, LineName = lineName, ForkDirection = direction == 2 ? 3 : direction == 1 ? 1 : 0, TimGroup = currentLine.AnticollisionType, Entruck = 1, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
                 }
                 netObject.TaskModel.TaskRows.Add(new TaskRow()
                 {
                     Index = netObject.j++,
-                    TineHeight = (netObject.CarObject.CarType != 3) ? holtInfo.DropTineHeight : 0,
+                    TineHeight = (netObject.CarObject.CarType != 3) ? tineInfo.DropTineHeight : 0,
                     TineUpDown = 1,
                     LineName = lineName,
                     CheckLeave = _taskBaseConfig.Config.CheakleaveEnable ? 1 : 0,
-                    ForkMoveToForwardDis = holtInfo.DropTineForward,
-                    ForkBackMoveDis = holtInfo.DropTineBack,
+                    ForkMoveToForwardDis = tineInfo.DropTineForward,
+                    ForkBackMoveDis = tineInfo.DropTineBack,
                     ReadRFID = dropTask.ReadRFID,
                     MapNum = currentLine.MapNum,
                     Floor = currentLine.Floor
@@ -1897,13 +1897,13 @@ namespace WelbeLio.Module.TaskPlan
             {
                 double angle = Math.Atan2(endPoint.Y - startPoint.Y, endPoint.X - startPoint.X) * (180 / Math.PI);
                 double distance = Math.Sqrt((startPoint.X - endPoint.X) * (startPoint.X - endPoint.X) + (startPoint.Y - endPoint.Y) * (startPoint.Y - endPoint.Y));
-                int finaNum = 0;
+                int difference = 0;
                 var line = _lineRepository.GetLine(currentLineName);
                 if (line != null)
                 {
-                    finaNum = JsonConvert.DeserializeObject<List<LineCarDiff>>(line.Difference).Find(c => c.CarID == netObject.CarModel.CarId).Difference;
+                    difference = JsonConvert.DeserializeObject<List<LineCarDiff>>(line.Difference).Find(c => c.CarID == netObject.CarModel.CarId).Difference;
                 }
-                return MethodsInterface.GetEndPoint(startPoint, angle, distance + finaNum);
+                return MethodsInterface.GetEndPoint(startPoint, angle, distance + difference);
             }
             catch (Exception)
             {
@@ -2197,16 +2197,16 @@ namespace WelbeLio.Module.TaskPlan
         /// <returns></returns>
         public Point GetPointByString(string ptStr)
         {
-            List<string> list = ptStr.Split(',').ToList();
-            if (list == null || list.Count != 2)
+            List<string> ptList = ptStr.Split(',').ToList();
+            if (ptList == null || ptList.Count != 2)
             {
                 throw new Exception("字符串坐标转Point类型,数据解析异常!");
             }
-            if (!int.TryParse(list[0], out int x))
+            if (!int.TryParse(ptList[0], out int x))
             {
                 throw new Exception("字符串X坐标转整型异常!");
             }
-            if (!int.TryParse(list[1], out int y))
+            if (!int.TryParse(ptList[1], out int y))
             {
                 throw new Exception("字符串Y坐标转整型异常!");
             }
