@@ -1667,7 +1667,7 @@ namespace WelbeLio.Module.TaskPlan
                         TineOffset = pickTask.Offset,
                         OffsetAngle = pickTask.OffsetAngle,
                         MaterialWidth = pickTask.MaterialWidth,
-                        StopDistance = (pickTask.Type == 5 && pickTask.StopDistance == 0) ? 100 : pickTask.StopDistance,
+                        StopDistance = (pickTask.Type == (int)TaskMesType.Pick_Self && pickTask.StopDistance == 0) ? 100 : pickTask.StopDistance,
                         SpaceBetween = pickTask.SpaceBetween,
                         BaffleHeight = pickTask.BaffleHeight,
                         HotThickness = pickTask.HotThickness,
@@ -1840,7 +1840,7 @@ namespace WelbeLio.Module.TaskPlan
                         TineHeight = (netObject.CarObject.CarType != 3 && TineBack) ? tineInfo.PrepareDropTineHeight : 0,
                         DistanceOffset = _taskPlanConfig.Config.DistanceOffSet,
                         TimGroup = currentLine.AnticollisionType,
-                        StopDistance = (dropTask.Type == 4 && dropTask.StopDistance == 0) ? 100 : dropTask.StopDistance,
+                        StopDistance = (dropTask.Type == (int)TaskMesType.Drop_Self && dropTask.StopDistance == 0) ? 100 : dropTask.StopDistance,
                         MapNum = currentLine.MapNum,
                         Floor = currentLine.Floor
                     };
@@ -2027,7 +2027,7 @@ namespace WelbeLio.Module.TaskPlan
                 netClientObject.TaskModel.TaskRows.Add(new TaskRow()
                 {
                     Index = netClientObject.j++,
-                    CorrectType = 6,
+                    CorrectType = (int)CorrectType.DockCharge,
                     UseKinect = -1,
                     MapNum = mapNum,
                     Floor = floor
@@ -2102,7 +2102,7 @@ namespace WelbeLio.Module.TaskPlan
         {
             try
             {
-                if (taskType == 5)
+                if (taskType == (int)TaskType.Back)
                 {
                     return new TineMoveInfo()
                     {
