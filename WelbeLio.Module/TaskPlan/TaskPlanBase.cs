@@ -1272,7 +1272,7 @@ namespace WelbeLio.Module.TaskPlan
                 var cageStorage = this._storageData.GetCageStorage(pickTask.EndNode);
                 if (cageStorage.PickNeedStop && lastTaskRow != null)
                 {
-                    lastTaskRow.NeedStop = 1;
+                    lastTaskRow.NeedStop = (int)TaskRowNeedStop.Stop;
                 }
 
                 // 先升
@@ -1516,7 +1516,7 @@ namespace WelbeLio.Module.TaskPlan
                 var cageStorage = _storageData.GetCageStorage(dropTask.EndNode);
                 if (cageStorage.DropNeedStop && lastTaskRow != null)
                 {
-                    lastTaskRow.NeedStop = 1;
+                    lastTaskRow.NeedStop = (int)TaskRowNeedStop.Stop;
                 }
                 LineEntity lineRule = GetLineParameter(lineName);
 

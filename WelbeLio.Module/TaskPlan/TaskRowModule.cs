@@ -1635,7 +1635,7 @@ namespace WelbeLio.Module.TaskPlan
                 }
                 var lastOfTask = netObject.TaskModel.TaskRows.LastOrDefault();
                 if (_storageData.GetCageStorage(pickTask.EndNode).PickNeedStop && lastOfTask != null) {
-                    lastOfTask.NeedStop = 1;
+                    lastOfTask.NeedStop = (int)TaskRowNeedStop.Stop;
                 }
                 if (!TineSameTime && !TineBack && carType != 3) {
                     netObject.TaskModel.TaskRows.Add(new TaskRow()
@@ -1815,7 +1815,7 @@ namespace WelbeLio.Module.TaskPlan
                 }
                 var lastOfTask = netObject.TaskModel.TaskRows.LastOrDefault();
                 if (_storageData.GetCageStorage(dropTask.EndNode).DropNeedStop && lastOfTask != null) {
-                    lastOfTask.NeedStop = 1;
+                    lastOfTask.NeedStop = (int)TaskRowNeedStop.Stop;
                 }
                 var currentLine = GetLineParameter(lineName);
                 var direction = _storageData.GetStorageInfo(dropTask.EndNode, dropTask.Layer, netObject.CarId).ForkDirection;
