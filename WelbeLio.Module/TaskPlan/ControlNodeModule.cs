@@ -101,7 +101,7 @@ namespace WelbeLio.Module.TaskPlan
                 {
                     var marjorNo = marjorNos[i];//1,2 (配置行的大步骤 1,1,2)
                     var marjorNoConfigs = allCurrentConfig.Where(c => c.MajorStepNo == marjorNo).ToList();
-                    if (marjorNoConfigs.Count(c => c.Action == 4 || c.Action == 5 || c.Action == 6 || c.Action == 7) > 0)
+                    if (marjorNoConfigs.Count(c => c.Action == (int)ActionType.定位上升 || c.Action == (int)ActionType.定位下降 || c.Action == (int)ActionType.小车直行 || c.Action == (int)ActionType.小车后退) > 0)
                     {
                         var execConfig = marjorNoConfigs.First();//权重最小执行
 
@@ -200,7 +200,7 @@ namespace WelbeLio.Module.TaskPlan
                         var nextConfigs = ControlNodeLst.Where(c => c.Name == controlNodeName && c.StrategyNo == thisStrategyNo && c.MajorStepNo == currentStepNo + 1).OrderBy(c => c.StepNo).ToList();
                         bool isFinihsDo = false;
                         //进行各类操作
-                        if (configs.Count(c => c.Action == 4 || c.Action == 5 || c.Action == 6 || c.Action == 7) > 0)
+                        if (configs.Count(c => c.Action == (int)ActionType.定位上升 || c.Action == (int)ActionType.定位下降 || c.Action == (int)ActionType.小车直行 || c.Action == (int)ActionType.小车后退) > 0)
                         {
                             isFinihsDo = true;
                             foreach (var item in nextConfigs)
