@@ -113,7 +113,7 @@ namespace WelbeLio.Module.TaskPlan
                             var taskRow = new TaskRow()
                             {
                                 Index = carClient.j++,
-                                TineHeight = (int)execTine,
+                                TineHeight = execTine,
                                 NeedStop = thisStepConifg != null ? thisStepConifg.NeedStop : 0,
                                 ControlNodeName = execConfig.Name,
                                 StrategyNo = thisStrategyNo,
