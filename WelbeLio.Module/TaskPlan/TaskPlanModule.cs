@@ -819,7 +819,7 @@ namespace WelbeLio.Module.TaskPlan
 
                 DropTask = new DropTask
                 {
-                    Type = 2,
+                    Type = (int)TaskMesType.Drop_Node,
                     EndNode = dropNode
                 },
             };
