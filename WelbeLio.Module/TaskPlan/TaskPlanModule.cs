@@ -88,8 +88,7 @@ namespace WelbeLio.Module.TaskPlan
             }
             catch (Exception e)
             {
-                string mes = string.Format("任务规划异常!\r\n任务编号:{0},车辆编号:{1}\r\n异常描述:{2}", taskId, carId, e.Message);
-                errorMes = mes;
+                errorMes = string.Format("任务规划异常!\r\n任务编号:{0},车辆编号:{1}\r\n异常描述:{2}", taskId, carId, e.Message);
                 return false;
             }
         }
