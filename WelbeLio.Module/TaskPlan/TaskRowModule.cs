@@ -440,19 +440,19 @@ namespace WelbeLio.Module.TaskPlan
                                 }
                                 break;
                         }
-                        var direction = 0;
+                        var forkDirection = 0;
                         if (generalTask.PickTask != null)
                         {
-                            direction = _storageData.GetStorageInfo(generalTask.PickTask.EndNode, generalTask.PickTask.Layer, netObject.CarId).ForkDirection;
+                            forkDirection = _storageData.GetStorageInfo(generalTask.PickTask.EndNode, generalTask.PickTask.Layer, netObject.CarId).ForkDirection;
                         }
-                        if (direction > 0)
+                        if (forkDirection > 0)
                         {
                             var line = GetLineParameter(lineName);
                             netObject.TaskModel.TaskRows.Add(new TaskRow()
                             {
                                 Index = netObject.j++,
                                 LineName = lineName,
-                                ForkDirection = direction == 1 ? 2 : direction == 2 ? 4 : 0,
+                                ForkDirection = forkDirection == 1 ? 2 : forkDirection == 2 ? 4 : 0,
                                 TimGroup = line.AnticollisionType,
                                 NeedStop = line.NeedStop,
                                 MapNum = line.MapNum,
@@ -1646,8 +1646,8 @@ namespace WelbeLio.Module.TaskPlan
                         Floor = currentLine.Floor
                     });
                 }
-                int direction = _storageData.GetStorageInfo(pickTask.EndNode, pickTask.Layer, netObject.CarId).ForkDirection;
-                if (direction == 0) {
+                int forkDirection = _storageData.GetStorageInfo(pickTask.EndNode, pickTask.Layer, netObject.CarId).ForkDirection;
+                if (forkDirection == 0) {
                      int dir = -1;
                     UpdateDirection(currentLine, pickStartPoint, pickEndPoint, ref dir);
                     var row = new TaskRow()
@@ -1684,7 +1684,7 @@ namespace WelbeLio.Module.TaskPlan
                     netObject.TaskModel.TaskRows.Add(row);
                 } else {
                     netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.j++, LineName = lineName, TineHeight = TineBack && netObject.CarObject.CarType != 3 ? tineInfo.PreparePickTineHeight : 0, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
-                    netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.j++, LineName = lineName, ForkDirection = direction == 2 ? 3 : direction == 1 ? 1 : 0, TimGroup = currentLine.AnticollisionType, Entruck = 2, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
+                    netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.j++, LineName = lineName, ForkDirection = forkDirection == 2 ? 3 : forkDirection == 1 ? 1 : 0, TimGroup = currentLine.AnticollisionType, Entruck = 2, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
                 }
                 if (TineSameTime) {
                     netObject.TaskModel.TaskRows.Add(new TaskRow()
@@ -1818,8 +1818,8 @@ namespace WelbeLio.Module.TaskPlan
                     lastOfTask.NeedStop = (int)TaskRowNeedStop.Stop;
                 }
                 var currentLine = GetLineParameter(lineName);
-                var direction = _storageData.GetStorageInfo(dropTask.EndNode, dropTask.Layer, netObject.CarId).ForkDirection;
-                if (direction == 0) {
+                var forkDirection = _storageData.GetStorageInfo(dropTask.EndNode, dropTask.Layer, netObject.CarId).ForkDirection;
+                if (forkDirection == 0) {
                     int dir = -1;
                     UpdateDirection(currentLine, new Point(oneX, oneY), dropEndPoint, ref dir);
                     var row = new TaskRow()
@@ -1850,7 +1850,7 @@ namespace WelbeLio.Module.TaskPlan
                     netObject.TaskModel.TaskRows.Add(row);
                 } else {
                     netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.j++, LineName = lineName, TineHeight = (netObject.CarObject.CarType != 3 && TineBack) ? tineInfo.PrepareDropTineHeight : 0, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
-                    netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.j++, LineName = lineName, ForkDirection = direction == 2 ? 3 : direction == 1 ? 1 : 0, TimGroup = currentLine.AnticollisionType, Entruck = 1, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
+                    netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.j++, LineName = lineName, ForkDirection = forkDirection == 2 ? 3 : forkDirection == 1 ? 1 : 0, TimGroup = currentLine.AnticollisionType, Entruck = 1, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
                 }
                 netObject.TaskModel.TaskRows.Add(new TaskRow()
                 {
@@ -1865,10 +1865,10 @@ namespace WelbeLio.Module.TaskPlan
                     MapNum = currentLine.MapNum,
                     Floor = currentLine.Floor
                 });
-                if (direction == 0) {
+                if (forkDirection == 0) {
                     GetDropDoneBackTaskRow(lineName, dropTask, dropEndPoint, new Point(oneX, oneY), netObject);
                 } else {
-                    netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.j++, LineName = lineName, ForkDirection = direction == 2 ? 4 : direction == 1 ? 2 : 0, TimGroup = currentLine.AnticollisionType, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
+                    netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.j++, LineName = lineName, ForkDirection = forkDirection == 2 ? 4 : forkDirection == 1 ? 2 : 0, TimGroup = currentLine.AnticollisionType, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
                 }
                 if (_taskBaseConfig.Config.TineDownEnable) {
                     //放完退出打开
