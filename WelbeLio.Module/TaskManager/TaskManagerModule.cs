@@ -171,14 +171,14 @@ namespace WelbeLio.Module.TaskManager
                                 }
                             }
 
-                            var str = "";
+                            var errorMes = "";
 
                             await _lineData.LineDataInit();
                             await _storageData.DataInitAsync();
 
-                            if (!_taskPlanModule.GetTaskPlan(netClientObject, task, taskJson, out str))
+                            if (!_taskPlanModule.GetTaskPlan(netClientObject, task, taskJson, out errorMes))
                             {
-                                EnqueueErrs(new ErrorDto { Code = "6003", TaskId = taskId, CarId = carId, Message = "任务规划失败;" + str });
+                                EnqueueErrs(new ErrorDto { Code = "6003", TaskId = taskId, CarId = carId, Message = "任务规划失败;" + errorMes });
                                 continue;
                             }
 
