@@ -732,7 +732,7 @@ namespace WelbeLio.Module.TaskManager
                 taskJsonStr = TaskHelper.GetNewTaskJsonNoAction(taskJson);
             }
 
-            var r = _taskRepository.Update(x =>
+            var result = _taskRepository.Update(x =>
             new TaskEntity
             {
                 CarId = 0,
@@ -741,7 +741,7 @@ namespace WelbeLio.Module.TaskManager
                 TaskJson = taskJsonStr
             }, x => x.TaskId == taskId);
 
-            if (!r)
+            if (!result)
             {
                 var err = $"任务重新分配,更新任务状态为未执行状态失败,任务编号: [{taskId}],车辆编号: [{carId}]";
                 EnqueueErrs(new ErrorDto { Code = "6014", TaskId = taskId, CarId = carId, Message = err });
