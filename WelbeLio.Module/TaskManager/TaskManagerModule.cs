@@ -512,7 +512,7 @@ namespace WelbeLio.Module.TaskManager
                     var list = netClientObject.TaskModel.TaskRows.Where(c => c.X1 != 0 || c.Y1 != 0 || c.X2 != 0 || c.Y2 != 0).ToList();
                     for (var i = 0; i < list.Count; i++)
                     {
-                        var index = list[i];
+                        var taskRow = list[i];
                         var turnAheadName_W = "";
                         if (i < list.Count - 1)
                         {
@@ -536,9 +536,9 @@ namespace WelbeLio.Module.TaskManager
                         }
                         lineNameS.data.Add(new LineNamePath
                         {
-                            LineName = index.LineName != "" ? index.LineName : "",
-                            Start = index.LineName == "" ? $"{index.X1},{index.Y1}" : "",
-                            End = index.LineName == "" ? $"{index.X2},{index.Y2}" : "",
+                            LineName = taskRow.LineName != "" ? taskRow.LineName : "",
+                            Start = taskRow.LineName == "" ? $"{taskRow.X1},{taskRow.Y1}" : "",
+                            End = taskRow.LineName == "" ? $"{taskRow.X2},{taskRow.Y2}" : "",
                             TurnAheadName = turnAheadName_W
                         });
                     }
