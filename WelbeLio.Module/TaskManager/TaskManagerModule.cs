@@ -165,7 +165,7 @@ namespace WelbeLio.Module.TaskManager
 
                             if (_taskBaseConfig.Config.StandByDeleteEnable)
                             {
-                                if (netClientObject.CarModel.CarStatus == 1 && netClientObject.CarModel.RealTaskType == 6)
+                                if (netClientObject.CarModel.CarStatus == 1 && netClientObject.CarModel.RealTaskType == (int)TaskType.待命)
                                 {
                                     await ForceDeleteStandByTask(netClientObject, task.TaskId);
                                 }
@@ -455,7 +455,7 @@ namespace WelbeLio.Module.TaskManager
                 {
                     if (netClientObject.CarModel.CarStatus == 1)
                     {
-                        if (netClientObject.CarModel.RealTaskType == 6)
+                        if (netClientObject.CarModel.RealTaskType == (int)TaskType.待命)
                         {
                             await _communicationModule.DeleteTask(netClientObject.CarModel.TaskId, netClientObject.CarId);
                         }
