@@ -89,7 +89,7 @@ namespace WelbeLio.Module.TaskManager
                 var carModel = netClientObject.CarModel;
                 carId = carModel.CarId;
 
-                if (carObject.IsCharging == (int)CarConst.ChargeStatus_Yes)
+                if (carObject.IsCharging == CarConst.ChargeStatus_Yes)
                 {
                     return false;
                 }
