@@ -116,7 +116,7 @@ namespace WelbeLio.Module.TaskManager
                     {
                         _taskRepository.Delete(x => x.CarId == carModel.CarId && x.TaskType == TaskType.Charge && x.TaskStatus == AgvTaskStatus.Going);
                     }
-                    if (carObject.IsCharging == 1)
+                    if (carObject.IsCharging == CarConst.ChargeStatus_Yes)
                     {
                         return false;
                     }
@@ -154,7 +154,7 @@ namespace WelbeLio.Module.TaskManager
                                 {
                                     return false;
                                 }
-                                if (carObject.IsCharging == 1)
+                                if (carObject.IsCharging == CarConst.ChargeStatus_Yes)
                                 {
                                     return false;
                                 }

@@ -5,6 +5,7 @@ using WelbeLio.Common.BaseElement;
 using WelbeLio.Common.Enums;
 using WelbeLio.Common.Extension;
 using WelbeLio.Core.Models;
+using WelbeLio.Core.Models.Config.Car;
 using WelbeLio.Core.Models.ControlNode;
 using WelbeLio.Core.Models.Task;
 using WelbeLio.Dto.AgvTask;
@@ -403,7 +404,7 @@ namespace WelbeLio.Module.TaskManager
             }
             if (task.TaskType == TaskType.充电)
             {
-                return _agvData.NetClientObjects.Where(x => x.CarId == task.CarId && x.IsConn && x.CarModel.IsDispatcher && x.CarModel.CarStatus == 0).ToList().Where(x => x.CarObject.IsCharging != 1 && (x.CarModel.IsChargingStandby == 0 || x.CarModel.IsStandby)).ToList();
+                return _agvData.NetClientObjects.Where(x => x.CarId == task.CarId && x.IsConn && x.CarModel.IsDispatcher && x.CarModel.CarStatus == 0).ToList().Where(x => x.CarObject.IsCharging != CarConst.ChargeStatus_Yes && (x.CarModel.IsChargingStandby == 0 || x.CarModel.IsStandby)).ToList();
             }
             return AssignCarWithSingleMode(task);
         }
@@ -416,7 +417,7 @@ namespace WelbeLio.Module.TaskManager
                     .Where(x => x.IsConn && x.CarModel.IsDispatcher && x.CarModel.CarStatus == 0).ToList();
 
                 netClientObjects = netClientObjects
-                    .Where(x => x.CarObject.IsCharging == 0 || (x.CarObject.IsCharging == 1 && x.CarObject.Electricity > _chargeConfig.Config.AllowWorkPowerThreshold))
+                    .Where(x => x.CarObject.IsCharging == CarConst.ChargeStatus_No || (x.CarObject.IsCharging == CarConst.ChargeStatus_Yes && x.CarObject.Electricity > _chargeConfig.Config.AllowWorkPowerThreshold))
                     .ToList();
 
                 if (netClientObjects == null || netClientObjects.Count() == 0)
