@@ -98,10 +98,10 @@ namespace WelbeLio.Module.RoutePlan
                 {
                     path.PathNodeList.Add(string.Concat(endPoint.X.ToString(), ",", endPoint.Y.ToString()));
                 }
-                bool flag = false;//设置车辆当前是否在线路上为false
+                bool isCarOnLine = false;//设置车辆当前是否在线路上为false
                 if (lstStartPoint.Count == 2 && !(lstStartPoint[1].X == 0 && lstStartPoint[1].Y == 0)) //如果车辆正巧在路线上,就重新规划路线的前两个点(第二点为 0,0 时同上, 没有寻径起始点)
                 {
-                    flag = true;//表示车辆在线路上需要增加起始点
+                    isCarOnLine = true;//表示车辆在线路上需要增加起始点
                     //如果当前site在，修改起始点，如果不在，把两个点都放上
                     if (path.PathNodeList.Count > 0 && path.PathNodeList[0].Equals(lstStartPoint[1].X.ToString() + "," + lstStartPoint[1].Y.ToString()))
                     {
@@ -115,7 +115,7 @@ namespace WelbeLio.Module.RoutePlan
 
                 }
 
-                if (flag)//如果车辆当前在线路上
+                if (isCarOnLine)//如果车辆当前在线路上
                 {
                     listPath = new List<List<Point>>();
                     List<Point> listp = new List<Point>();
