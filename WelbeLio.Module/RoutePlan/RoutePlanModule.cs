@@ -72,13 +72,13 @@ namespace WelbeLio.Module.RoutePlan
                 var lineOrientationEnd = lstLine.Where(x => x.Name == endLineName).FirstOrDefault();
                
                     lstLine = lstLine.FindAll(c => c.StartNodeName == null || c.StartNodeName == "");
-                    var cc = lstLine.Where(x => x.Name == startLineName).FirstOrDefault();
-					var dd = lstLine.Where(x => x.Name == endLineName).FirstOrDefault();
-					if(cc == null)
+                    var startLine = lstLine.Where(x => x.Name == startLineName).FirstOrDefault();
+					var endLine = lstLine.Where(x => x.Name == endLineName).FirstOrDefault();
+					if(startLine == null)
 					{
 						lstLine.Add(lineOrientationStart);
 					}
-					if(dd == null)
+					if(endLine == null)
 					{
 						lstLine.Add(lineOrientationEnd);
 					}
