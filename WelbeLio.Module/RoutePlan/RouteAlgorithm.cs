@@ -1099,9 +1099,9 @@ namespace WelbeLio.Module.RoutePlan
                 foreach (var item in paths)
                 {
                     string temp = string.Empty;
-                    foreach (var item1 in item)
+                    foreach (var path in item)
                     {
-                        temp += item1.LineName + ">";
+                        temp += path.LineName + ">";
                     }
 
                     result += temp.TrimEnd('>');
@@ -1119,9 +1119,9 @@ namespace WelbeLio.Module.RoutePlan
         private string GetDebugString(List<Path> paths)
         {
             string result = string.Empty;
-            foreach (var item1 in paths)
+            foreach (var path in paths)
             {
-                result += item1.LineName + ">";
+                result += path.LineName + ">";
             }
 
             return result.Trim('>');
