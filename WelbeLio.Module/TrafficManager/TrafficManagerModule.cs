@@ -499,26 +499,26 @@ namespace WelbeLio.Module.TrafficManager
         /// <summary>
         /// 查找两车共同所在的区域，取其中范围值最小的区域，返回两车在该区域中的距离
         /// </summary>
-        /// <param name="item1"></param>
-        /// <param name="item2"></param>
+        /// <param name="areasA"></param>
+        /// <param name="areasB"></param>
         /// <param name="disA"></param>
         /// <param name="disB"></param>
         /// <returns>存在共同区域时返回true</returns>
-        private bool GetAreaStop(List<AreaRange> item1, List<AreaRange> item2, out int disA, out int disB)
+        private bool GetAreaStop(List<AreaRange> areasA, List<AreaRange> areasB, out int disA, out int disB)
         {
            
             var isStop=false;
-            if (item1!=null && item2!=null && item1.Count>0 && item2.Count>0)
+            if (areasA!=null && areasB!=null && areasA.Count>0 && areasB.Count>0)
             {
-                var Temp = (from a in item1
-                    from c in item2
+                var Temp = (from a in areasA
+                    from c in areasB
                     where a.ID == c.ID
                     orderby a.Range ascending
                     select a).ToList();
                 if (Temp != null && Temp.Count > 0)
                 {
-                    var range1 = item1.Find((c) => c.ID == Temp[0].ID);
-                    var range2 = item2.Find((c) => c.ID == Temp[0].ID);
+                    var range1 = areasA.Find((c) => c.ID == Temp[0].ID);
+                    var range2 = areasB.Find((c) => c.ID == Temp[0].ID);
                     disA = range1.Range;
                     disB = range2.Range;
                     isStop = true;
