@@ -243,8 +243,7 @@ namespace WelbeLio.Module.TrafficManager
                     var current = list[i];
                     try
                     {
-                        string a = current.CapacityPoints;
-                        var ss = a.Split(';');
+                        var ss = current.CapacityPoints.Split(';');
                         AreaPoint[] arrPoint = new AreaPoint[10]; //园区 最多1O 个点
                         for (int j = 0; j < ss.Length; j++) //点集
                         {
