@@ -30,6 +30,6 @@ namespace WelbeLio.IModule.AgvManager
 
         Task<bool> RestoreSlowAGV(int carId);
 
-        Task<bool> ReAssignCarAsync(int carId, bool IsIsForce);
+        Task<bool> ReAssignCarAsync(int carId, bool IsForce);
     }
 }

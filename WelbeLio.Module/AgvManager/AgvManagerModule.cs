@@ -226,9 +226,9 @@ namespace WelbeLio.Module.AgvManager
         /// 重新分配任务
         /// </summary>
         /// <param name="carId">车辆Id</param>
-        /// <param name="IsIsForce">是否强制</param>
+        /// <param name="IsForce">是否强制</param>
         /// <returns>true 成功 false 失败</returns>
-        public async Task<bool> ReAssignCarAsync(int carId, bool IsIsForce)
+        public async Task<bool> ReAssignCarAsync(int carId, bool IsForce)
         {
             var netClientObject = _agvData.GetNetClientObjectByCarId(carId);
             var taskId = netClientObject?.CarModel?.TaskId;
@@ -253,7 +253,7 @@ namespace WelbeLio.Module.AgvManager
             if (!string.IsNullOrEmpty(taskId))
             {
                 //非强制
-                if (!IsIsForce)
+                if (!IsForce)
                 {
                     //先删除任务
                     if (!netClientObject.IsConn || !await _communicationModule.DeleteTask(taskId, netClientObject))
