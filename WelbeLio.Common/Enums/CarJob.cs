@@ -1,7 +1,7 @@
 namespace WelbeLio.Common.Enums
 {
     /// <summary>
-    /// 小车任务行计数 (NetClientObject.j) 的复位值
+    /// 小车任务行计数 (NetClientObject.TaskRowIndex) 的复位值
     /// </summary>
     public enum CarJob
     {

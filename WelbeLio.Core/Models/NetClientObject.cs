@@ -13,7 +13,7 @@ namespace WelbeLio.Core.Models
         public Task.TaskModel TaskModel { get; set; }
         public TcpSocketSaeaClient Client { get; set; }
 
-        public int j { get; set; }
+        public int TaskRowIndex { get; set; }
         public int PickIndex { get; set; } 
         public int DropIndex { get; set; } 
         public int DoneIndex { get; set; } 

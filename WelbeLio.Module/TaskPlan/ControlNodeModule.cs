@@ -112,7 +112,7 @@ namespace WelbeLio.Module.TaskPlan
                             var execTine = action == ActionType.定位上升 ? execConfig.TineInitial + execConfig.TineDifference : execConfig.TineInitial - execConfig.TineDifference;
                             var taskRow = new TaskRow()
                             {
-                                Index = carClient.j++,
+                                Index = carClient.TaskRowIndex++,
                                 TineHeight = execTine,
                                 NeedStop = thisStepConifg != null ? thisStepConifg.NeedStop : 0,
                                 ControlNodeName = execConfig.Name,
@@ -135,7 +135,7 @@ namespace WelbeLio.Module.TaskPlan
                             };
                             var taskRow = new TaskRow()
                             {
-                                Index = carClient.j++,
+                                Index = carClient.TaskRowIndex++,
                                 Direction = directionFlag,
                                 X1 = (int)nowPoint.X,
                                 Y1 = (int)nowPoint.Y,

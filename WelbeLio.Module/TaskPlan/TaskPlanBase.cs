@@ -80,7 +80,7 @@ namespace WelbeLio.Module.TaskPlan
             // 初始化小车任务规划路径
             netClientObject.CarModel.PlanPath = string.Empty;
             netClientObject.CarModel.TaskId = taskEntity.TaskId;
-            netClientObject.j = 1;
+            netClientObject.TaskRowIndex = 1;
             // 初始化小车任务对象
             string pickNode = TaskHelper.GetPickNode(taskEntity.TaskJson);
             string dropNode = TaskHelper.GetDropNode(taskEntity.TaskJson);
@@ -200,7 +200,7 @@ namespace WelbeLio.Module.TaskPlan
                             {
                                 netObject.TaskModel.TaskRows.Add(new TaskRow()
                                 {
-                                    Index = netObject.j++,
+                                    Index = netObject.TaskRowIndex++,
                                     TineHeight = tineHeight,
                                     LineName = lineName,
                                     MapNum = GetLineParameter(lineName).MapNum,
@@ -235,7 +235,7 @@ namespace WelbeLio.Module.TaskPlan
                         UpdateDirection(lineInfo, prePoint, nowPoint, ref taskRow_Direction);
                         taskRow = new TaskRow()
                         {
-                            Index = netObject.j++,
+                            Index = netObject.TaskRowIndex++,
                             X1 = (int)firstPoint.X,
                             Y1 = (int)firstPoint.Y,
                             X2 = (int)secondPoint.X,
@@ -273,7 +273,7 @@ namespace WelbeLio.Module.TaskPlan
                             // 执行
                             netObject.TaskModel.TaskRows.Add(new TaskRow()
                             {
-                                Index = netObject.j++,
+                                Index = netObject.TaskRowIndex++,
                                 TineHeight = tineHeight,
                                 MapNum = ruleLine.MapNum,
                                 Floor = ruleLine.Floor
@@ -283,7 +283,7 @@ namespace WelbeLio.Module.TaskPlan
                         UpdateDirection(ruleLine, prePoint, nowPoint, ref direction);
                         taskRow = new TaskRow()
                         {
-                            Index = netObject.j++,
+                            Index = netObject.TaskRowIndex++,
                             X1 = (int)x1,
                             Y1 = (int)y1,
                             X2 = (int)x2,
@@ -464,7 +464,7 @@ namespace WelbeLio.Module.TaskPlan
                             var lineInfo = GetLineParameter(lineName);
                             var tineDirTaskRowEx = new TaskRow()
                             {
-                                Index = netObject.j++,
+                                Index = netObject.TaskRowIndex++,
                                 LineName = lineName,
                                 ForkDirection = forkDirection == 1 ? 2 : forkDirection == 2 ? 4 : 0,
                                 TimGroup = lineInfo.AnticollisionType,
@@ -519,7 +519,7 @@ namespace WelbeLio.Module.TaskPlan
 
                         taskRow = new TaskRow()
                         {
-                            Index = netObject.j++,
+                            Index = netObject.TaskRowIndex++,
                             X1 = (int)firstPoint.X,
                             Y1 = (int)firstPoint.Y,
                             X2 = (int)secondPoint.X,
@@ -558,7 +558,7 @@ namespace WelbeLio.Module.TaskPlan
                             // 执行
                             netObject.TaskModel.TaskRows.Add(new TaskRow()
                             {
-                                Index = netObject.j++,
+                                Index = netObject.TaskRowIndex++,
                                 TineHeight = carConfig.WalkTineHeight,
                                 MapNum = ruleLine.MapNum,
                                 Floor = ruleLine.Floor
@@ -568,7 +568,7 @@ namespace WelbeLio.Module.TaskPlan
                         UpdateDirection(ruleLine, prePoint, nowPoint, ref direction);
                         taskRow = new TaskRow()
                         {
-                            Index = netObject.j++,
+                            Index = netObject.TaskRowIndex++,
                             X1 = (int)x1,
                             Y1 = (int)y1,
                             X2 = (int)x2,
@@ -762,7 +762,7 @@ namespace WelbeLio.Module.TaskPlan
 
                         taskRow = new TaskRow()
                         {
-                            Index = netObject.j++,
+                            Index = netObject.TaskRowIndex++,
                             X1 = (int)firstPoint.X,
                             Y1 = (int)firstPoint.Y,
                             X2 = (int)secondPoint.X,
@@ -798,7 +798,7 @@ namespace WelbeLio.Module.TaskPlan
                         UpdateDirection(ruleLine, prePoint, nowPoint, ref direction);
                         taskRow = new TaskRow()
                         {
-                            Index = netObject.j++,
+                            Index = netObject.TaskRowIndex++,
                             X1 = (int)x1,
                             Y1 = (int)y1,
                             X2 = (int)x2,
@@ -967,7 +967,7 @@ namespace WelbeLio.Module.TaskPlan
                     int floor = lineName == "SJ1" || lineName == "SJ2" ? 7 : 0;
                     taskRow = new TaskRow()
                     {
-                        Index = netClientObject.j++,
+                        Index = netClientObject.TaskRowIndex++,
                         X1 = (int)firstPoint.X,
                         Y1 = (int)firstPoint.Y,
                         X2 = (int)secondPoint.X,
@@ -1004,7 +1004,7 @@ namespace WelbeLio.Module.TaskPlan
                     UpdateDirection(ruleLine, prePoint, nowPoint, ref direction);
                     taskRow = new TaskRow()
                     {
-                        Index = netClientObject.j++,
+                        Index = netClientObject.TaskRowIndex++,
                         X1 = (int)x1,
                         Y1 = (int)y1,
                         X2 = (int)x2,
@@ -1280,7 +1280,7 @@ namespace WelbeLio.Module.TaskPlan
                 {
                     netObject.TaskModel.TaskRows.Add(new TaskRow()
                     {
-                        Index = netObject.j++,
+                        Index = netObject.TaskRowIndex++,
                         TineHeight = tineInfo.PreparePickTineHeight,
                         MapNum = lineRule.MapNum,
                         Floor = lineRule.Floor
@@ -1293,7 +1293,7 @@ namespace WelbeLio.Module.TaskPlan
                     // 进插值任务行
                     var taskRow_InterPolation = new TaskRow()
                     {
-                        Index = netObject.j++,
+                        Index = netObject.TaskRowIndex++,
                         TineInitialize = 1,
                         X1 = (int)pickStartPoint.X,
                         Y1 = (int)pickStartPoint.Y,
@@ -1329,7 +1329,7 @@ namespace WelbeLio.Module.TaskPlan
                 {
                     var taskRow_TineUpDown2 = new TaskRow()
                     {
-                        Index = netObject.j++,
+                        Index = netObject.TaskRowIndex++,
                         LineName = lineName,
                         TineHeight = (TineBack && netObject.CarObject.CarType != 3) ? tineInfo.PreparePickTineHeight : 0,
                         MapNum = lineRule.MapNum,
@@ -1338,7 +1338,7 @@ namespace WelbeLio.Module.TaskPlan
                     netObject.TaskModel.TaskRows.Add(taskRow_TineUpDown2);
                     var tineDirTaskRowEx = new TaskRow()
                     {
-                        Index = netObject.j++,
+                        Index = netObject.TaskRowIndex++,
                         LineName = lineName,
                         ForkDirection = forkDirection == 1 ? 1 : forkDirection == 2 ? 3 : 0,
                         TimGroup = lineRule.AnticollisionType,
@@ -1354,7 +1354,7 @@ namespace WelbeLio.Module.TaskPlan
                     // 在先升的情况下同时进插值任务行,工控机内置延时
                     var taskRow_InterPolationAndTineHeight = new TaskRow()
                     {
-                        Index = netObject.j++,
+                        Index = netObject.TaskRowIndex++,
                         LineName = lineName,
                         TineUpDown = 2,
                         TineHeight = carType != 3 ? tineInfo.PickTineHeight : 0,
@@ -1527,7 +1527,7 @@ namespace WelbeLio.Module.TaskPlan
                     // 进插值任务行
                     var taskRow_InterPolation = new TaskRow()
                     {
-                        Index = netObject.j++,
+                        Index = netObject.TaskRowIndex++,
                         X1 = (int)x1,
                         Y1 = (int)y1,
                         X2 = (int)dropEndPoint.X,
@@ -1557,7 +1557,7 @@ namespace WelbeLio.Module.TaskPlan
                 {
                     var taskRow_TineUpDown2 = new TaskRow()
                     {
-                        Index = netObject.j++,
+                        Index = netObject.TaskRowIndex++,
                         LineName = lineName,
                         TineHeight = (carType != 3 && TineBack) ? tineInfo.PrepareDropTineHeight : 0,
                         MapNum = lineRule.MapNum,
@@ -1566,7 +1566,7 @@ namespace WelbeLio.Module.TaskPlan
                     netObject.TaskModel.TaskRows.Add(taskRow_TineUpDown2);
                     var tineDirTaskRowEx = new TaskRow()
                     {
-                        Index = netObject.j++,
+                        Index = netObject.TaskRowIndex++,
                         LineName = lineName,
                         ForkDirection = forkDirection == 1 ? 1 : forkDirection == 2 ? 3 : 0,
                         TimGroup = lineRule.AnticollisionType,
@@ -1578,7 +1578,7 @@ namespace WelbeLio.Module.TaskPlan
                 }
                 TaskRow dropTaskEnd = new TaskRow()
                 {
-                    Index = netObject.j++,
+                    Index = netObject.TaskRowIndex++,
                     TineHeight = carType != 3 ? tineInfo.DropTineHeight : 0,
                     TineUpDown = 1,
                     LineName = lineName,
@@ -1599,7 +1599,7 @@ namespace WelbeLio.Module.TaskPlan
                 {
                     var tineDirTaskRowDone = new TaskRow()
                     {
-                        Index = netObject.j++,
+                        Index = netObject.TaskRowIndex++,
                         LineName = lineName,
                         ForkDirection = forkDirection == 1 ? 2 : forkDirection == 2 ? 4 : 0,
                         TimGroup = lineRule.AnticollisionType,
@@ -1616,7 +1616,7 @@ namespace WelbeLio.Module.TaskPlan
                     int tineHeight = carConfig.WalkTineHeight;
                     netObject.TaskModel.TaskRows.Add(new TaskRow()
                     {
-                        Index = netObject.j++,
+                        Index = netObject.TaskRowIndex++,
                         LineName = lineName,
                         TineHeight = tineHeight,
                         MapNum = lineRule.MapNum,
@@ -1671,7 +1671,7 @@ namespace WelbeLio.Module.TaskPlan
                 var lineRule = GetLineParameter(lineName);
                 TaskRow taskRow_Done = new TaskRow()
                 {
-                    Index = netObject.j++,
+                    Index = netObject.TaskRowIndex++,
                     X1 = (int)x1,
                     Y1 = (int)y1,
                     X2 = (int)x2,
@@ -1725,7 +1725,7 @@ namespace WelbeLio.Module.TaskPlan
                 var lineRule = GetLineParameter(lineName);
                 TaskRow taskRow_Done = new TaskRow()
                 {
-                    Index = netObject.j++,
+                    Index = netObject.TaskRowIndex++,
                     X1 = (int)x1,
                     Y1 = (int)y1,
                     X2 = (int)(taskEndPoint.X),
@@ -1770,14 +1770,14 @@ namespace WelbeLio.Module.TaskPlan
                 }
                 netClientObject.TaskModel.TaskRows.Add(new TaskRow()
                 {
-                    Index = netClientObject.j++,
+                    Index = netClientObject.TaskRowIndex++,
                     UseKinect = -1,
                     MapNum = mapNum,
                     Floor = floor
                 });
                 netClientObject.TaskModel.TaskRows.Add(new TaskRow()
                 {
-                    Index = netClientObject.j++,
+                    Index = netClientObject.TaskRowIndex++,
                     CorrectType = (int)CorrectType.DockCharge,
                     UseKinect = -1,
                     MapNum = mapNum,

@@ -204,7 +204,7 @@ namespace WelbeLio.Module.TaskPlan
             catch (Exception ex)
             {
                 netClientObject.CarModel.TaskId = string.Empty;
-                netClientObject.j = (int)CarJob.IDLE;
+                netClientObject.TaskRowIndex = (int)CarJob.IDLE;
                 throw new Exception("充电任务规划异常!" + ex.Message);
             }
         }
@@ -308,7 +308,7 @@ namespace WelbeLio.Module.TaskPlan
             catch (Exception ex)
             {
                 netClientObject.CarModel.TaskId = string.Empty;
-                netClientObject.j = (int)CarJob.IDLE;
+                netClientObject.TaskRowIndex = (int)CarJob.IDLE;
                 throw new Exception("待命任务规划异常! " + ex.Message);
             }
         }
@@ -568,7 +568,7 @@ namespace WelbeLio.Module.TaskPlan
             catch (Exception ex)
             {
                 netClientObject.CarModel.TaskId = string.Empty;
-                netClientObject.j = (int)CarJob.IDLE;
+                netClientObject.TaskRowIndex = (int)CarJob.IDLE;
                 throw new Exception("非标任务规划异常! " + ex.Message);
             }
         }

@@ -67,7 +67,7 @@ namespace WelbeLio.Module.TaskPlan
             //初始化
             netClientObject.CarModel.PlanPath = string.Empty;
             netClientObject.CarModel.TaskId = taskEntity.TaskId;
-            netClientObject.j = 1;
+            netClientObject.TaskRowIndex = 1;
             string pickNode = TaskHelper.GetPickNode(taskEntity.TaskJson);
             string dropNode = TaskHelper.GetDropNode(taskEntity.TaskJson);
             netClientObject.TaskModel = new TaskModel()
@@ -183,7 +183,7 @@ namespace WelbeLio.Module.TaskPlan
                                     {
                                         netObject.TaskModel.TaskRows.Add(new TaskRow()
                                         {
-                                            Index = netObject.j++,
+                                            Index = netObject.TaskRowIndex++,
                                             TineHeight = downHeight,
                                             LineName = lineName,
                                             MapNum = GetLineParameter(lineName).MapNum,
@@ -240,7 +240,7 @@ namespace WelbeLio.Module.TaskPlan
                         //构建缓存转弯任务行
                         taskRow = new TaskRow()
                         {
-                            Index = netObject.j++,
+                            Index = netObject.TaskRowIndex++,
                             X1 = (int)turnAheadSourcePoint.X,
                             Y1 = (int)turnAheadSourcePoint.Y,
                             X2 = (int)actualEndPoint.X,
@@ -278,7 +278,7 @@ namespace WelbeLio.Module.TaskPlan
                             isJudgeTineHeight = true;
                             netObject.TaskModel.TaskRows.Add(new TaskRow()
                             {
-                                Index = netObject.j++,
+                                Index = netObject.TaskRowIndex++,
                                 TineHeight = downHeight,
                                 MapNum = line.MapNum,
                                 Floor = line.Floor
@@ -289,7 +289,7 @@ namespace WelbeLio.Module.TaskPlan
                         //最后一段为普通行
                         taskRow = new TaskRow()
                         {
-                            Index = netObject.j++,
+                            Index = netObject.TaskRowIndex++,
                             X1 = (int)startX,
                             Y1 = (int)startY,
                             X2 = (int)endX,
@@ -450,7 +450,7 @@ namespace WelbeLio.Module.TaskPlan
                             var line = GetLineParameter(lineName);
                             netObject.TaskModel.TaskRows.Add(new TaskRow()
                             {
-                                Index = netObject.j++,
+                                Index = netObject.TaskRowIndex++,
                                 LineName = lineName,
                                 ForkDirection = forkDirection == 1 ? 2 : forkDirection == 2 ? 4 : 0,
                                 TimGroup = line.AnticollisionType,
@@ -510,7 +510,7 @@ namespace WelbeLio.Module.TaskPlan
                         //构建缓存转弯任务行
                         taskRow = new TaskRow()
                         {
-                            Index = netObject.j++,
+                            Index = netObject.TaskRowIndex++,
                             X1 = (int)turnAheadSourcePoint.X,
                             Y1 = (int)turnAheadSourcePoint.Y,
                             X2 = (int)turnAheadEndPoint.X,
@@ -557,7 +557,7 @@ namespace WelbeLio.Module.TaskPlan
                             isJudgeTineHeight = true;
                             netObject.TaskModel.TaskRows.Add(new TaskRow()
                             {
-                                Index = netObject.j++,
+                                Index = netObject.TaskRowIndex++,
                                 TineHeight = downHeight,
                                 MapNum = currentLine.MapNum,
                                 Floor = currentLine.Floor
@@ -568,7 +568,7 @@ namespace WelbeLio.Module.TaskPlan
                         //最后一段为普通行
                         taskRow = new TaskRow()
                         {
-                            Index = netObject.j++,
+                            Index = netObject.TaskRowIndex++,
                             X1 = (int)startX,
                             Y1 = (int)startY,
                             X2 = (int)endX,
@@ -754,7 +754,7 @@ namespace WelbeLio.Module.TaskPlan
                         //构建缓存转弯任务行
                         taskRow = new TaskRow()
                         {
-                            Index = netObject.j++,
+                            Index = netObject.TaskRowIndex++,
                             X1 = (int)turnAheadSourcePoint.X,
                             Y1 = (int)turnAheadSourcePoint.Y,
                             X2 = (int)turnAheadEndPoint.X,
@@ -792,7 +792,7 @@ namespace WelbeLio.Module.TaskPlan
                         //最后一段为普通行
                         taskRow = new TaskRow()
                         {
-                            Index = netObject.j++,
+                            Index = netObject.TaskRowIndex++,
                             X1 = (int)startX,
                             Y1 = (int)startY,
                             X2 = (int)endX,
@@ -931,7 +931,7 @@ namespace WelbeLio.Module.TaskPlan
                         //构建缓存转弯任务行
                         taskRow = new TaskRow()
                         {
-                            Index = netObject.j++,
+                            Index = netObject.TaskRowIndex++,
                             X1 = (int)turnAheadSourcePoint.X,
                             Y1 = (int)turnAheadSourcePoint.Y,
                             X2 = (int)turnAheadEndPoint.X,
@@ -980,7 +980,7 @@ namespace WelbeLio.Module.TaskPlan
                         //最后一段为普通行
                         taskRow = new TaskRow()
                         {
-                            Index = netObject.j++,
+                            Index = netObject.TaskRowIndex++,
                             X1 = (int)startX,
                             Y1 = (int)startY,
                             X2 = (int)endX,
@@ -1117,7 +1117,7 @@ namespace WelbeLio.Module.TaskPlan
                         //构建缓存转弯任务行
                         taskRow = new TaskRow()
                         {
-                            Index = netObject.j++,
+                            Index = netObject.TaskRowIndex++,
                             X1 = (int)turnAheadSourcePoint.X,
                             Y1 = (int)turnAheadSourcePoint.Y,
                             X2 = (int)turnAheadEndPoint.X,
@@ -1166,7 +1166,7 @@ namespace WelbeLio.Module.TaskPlan
                         //最后一段为普通行
                         taskRow = new TaskRow()
                         {
-                            Index = netObject.j++,
+                            Index = netObject.TaskRowIndex++,
                             X1 = (int)startX,
                             Y1 = (int)startY,
                             X2 = (int)endX,
@@ -1187,7 +1187,7 @@ namespace WelbeLio.Module.TaskPlan
                             MapNum = currentLine.MapNum,
                             Floor = currentLine.Floor
                         };
-                        netObject.PickIndex = netObject.j;
+                        netObject.PickIndex = netObject.TaskRowIndex;
                         if (direction == -1)
                         {
                             taskRow.MaxSpeed = _taskPlanConfig.Config.MaxBackSpeed;
@@ -1323,7 +1323,7 @@ namespace WelbeLio.Module.TaskPlan
                     //构建缓存转弯任务行
                     taskRow = new TaskRow()
                     {
-                        Index = netClientObject.j++,
+                        Index = netClientObject.TaskRowIndex++,
                         X1 = (int)turnAheadSourcePoint.X,
                         Y1 = (int)turnAheadSourcePoint.Y,
                         X2 = (int)turnAheadEndPoint.X,
@@ -1362,7 +1362,7 @@ namespace WelbeLio.Module.TaskPlan
                     //最后一段为普通行
                     taskRow = new TaskRow()
                     {
-                        Index = netClientObject.j++,
+                        Index = netClientObject.TaskRowIndex++,
                         X1 = (int)startX,
                         Y1 = (int)startY,
                         X2 = (int)endX,
@@ -1640,7 +1640,7 @@ namespace WelbeLio.Module.TaskPlan
                 if (!TineSameTime && !TineBack && carType != 3) {
                     netObject.TaskModel.TaskRows.Add(new TaskRow()
                     {
-                        Index = netObject.j++,
+                        Index = netObject.TaskRowIndex++,
                         TineHeight = tineInfo.PreparePickTineHeight,
                         MapNum = currentLine.MapNum,
                         Floor = currentLine.Floor
@@ -1652,7 +1652,7 @@ namespace WelbeLio.Module.TaskPlan
                     UpdateDirection(currentLine, pickStartPoint, pickEndPoint, ref dir);
                     var row = new TaskRow()
                     {
-                        Index = netObject.j++,
+                        Index = netObject.TaskRowIndex++,
                         TineInitialize = 1,
                         X1 = (int)pickStartPoint.X,
                         Y1 = (int)pickStartPoint.Y,
@@ -1683,13 +1683,13 @@ namespace WelbeLio.Module.TaskPlan
                     }
                     netObject.TaskModel.TaskRows.Add(row);
                 } else {
-                    netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.j++, LineName = lineName, TineHeight = TineBack && netObject.CarObject.CarType != 3 ? tineInfo.PreparePickTineHeight : 0, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
-                    netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.j++, LineName = lineName, ForkDirection = forkDirection == 2 ? 3 : forkDirection == 1 ? 1 : 0, TimGroup = currentLine.AnticollisionType, Entruck = 2, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
+                    netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.TaskRowIndex++, LineName = lineName, TineHeight = TineBack && netObject.CarObject.CarType != 3 ? tineInfo.PreparePickTineHeight : 0, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
+                    netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.TaskRowIndex++, LineName = lineName, ForkDirection = forkDirection == 2 ? 3 : forkDirection == 1 ? 1 : 0, TimGroup = currentLine.AnticollisionType, Entruck = 2, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
                 }
                 if (TineSameTime) {
                     netObject.TaskModel.TaskRows.Add(new TaskRow()
                     {
-                        Index = netObject.j++,
+                        Index = netObject.TaskRowIndex++,
                         LineName = lineName,
                         TineUpDown = 2,
                         TineHeight = (carType != 3) ? tineInfo.PickTineHeight : 0,
@@ -1824,7 +1824,7 @@ namespace WelbeLio.Module.TaskPlan
                     UpdateDirection(currentLine, new Point(oneX, oneY), dropEndPoint, ref dir);
                     var row = new TaskRow()
                     {
-                        Index = netObject.j++,
+                        Index = netObject.TaskRowIndex++,
                         X1 = (int)oneX,
                         Y1 = (int)oneY,
                         X2 = (int)dropEndPoint.X,
@@ -1849,12 +1849,12 @@ namespace WelbeLio.Module.TaskPlan
                     }
                     netObject.TaskModel.TaskRows.Add(row);
                 } else {
-                    netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.j++, LineName = lineName, TineHeight = (netObject.CarObject.CarType != 3 && TineBack) ? tineInfo.PrepareDropTineHeight : 0, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
-                    netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.j++, LineName = lineName, ForkDirection = forkDirection == 2 ? 3 : forkDirection == 1 ? 1 : 0, TimGroup = currentLine.AnticollisionType, Entruck = 1, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
+                    netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.TaskRowIndex++, LineName = lineName, TineHeight = (netObject.CarObject.CarType != 3 && TineBack) ? tineInfo.PrepareDropTineHeight : 0, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
+                    netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.TaskRowIndex++, LineName = lineName, ForkDirection = forkDirection == 2 ? 3 : forkDirection == 1 ? 1 : 0, TimGroup = currentLine.AnticollisionType, Entruck = 1, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
                 }
                 netObject.TaskModel.TaskRows.Add(new TaskRow()
                 {
-                    Index = netObject.j++,
+                    Index = netObject.TaskRowIndex++,
                     TineHeight = (netObject.CarObject.CarType != 3) ? tineInfo.DropTineHeight : 0,
                     TineUpDown = 1,
                     LineName = lineName,
@@ -1868,14 +1868,14 @@ namespace WelbeLio.Module.TaskPlan
                 if (forkDirection == 0) {
                     GetDropDoneBackTaskRow(lineName, dropTask, dropEndPoint, new Point(oneX, oneY), netObject);
                 } else {
-                    netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.j++, LineName = lineName, ForkDirection = forkDirection == 2 ? 4 : forkDirection == 1 ? 2 : 0, TimGroup = currentLine.AnticollisionType, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
+                    netObject.TaskModel.TaskRows.Add(new TaskRow() { Index = netObject.TaskRowIndex++, LineName = lineName, ForkDirection = forkDirection == 2 ? 4 : forkDirection == 1 ? 2 : 0, TimGroup = currentLine.AnticollisionType, MapNum = currentLine.MapNum, Floor = currentLine.Floor });
                 }
                 if (_taskBaseConfig.Config.TineDownEnable) {
                     //放完退出打开
                     int downHeight = _carBaseConfig.GetConfig(netObject.CarId).WalkTineHeight;
                     netObject.TaskModel.TaskRows.Add(new TaskRow()
                     {
-                        Index = netObject.j++,
+                        Index = netObject.TaskRowIndex++,
                         LineName = lineName,
                         TineHeight = downHeight,
                         MapNum = currentLine.MapNum,
@@ -1926,7 +1926,7 @@ namespace WelbeLio.Module.TaskPlan
                 LineEntity currentLine = GetLineParameter(lineName);
                 TaskRow taskRow = new TaskRow()
                 {
-                    Index = netObject.j++,
+                    Index = netObject.TaskRowIndex++,
                     X1 = (int)oneX,
                     Y1 = (int)oneY,
                     X2 = (int)twoX,
@@ -1978,7 +1978,7 @@ namespace WelbeLio.Module.TaskPlan
                 LineEntity currentLine = GetLineParameter(lineName);
                 TaskRow taskRow = new TaskRow()
                 {
-                    Index = netObject.j++,
+                    Index = netObject.TaskRowIndex++,
                     X1 = (int)oneX,
                     Y1 = (int)oneY,
                     X2 = (int)taskEndPoint.X,
@@ -2019,14 +2019,14 @@ namespace WelbeLio.Module.TaskPlan
                 //添加一个充电动作前行任务行，便于校正
                 netClientObject.TaskModel.TaskRows.Add(new TaskRow()
                 {
-                    Index = netClientObject.j++,
+                    Index = netClientObject.TaskRowIndex++,
                     UseKinect = -1,
                     MapNum = mapNum,
                     Floor = floor
                 });
                 netClientObject.TaskModel.TaskRows.Add(new TaskRow()
                 {
-                    Index = netClientObject.j++,
+                    Index = netClientObject.TaskRowIndex++,
                     CorrectType = (int)CorrectType.DockCharge,
                     UseKinect = -1,
                     MapNum = mapNum,
